@@ -1,0 +1,76 @@
+using UnityEngine;
+
+using TMPro;
+
+
+/// <summary>
+/// Each setter writes the same value to every element of its array. A null array or null element is
+/// skipped, and an empty array changes nothing.
+/// </summary>
+public class CNPurchaseComponent : MonoBehaviour 
+{
+	public TextMeshPro[] badgeLabel;
+	public TextMeshPro[] badgeNumLabel;
+	public TextMeshPro[] btnUpLabel;
+	public TextMeshPro[] btnDownLabel;
+	public CNBonusCoin[] bonusCoin;
+
+	public void InitBadgeLabelText(string str)
+	{
+		SetArrLabelText(badgeLabel, str);
+	}
+
+	public void InitBadgeNumLabelText(string str)
+	{
+		SetArrLabelText(badgeNumLabel, str);
+	}
+
+	public void InitBtnUpLabelText(string str)
+	{
+		SetArrLabelText(btnUpLabel, str);
+	}
+
+	public void InitBtnDownLabelText(string str)
+	{
+		SetArrLabelText(btnDownLabel, str);
+	}
+
+	/// <summary>
+	/// Toggles every bonus coin object together; null entries are skipped.
+	/// </summary>
+	public void SetBonusCoinActive(bool activeIndex)
+	{
+		if(bonusCoin == null) { return; }
+
+		for(int iii = 0; iii < bonusCoin.Length; iii++)
+		{
+			if(bonusCoin[iii] != null)
+			{
+				bonusCoin[iii].gameObject.SetActive(activeIndex);
+			}
+		}
+	}
+
+	public void InitBonusCoin(int num, string nameStr)
+	{
+		if(bonusCoin == null) { return; }
+
+		for(int iii = 0; iii < bonusCoin.Length; iii++)
+		{
+			if(bonusCoin[iii] != null)
+			{
+				bonusCoin[iii].Init(num, nameStr);
+			}
+		}
+	}
+
+	private void SetArrLabelText(TextMeshPro[] labelArr, string txt)
+	{
+		if(labelArr == null) { return; }
+
+		for(int iii = 0; iii < labelArr.Length; iii++)
+		{
+			if(labelArr[iii] != null) { labelArr[iii].text = txt; }
+		}
+	}
+}

@@ -1,0 +1,8 @@
+using System;
+
+
+public class PurchaseEventManager
+{
+	public Action<object> OnGetReceipt;
+	public Action<object> OnPurchaseComplete;
+}
