@@ -67,13 +67,15 @@ public partial class AdManager
 		public enum RewardedVideoStatus : int
 		{
 				Ok,
-				Error
+				Error,
+				Complete = Ok
 		}
 
 		public enum RewardedVideoWatchStatus : int
 		{
 				Completed,
-				Aborted
+				Aborted,
+				Succeed = Completed
 		}
 
 		public delegate void RewardedVideoStatusDelegate (bool available);

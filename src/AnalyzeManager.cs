@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using com.valdedor.dplatform;
 
 /// <summary>
 /// Static entry point for analytics events. Every event goes through Yodo1SDK.CustomEvent, and the

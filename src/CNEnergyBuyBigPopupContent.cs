@@ -1,5 +1,4 @@
 using UnityEngine;
-using m31.rest;
 using System;
 using Ixtefen;
 using System.Xml;

@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.Remoting;
 
 /// <summary>
 /// iOS的调度通知

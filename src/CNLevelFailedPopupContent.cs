@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using TMPro;
 using I2.Loc;
-using Yodo1;
 using System.Collections.Generic;
 
 /// <summary>

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using Holoville.HOTween;
 using I2.Loc;
 using TMPro;
-using UMeng;
-using Yodo1;
 
 /// <summary>
 /// 主内容逻辑: 点击主界面发生，弹出开始动作界面

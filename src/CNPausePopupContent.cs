@@ -1,6 +1,5 @@
 using UnityEngine;
 using I2.Loc;
-using Yodo1;
 
 public class CNPausePopupContent : PopupContent
 {

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using I2.Loc;
 using TMPro;
-using Yodo1;
 
 public class CNShopPackagePopupContent : PopupContent
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ArabicSupport;
 using Holoville.HOTween;
 
 /// <summary>

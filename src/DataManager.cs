@@ -8,10 +8,8 @@ using UnityEngine;
 using Random = UnityEngine.Random;
 using Ixtefen;
 using Cloud;
-using biz;
 using I2.Loc;
 using iSlash;
-using Yodo1;
 
 public class DataManager
 {

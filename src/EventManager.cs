@@ -3,7 +3,6 @@ using System;
 using iSlash;
 using System.Xml.Serialization;
 using Holoville.HOTween;
-using ZXing;
 
 using Ixtefen;
 

@@ -47,7 +47,7 @@ public class ExtraSlashBuyContent : GameHelperContent
         bool useSpecialOffer = true;
 
         Init(gameCtrl, text, title, rightButtonTitle, InGameItemKeys.GetBoosterKey(BoosterType.ExtraSlash),
-            false, extraSlashCoinType, useSpecialOffer: useSpecialOffer);
+            useSpecialOffer, extraSlashCoinType, false);
 
         // The shown price is the original item cost and is set only when SaveMe IAP settings
         // exist. The special path is chosen through the button name.

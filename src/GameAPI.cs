@@ -2,10 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Collections;
 
-using GameSparks.Core;
-using GameSparks.Api.Requests;
-using GameSparks.Api.Messages;
-using GameSparks.Api.Responses;
 
 
 /// <summary>

@@ -50,7 +50,7 @@ public class ItemBuyInfoPopupContent : PopupContent {
 	#endregion
 	
 	#region Adding New Item
-	public void AddItem(string title, Sprite iconSprite, IconBadgeSettings badgeSettings, bool purchasedSuccessfully, string purchaseDescription = null, float scaleIndex = 1.0f) {
+	public void AddItem(string title, Sprite iconSprite, IconBadgeSettings badgeSettings, bool purchasedSuccessfully = true, string purchaseDescription = null, float scaleIndex = 1.0f) {
 		items.Add(new ItemBuyInfoItem(title, iconSprite, badgeSettings, purchasedSuccessfully, purchaseDescription, scaleIndex));
 	}
 	#endregion

@@ -11,7 +11,7 @@ public class MapMenu : MonoBehaviour
 	/// order.
 	/// </summary>
 	private enum PopupOpenStatus { None, WillOpen, Fired };
-	public enum ShowReason { PlayerStartsGame, PlayerCompleteLevel, PlayerQuitLevel };
+	public enum ShowReason { PlayerStartsGame, PlayerCompleteLevel, PlayerQuitLevel, OnLevelCompleted = PlayerCompleteLevel, OnLevelFailed = PlayerQuitLevel };
 
 	private DataManager dataManager;
 	private bool isMapReady = false;

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using Holoville.HOTween;
+using Holoville.HOTween.Core;
 
 /// <summary>
 /// 背景音乐管理。

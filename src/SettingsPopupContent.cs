@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Yodo1.Analytics;
 using I2.Loc;
 using TMPro;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameSparks.Core;
 
 /// <summary>
 /// Settings for one special event, read from an XML node. Every field stays at its default when the

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 
 using I2.Loc;
-using Yodo1.Analytics;
 
 public class StoreCoinContent : StoreSubContent
 {

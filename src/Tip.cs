@@ -1,4 +1,3 @@
-using RedBlueGames.Tools.TextTyper;
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;

@@ -264,9 +264,10 @@ public class WindBlade : MoveableObject
         return intersectionVector;
     }
 
-    public bool GetBladeSegmentIntersectionPoint(Vector2 point1, Vector2 point2, out IntersectionPoint intersection)
+    public bool BladeCollideWithSegment(Vector2 point1, Vector2 point2, out Vector3 collidePoint)
     {
         ShapePoint p1, p2;
+        IntersectionPoint intersection;
         for (int i1 = 0; i1 < _bladeCount; i1++)
         {
             int pointCount = bladePoints[i1].Length;
@@ -278,11 +279,12 @@ public class WindBlade : MoveableObject
                 bool intersect = Math.SegmentsIntersection(point1, point2, p1, p2, out intersection, 0.1f);
                 if (intersect)
                 {
+                    collidePoint = new Vector3(intersection.x, intersection.y);
                     return true;
                 }
             }
         }
-        intersection = IntersectionPoint.zero;
+        collidePoint = Vector3.zero;
         return false;
     }
 

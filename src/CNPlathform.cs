@@ -1,0 +1,5 @@
+public enum CNPlathform
+{
+	Android,
+	IOS
+}

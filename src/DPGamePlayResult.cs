@@ -1,0 +1,6 @@
+public enum DPGamePlayResult
+{
+	win,
+	lose,
+	retry
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// The board's energy button.
+/// </summary>
+public class EnergyButton : GameBoardButton {
+}

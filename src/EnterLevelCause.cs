@@ -1,0 +1,10 @@
+/// <summary>
+/// IsCanSufferCost is another name of Succeed.
+/// </summary>
+public enum EnterLevelCause
+{
+	Succeed,
+	NoEnoughEnergy,
+	NoEnoughCoin,
+	IsCanSufferCost = Succeed
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// The map menu's community button ("FriendInvite").
+/// </summary>
+public class FriendInviteButton : Button {
+}

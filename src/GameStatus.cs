@@ -1,0 +1,8 @@
+public enum GameStatus
+{
+	Initializing,
+	Starting,
+	Playing,
+	LevelCompleted,
+	GameOver
+}

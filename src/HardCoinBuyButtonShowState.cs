@@ -1,0 +1,9 @@
+public enum HardCoinBuyButtonShowState
+{
+	ShowNone,
+	ShowCarriersBtn,
+	ShowChannelBtn,
+	ShowBothCarriersChannelBtn,
+	ShowMainChannelCarriersBtn,
+	ShowIOSPurchaseBtn
+}

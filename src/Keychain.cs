@@ -1,0 +1,47 @@
+using UnityEngine;
+
+/// <summary>
+/// Save checksums, kept in PlayerPrefs under the name given, e.g. "UserData_42_CheckSum".
+/// </summary>
+public static class Keychain
+{
+	/// <summary>
+	/// MD5 of the UTF-8 bytes, as 32 lower-case hex digits.
+	/// </summary>
+	public static string CreateChecksumForString(string data)
+	{
+		return Ixtefen.Utils.CreateMd5(data);
+	}
+
+	public static void SaveChecksum(string checksum, string name)
+	{
+		PlayerPrefs.SetString(name, checksum);
+		PlayerPrefs.Save();
+	}
+
+	/// <summary>
+	/// An empty string when no checksum is stored under the name.
+	/// </summary>
+	public static string LoadChecksum(string name)
+	{
+		return PlayerPrefs.GetString(name);
+	}
+
+	/// <summary>
+	/// Gives the new name the checksum of the old one. The old name keeps it too: the save's
+	/// backup is checked against the main save's name after a bad main save was renamed aside.
+	/// When the old name has none, the new name is cleared, as the file renamed over it had none.
+	/// </summary>
+	public static void RenameChecksumKey(string name, string newName)
+	{
+		if (PlayerPrefs.HasKey(name))
+		{
+			PlayerPrefs.SetString(newName, PlayerPrefs.GetString(name));
+		}
+		else
+		{
+			PlayerPrefs.DeleteKey(newName);
+		}
+		PlayerPrefs.Save();
+	}
+}

@@ -1,0 +1,2 @@
+// LevelGameMode is another name of GameMode.
+global using LevelGameMode = GameMode;

@@ -1,0 +1,28 @@
+using UnityEngine;
+using TMPro;
+using I2.Loc;
+
+/// <summary>
+/// The "Level Mode Req" popup: tells the player which main level opens a locked level mode (Ninja
+/// mode of the main set, or a special event set).
+/// </summary>
+public class LevelModeReqContent : PopupContent {
+
+	public TextMeshPro descLabel;
+
+	public void Init (string levelSetName, LevelMode levelMode) {
+		DataManager dataManager = DataManager.Instance;
+		long requiredLevel;
+		if (levelSetName == Level.mainLevelSetName) {
+			requiredLevel = dataManager.basicSettings.ninjaModeMinLevel;
+		}
+		else {
+			requiredLevel = dataManager.GetSpecialEvent(levelSetName).minLevel;
+		}
+		descLabel.text = string.Format(LocalizationManager.GetTermTranslation("LEVEL_MODE/REQUIREMENT"), requiredLevel);
+	}
+
+	private void On_ButtonUp (Button button) {
+		popup.Close();
+	}
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Stored as an int in the level data.
+/// </summary>
+public enum ObstacleType
+{
+	Iron,
+	FlatIron,
+	Wood
+}

@@ -1,0 +1,7 @@
+public enum PopupContentStatus
+{
+	Invisible,
+	OnEnterScreen,
+	Visible,
+	OnExitScreen
+}

@@ -1,0 +1,7 @@
+public enum SlashType
+{
+	Normal,
+	PowerSlash,
+	BossMid,
+	BossHi
+}

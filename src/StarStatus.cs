@@ -1,0 +1,5 @@
+public enum StarStatus
+{
+	Normal,
+	Freezed
+}

@@ -1,0 +1,8 @@
+namespace iSlash
+{
+	public enum Direction
+	{
+		Left,
+		Right
+	}
+}

@@ -1,0 +1,12 @@
+// Stand-in for EasyTouch's ECamera (touch input plug-in): a camera the touches are picked through.
+using UnityEngine;
+
+public class ECamera
+{
+	public Camera camera;
+
+	public ECamera(Camera cam)
+	{
+		camera = cam;
+	}
+}

@@ -1,0 +1,67 @@
+// Stand-in for Unity's UnityEngine.Application: an Android player whose settings the host sets on Engine (engine stand-in, not the real engine).
+using System.IO;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine
+{
+	public sealed class Application
+	{
+		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
+		public static bool isEditor { get { return false; } }
+		public static bool isPlaying { get { return !Engine.hasQuit; } }
+		public static string version { get { return Engine.version; } }
+		public static string bundleIdentifier { get { return Engine.bundleIdentifier; } }
+		public static string productName { get { return Engine.productName; } }
+		public static string companyName { get { return Engine.companyName; } }
+		public static SystemLanguage systemLanguage { get { return Engine.systemLanguage; } }
+		public static NetworkReachability internetReachability { get { return Engine.internetReachability; } }
+		public static int targetFrameRate { get; set; } = -1;
+
+		// The folder of the app's files, made on first use.
+		public static string persistentDataPath
+		{
+			get {
+				Directory.CreateDirectory(Engine.dataFolder);
+				return Engine.dataFolder;
+			}
+		}
+
+		// As in the editor, the folder that holds the Resources folder.
+		public static string dataPath
+		{
+			get { return Path.GetDirectoryName(Player.resourcesRoot); }
+		}
+
+		public static string loadedLevelName
+		{
+			get { return SceneManager.GetActiveScene().name; }
+		}
+
+		public static int loadedLevel
+		{
+			get { return SceneManager.GetActiveScene().buildIndex; }
+		}
+
+		public static void LoadLevel(string name)
+		{
+			SceneManager.LoadScene(name);
+		}
+
+		public static void LoadLevel(int index)
+		{
+			SceneManager.LoadScene(index);
+		}
+
+		// Nothing is opened: the url is kept in Engine.openedUrls.
+		public static void OpenURL(string url)
+		{
+			Engine.openedUrls.Add(url);
+		}
+
+		// Quits at the end of the frame (see Engine.Quit).
+		public static void Quit()
+		{
+			Player._quitRequested = true;
+		}
+	}
+}

@@ -1,0 +1,90 @@
+// Stand-in for Unity's UnityEngine.Bounds (engine stand-in, not the real engine).
+
+namespace UnityEngine
+{
+	public struct Bounds
+	{
+		private Vector3 _center;
+		private Vector3 _extents;
+
+		public Bounds(Vector3 center, Vector3 size)
+		{
+			_center = center;
+			_extents = size * 0.5f;
+		}
+
+		public Vector3 center { get { return _center; } set { _center = value; } }
+		public Vector3 size { get { return _extents * 2f; } set { _extents = value * 0.5f; } }
+		public Vector3 extents { get { return _extents; } set { _extents = value; } }
+		public Vector3 min { get { return _center - _extents; } set { SetMinMax(value, max); } }
+		public Vector3 max { get { return _center + _extents; } set { SetMinMax(min, value); } }
+
+		public void SetMinMax(Vector3 min, Vector3 max)
+		{
+			_extents = (max - min) * 0.5f;
+			_center = min + _extents;
+		}
+
+		public void Encapsulate(Vector3 point)
+		{
+			SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point));
+		}
+
+		public void Encapsulate(Bounds bounds)
+		{
+			Encapsulate(bounds.center - bounds.extents);
+			Encapsulate(bounds.center + bounds.extents);
+		}
+
+		public void Expand(float amount)
+		{
+			amount *= 0.5f;
+			_extents += new Vector3(amount, amount, amount);
+		}
+
+		public void Expand(Vector3 amount)
+		{
+			_extents += amount * 0.5f;
+		}
+
+		public bool Intersects(Bounds bounds)
+		{
+			return min.x <= bounds.max.x && max.x >= bounds.min.x && min.y <= bounds.max.y && max.y >= bounds.min.y && min.z <= bounds.max.z && max.z >= bounds.min.z;
+		}
+
+		public bool Contains(Vector3 point)
+		{
+			Vector3 mn = min;
+			Vector3 mx = max;
+			return point.x >= mn.x && point.x <= mx.x && point.y >= mn.y && point.y <= mx.y && point.z >= mn.z && point.z <= mx.z;
+		}
+
+		public static bool operator ==(Bounds lhs, Bounds rhs)
+		{
+			return lhs.center == rhs.center && lhs.extents == rhs.extents;
+		}
+
+		public static bool operator !=(Bounds lhs, Bounds rhs)
+		{
+			return !(lhs == rhs);
+		}
+
+		public override bool Equals(object other)
+		{
+			if (!(other is Bounds))
+				return false;
+			Bounds b = (Bounds)other;
+			return _center.Equals(b._center) && _extents.Equals(b._extents);
+		}
+
+		public override int GetHashCode()
+		{
+			return _center.GetHashCode() ^ (_extents.GetHashCode() << 2);
+		}
+
+		public override string ToString()
+		{
+			return string.Format("Center: {0}, Extents: {1}", _center, _extents);
+		}
+	}
+}

@@ -1,0 +1,10 @@
+// Stand-in for Unity's UnityEngine.Collider2D (engine stand-in, not the real engine). No physics runs.
+
+namespace UnityEngine
+{
+	public class Collider2D : Behaviour
+	{
+		public bool isTrigger { get; set; }
+		public Vector2 offset { get; set; }
+	}
+}

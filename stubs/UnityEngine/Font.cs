@@ -1,0 +1,32 @@
+// Stand-in for Unity's UnityEngine.Font (engine stand-in, not the real engine). Holds no glyphs.
+
+namespace UnityEngine
+{
+	public sealed class Font : Object
+	{
+		public Font()
+		{
+		}
+
+		public Font(string name)
+		{
+			this.name = name;
+		}
+
+		public string[] fontNames { get; set; }
+		public int fontSize { get; private set; }
+
+		public static Font CreateDynamicFontFromOSFont(string fontname, int size)
+		{
+			return CreateDynamicFontFromOSFont(new string[] { fontname }, size);
+		}
+
+		public static Font CreateDynamicFontFromOSFont(string[] fontnames, int size)
+		{
+			Font font = new Font(fontnames.Length > 0 ? fontnames[0] : "");
+			font.fontNames = fontnames;
+			font.fontSize = size;
+			return font;
+		}
+	}
+}

@@ -1,0 +1,12 @@
+// Stand-in for Unity's UnityEngine.ForceMode (engine stand-in, not the real engine).
+
+namespace UnityEngine
+{
+	public enum ForceMode
+	{
+		Force = 0,
+		Impulse = 1,
+		VelocityChange = 2,
+		Acceleration = 5
+	}
+}

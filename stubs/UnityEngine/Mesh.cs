@@ -1,0 +1,142 @@
+// Stand-in for Unity's UnityEngine.Mesh (engine stand-in, not the real engine).
+// Keeps its arrays; the array properties hand out copies, as Unity's do.
+using System;
+
+namespace UnityEngine
+{
+	public sealed class Mesh : Object
+	{
+		private Vector3[] _vertices = new Vector3[0];
+		private Vector3[] _normals = new Vector3[0];
+		private Vector2[] _uv = new Vector2[0];
+		private Vector2[] _uv2 = new Vector2[0];
+		private Color[] _colors = new Color[0];
+		private int[] _triangles = new int[0];
+		private Bounds _bounds;
+
+		public Mesh()
+		{
+		}
+
+		public int vertexCount { get { return _vertices.Length; } }
+
+		public Vector3[] vertices
+		{
+			get { return (Vector3[])_vertices.Clone(); }
+			set
+			{
+				_vertices = value != null ? (Vector3[])value.Clone() : new Vector3[0];
+				RecalculateBounds();
+			}
+		}
+
+		public Vector3[] normals
+		{
+			get { return (Vector3[])_normals.Clone(); }
+			set { _normals = value != null ? (Vector3[])value.Clone() : new Vector3[0]; }
+		}
+
+		public Vector2[] uv
+		{
+			get { return (Vector2[])_uv.Clone(); }
+			set { _uv = value != null ? (Vector2[])value.Clone() : new Vector2[0]; }
+		}
+
+		public Vector2[] uv2
+		{
+			get { return (Vector2[])_uv2.Clone(); }
+			set { _uv2 = value != null ? (Vector2[])value.Clone() : new Vector2[0]; }
+		}
+
+		public Color[] colors
+		{
+			get { return (Color[])_colors.Clone(); }
+			set { _colors = value != null ? (Color[])value.Clone() : new Color[0]; }
+		}
+
+		public Color32[] colors32
+		{
+			get { return Array.ConvertAll(_colors, c => (Color32)c); }
+			set { _colors = value != null ? Array.ConvertAll(value, c => (Color)c) : new Color[0]; }
+		}
+
+		public int[] triangles
+		{
+			get { return (int[])_triangles.Clone(); }
+			set
+			{
+				int[] t = value != null ? value : new int[0];
+				foreach (int i in t)
+					if (i < 0 || i >= _vertices.Length)
+						throw new ArgumentException("Failed setting triangles. Some indices are referencing out of bounds vertices.");
+				_triangles = (int[])t.Clone();
+			}
+		}
+
+		public Bounds bounds
+		{
+			get { return _bounds; }
+			set { _bounds = value; }
+		}
+
+		public void Clear()
+		{
+			_vertices = new Vector3[0];
+			_normals = new Vector3[0];
+			_uv = new Vector2[0];
+			_uv2 = new Vector2[0];
+			_colors = new Color[0];
+			_triangles = new int[0];
+			_bounds = new Bounds();
+		}
+
+		public void Clear(bool keepVertexLayout)
+		{
+			Clear();
+		}
+
+		public void SetTriangles(int[] triangles, int submesh)
+		{
+			this.triangles = triangles;
+		}
+
+		public int[] GetTriangles(int submesh)
+		{
+			return triangles;
+		}
+
+		public void RecalculateBounds()
+		{
+			if (_vertices.Length == 0)
+			{
+				_bounds = new Bounds();
+				return;
+			}
+			Vector3 min = _vertices[0];
+			Vector3 max = _vertices[0];
+			for (int i = 1; i < _vertices.Length; i++)
+			{
+				min = Vector3.Min(min, _vertices[i]);
+				max = Vector3.Max(max, _vertices[i]);
+			}
+			_bounds = new Bounds();
+			_bounds.SetMinMax(min, max);
+		}
+
+		public void RecalculateNormals()
+		{
+			Vector3[] n = new Vector3[_vertices.Length];
+			for (int i = 0; i + 2 < _triangles.Length; i += 3)
+			{
+				int a = _triangles[i], b = _triangles[i + 1], c = _triangles[i + 2];
+				Vector3 face = Vector3.Cross(_vertices[b] - _vertices[a], _vertices[c] - _vertices[a]);
+				n[a] += face;
+				n[b] += face;
+				n[c] += face;
+			}
+			for (int i = 0; i < n.Length; i++)
+				n[i] = n[i].normalized;
+			_normals = n;
+		}
+	}
+}

@@ -1,0 +1,244 @@
+// Stand-in for the publisher's SDK facade Yodo1SDK (billing, ads, sign-in, CD keys, share, online
+// parameters, analytics, more games, exit). Nothing leaves the machine. Answers come on the next frame,
+// as the SDK's would come back later:
+// - billing answers unpaid (PayFail) unless a test sets testPayAnswer;
+// - no video ad is available or watched unless a test sets testVideoAdFinishes;
+// - the CD-key server refuses every key unless a test sets testCDKeyAnswer;
+// - sign-in fails, share fails, online parameters are empty, analytics send nothing.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using AndroidLogStates;
+using UnityEngine;
+
+public class Yodo1SDK : MonoBehaviour
+{
+	// Test hooks (only tests set them).
+	// The status every purchase answers with.
+	public static Yodo1U3dConstants.PayStatus testPayAnswer = Yodo1U3dConstants.PayStatus.PayFail;
+	// True: a video ad is available and finishes watched.
+	public static bool testVideoAdFinishes;
+	// The CD-key server's response to every key; null: it refuses the key.
+	public static string testCDKeyAnswer;
+
+	public static Action<LoginStates, GameUserVO> loginDelegate;
+	public static Action<LogoutStates> logoutDelegate;
+
+	private static Yodo1SDK _instance;
+	private static int _lastOrderId;
+
+	public static Yodo1SDK Instance
+	{
+		get
+		{
+			if (_instance == null)
+			{
+				GameObject go = new GameObject("Yodo1SDK");
+				DontDestroyOnLoad(go);
+				_instance = go.AddComponent<Yodo1SDK>();
+			}
+			return _instance;
+		}
+	}
+
+	internal static void Later(Action answer)
+	{
+		Instance.StartCoroutine(Answer(answer));
+	}
+
+	private static IEnumerator Answer(Action answer)
+	{
+		yield return null;
+		answer();
+	}
+
+	#region Channel
+
+	public static bool isReady
+	{
+		get { return true; }
+	}
+
+	public static string ChannelCodeKey
+	{
+		get { return "Default"; }
+	}
+
+	public static PublishChannelCode publishChannelCode
+	{
+		get { return PublishChannelCode.Others; }
+	}
+
+	public static string BundleVersion
+	{
+		get { return Application.version; }
+	}
+
+	public static string DeviceId
+	{
+		get { return SystemInfo.deviceUniqueIdentifier; }
+	}
+
+	public static string GetOnlineParams(string key)
+	{
+		return string.Empty;
+	}
+
+	#endregion
+
+	#region Billing
+
+	// Returns the order id; the answer comes on the next frame.
+	public static string Purchase(string productId, Action<PurchaseCallBackVO> callback, PayType payType)
+	{
+		_lastOrderId++;
+		string orderId = _lastOrderId.ToString();
+		Yodo1U3dConstants.PayStatus status = testPayAnswer;
+		Later(() => {
+			if (callback != null)
+				callback(new PurchaseCallBackVO(status, orderId, productId));
+		});
+		return orderId;
+	}
+
+	#endregion
+
+	#region Ads
+
+	public static bool IsVideoAdsEnabled
+	{
+		get { return true; }
+	}
+
+	public static bool HasVideoAds
+	{
+		get { return testVideoAdFinishes; }
+	}
+
+	public static void ShowVideoAds(Action<bool> callback)
+	{
+		bool finished = testVideoAdFinishes;
+		Later(() => {
+			if (callback != null)
+				callback(finished);
+		});
+	}
+
+	public static bool IsFullScreenAdsEnabled
+	{
+		get { return true; }
+	}
+
+	public static void ShowFullScreenAds()
+	{
+	}
+
+	public static void ShowMoreGames()
+	{
+	}
+
+	#endregion
+
+	#region Sign-in
+
+	public static bool isLogin
+	{
+		get { return false; }
+	}
+
+	public static void Login(LoginType type)
+	{
+		Later(() => {
+			if (loginDelegate != null)
+				loginDelegate(LoginStates.Failed, new GameUserVO());
+		});
+	}
+
+	public static void Logout(LoginType type)
+	{
+		Later(() => {
+			if (logoutDelegate != null)
+				logoutDelegate(LogoutStates.Success);
+		});
+	}
+
+	#endregion
+
+	#region CD key, share, exit
+
+	public void AskCDKey(string key, Action<string> callback)
+	{
+		string answer = testCDKeyAnswer ?? "{\"code\":0}";
+		Later(() => {
+			if (callback != null)
+				callback(answer);
+		});
+	}
+
+	public static Yodo1U3dShareInfo GetShareInfo(string imagePath, string text)
+	{
+		Yodo1U3dShareInfo info = new Yodo1U3dShareInfo();
+		info.imagePath = imagePath;
+		info.text = text;
+		return info;
+	}
+
+	public static void Share(Action<bool> callback, Yodo1U3dShareInfo shareInfo)
+	{
+		Later(() => {
+			if (callback != null)
+				callback(false);
+		});
+	}
+
+	public void OnExit()
+	{
+		Application.Quit();
+	}
+
+	#endregion
+
+	#region Analytics (sends nothing)
+
+	public static void CustomEvent(string eventId, Dictionary<string, string> parameters = null)
+	{
+	}
+
+	public static void EventStartLevel(string level)
+	{
+	}
+
+	public static void EventFinishLevel(string level)
+	{
+	}
+
+	public static void EventFailLevel(string level, string cause)
+	{
+	}
+
+	public static void EventUserLevelId(int level)
+	{
+	}
+
+	public static void EventUseItem(string item, int number, double price)
+	{
+	}
+
+	public static void EventPurchaseAnalytics(string item, int number, double price)
+	{
+	}
+
+	public static void EventReward(double virtualCurrencyAmount, string reason, int source)
+	{
+	}
+
+	public static void EventChargeRequst(string orderId, string iapId, double currencyAmount, string currencyType, double virtualCurrencyAmount, string paymentType)
+	{
+	}
+
+	public static void EventChargeSuccess(string orderId, int source)
+	{
+	}
+
+	#endregion
+}
