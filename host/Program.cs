@@ -6,6 +6,7 @@ public static class Program
 {
 	public static int Main(string[] args)
 	{
+		Scenes.Register();
 		SceneManager.LoadScene(0);
 		Engine.RunFor(args.Length > 0 ? float.Parse(args[0]) : 30f);
 		Engine.Quit();

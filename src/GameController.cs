@@ -4672,6 +4672,7 @@ public class GameController : MonoBehaviour
 		EventManager.OnTutorialActionReady += OnTutorialActionReady;
 		EventManager.OnTutorialActionEnd += OnTutorialActionEnd;
 		EventManager.OnBoosterUsed += OnBoosterUsed;
+		EventManager.OnBonusUsed += OnBonusUsed;
 		EventManager.OnGameLateReset += OnGameLateReset;
         EventManager.OnGamePause += OnGamePause;
         EventManager.OnLevelEnd += OnLevelEnd;
@@ -4725,6 +4726,7 @@ public class GameController : MonoBehaviour
         EventManager.OnLevelEnd -= OnLevelEnd;
 		EventManager.OnGameLateReset -= OnGameLateReset;
 		EventManager.OnBoosterUsed -= OnBoosterUsed;
+		EventManager.OnBonusUsed -= OnBonusUsed;
 		EventManager.OnGameStart -= OnGameStart;
 		
 		

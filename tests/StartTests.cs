@@ -1,0 +1,91 @@
+// The start job (jobs.md §1) and issue 9: the program's scenes from MainController to the map and
+// level 1's Level Start popup, behind the hidden-data barrier with the tests' own plain data.
+using UnityEngine;
+using Xunit;
+
+public class StartTests
+{
+	[Fact]
+	public void SecondLaunchLoadsTheDataAndReachesTheMenu()
+	{
+		using (GameHarness game = new GameHarness()) {
+			PlayerPrefs.SetInt("comic_did_show", 1);
+			game.Start();
+			Assert.True(game.RunUntil(() => GameHarness.activeScene == "Menu"), game.log.ToString());
+			Assert.NotNull(MainController.Instance);
+			Assert.Equal(30, DataManager.Instance.GetTotalLevelCount(Level.mainLevelSetName));
+			Assert.True(game.RunUntil(() => Object.FindObjectOfType<CNMainMenu>() != null, 10));
+			Assert.DoesNotContain("File Corrupted", game.log.ToString());
+			// The prefabs the code loads by path.
+			Assert.NotNull(CheatManager.Instance);
+			Assert.NotNull(KTManager.Instance);
+			Assert.DoesNotContain("Exception", game.log.ToString());
+		}
+	}
+
+	[Fact]
+	public void PlayOpensTheMapAndLevelOnesPointOpensLevelStart()
+	{
+		using (GameHarness game = new GameHarness()) {
+			PlayerPrefs.SetInt("comic_did_show", 1);
+			game.Start();
+			Assert.True(game.RunUntil(() => GameHarness.activeScene == "Menu"), game.log.ToString());
+			game.RunUntil(() => false, 30);
+
+			GameHarness.Press(Object.FindObjectOfType<CNMainMenu>(), "Play");
+			Assert.True(game.RunUntil(() => Object.FindObjectOfType<MapMenu>() != null, 60), game.log.ToString());
+			game.RunUntil(() => false, 120);
+
+			Map map = Object.FindObjectOfType<Map>();
+			Assert.Null(GameHarness.FindPopup("Level Start"));
+			Assert.Equal(1, map.points[0].level);
+			map.points[0].Press();
+			Assert.True(game.RunUntil(() => GameHarness.FindPopup("Level Start") != null, 120), game.log.ToString());
+			Popup popup = GameHarness.FindPopup("Level Start");
+			Assert.IsType<CNLevelStartPopupContent>(popup.content);
+			game.RunUntil(() => false, 60);
+			Assert.True(popup && popup.gameObject.activeInHierarchy);
+			Assert.DoesNotContain("Exception", game.log.ToString());
+		}
+	}
+
+	[Fact]
+	public void LevelStartsPlayLoadsTheGameThroughTheLoader()
+	{
+		using (GameHarness game = new GameHarness()) {
+			PlayerPrefs.SetInt("comic_did_show", 1);
+			game.Start();
+			Assert.True(game.RunUntil(() => Object.FindObjectOfType<CNMainMenu>() != null), game.log.ToString());
+			game.RunUntil(() => false, 30);
+			GameHarness.Press(Object.FindObjectOfType<CNMainMenu>(), "Play");
+			game.RunUntil(() => false, 120);
+			Object.FindObjectOfType<Map>().points[0].Press();
+			Assert.True(game.RunUntil(() => GameHarness.FindPopup("Level Start") != null, 120), game.log.ToString());
+			game.RunUntil(() => false, 60);
+
+			GameHarness.Press(GameHarness.FindPopup("Level Start"), "PlayCostEnergy");
+			Assert.True(game.RunUntil(() => GameHarness.activeScene == "Game", 600), game.log.ToString());
+			game.RunUntil(() => false, 120);
+			GameController controller = Object.FindObjectOfType<GameController>();
+			Assert.NotNull(controller);
+			Assert.Equal(1, controller.level);
+			Assert.DoesNotContain("Exception", game.log.ToString());
+		}
+	}
+
+	[Fact]
+	public void WithoutTheCodecTheStartLogsFileCorruptedAndGoesOn()
+	{
+		using (GameHarness game = new GameHarness(false)) {
+			PlayerPrefs.SetInt("comic_did_show", 1);
+			game.Start();
+			Assert.True(game.RunUntil(() => GameHarness.activeScene == "Menu"), game.log.ToString());
+			int frame = Time.frameCount;
+			game.RunUntil(() => false, 60);
+			Assert.Equal(frame + 60, Time.frameCount);
+			Assert.Contains("File Corrupted: LevelData", game.log.ToString());
+			Assert.Contains("File Corrupted: GameSettings", game.log.ToString());
+			Assert.NotNull(Object.FindObjectOfType<MenuController>());
+		}
+	}
+}
