@@ -57,7 +57,88 @@ public static class Scenes
 
 	// Popup name -> the buttons of its prefab that no field names (buttonName, sent to the popup).
 	static readonly Dictionary<string, string[]> popupButtons = new Dictionary<string, string[]> {
-		{ "Level Start", new[] { "PlayCostEnergy" } }
+		{ "Level Start", new[] { "PlayCostEnergy" } },
+		{ "Level Mode Unlocked", new[] { "Ok" } },
+		{ "Energy Buy Big Android", new[] { "EnergyPurchase", "InfiniteEnergyHardCoin" } },
+		{ "Shop Gift Pack", new[] { "Carriers Button", "Channel Button" } }
+	};
+
+	// Button fields of the popups' contents (owner type, field) -> buttonName (sent to the popup).
+	static readonly Dictionary<(Type, string), string> popupFieldButtons = new Dictionary<(Type, string), string> {
+		{ (typeof(SettingsPopupContent), "buttonSound"), "Sound" },
+		{ (typeof(SettingsPopupContent), "buttonMusic"), "Music" },
+		{ (typeof(SettingsPopupContent), "buttonQuality"), "Quality" },
+		{ (typeof(SettingsPopupContent), "buttonBatterySaveMode"), "BatterySave" },
+		{ (typeof(SettingsPopupContent), "buttonLangugage"), "Language" },
+		{ (typeof(SettingsPopupContent), "buttonAchievements"), "Achievements" },
+		{ (typeof(SettingsPopupContent), "weiXinSettingsButtonAbout"), "About" },
+		{ (typeof(SettingsPopupContent), "weiXinSettingsButtonHelp"), "Help" },
+		{ (typeof(SettingsPopupContent), "weiXinSettingsFAQButton"), "FAQ" },
+		{ (typeof(SettingsPopupContent), "weiXinSettingsButtonExit"), "Exit" },
+		{ (typeof(SettingsPopupContent), "otherSettingsButtonAbout"), "About" },
+		{ (typeof(SettingsPopupContent), "otherSettingsButtonHelp"), "Help" },
+		{ (typeof(SettingsPopupContent), "otherSettingsFAQButton"), "FAQ" },
+		{ (typeof(UserDataSaveFailedPopupContent), "button"), "Retry" },
+		{ (typeof(SettingsPopupContent), "CDKeyButton"), "CDKey" },
+		{ (typeof(CNEnergyBuyBigPopupContentAndroid), "watchButton"), "Watch" },
+		{ (typeof(CNLevelCompletePopupContent), "btnRestart"), "Restart" },
+		{ (typeof(CNLevelCompletePopupContent), "btnNext"), "Next" },
+		{ (typeof(CNLevelCompletePopupContent), "btnShare"), "Share" },
+		{ (typeof(CNLevelCompletePopupContent), "firstPopupButton"), "FirstPopupButton" },
+		{ (typeof(CNMixturePurchasePopupContent), "zhiFuBaoButton"), "ZhiFuBao" },
+		{ (typeof(CNMixturePurchasePopupContent), "weiXinButton"), "WeiXin" },
+		{ (typeof(CNShopPropPopupContent), "buttonPurchase"), "Purchase" },
+		{ (typeof(CNRoadblockContent), "buttonPurchase"), "Purchase" },
+		{ (typeof(CNRoadblockContent), "buttonUnlock"), "Unlock" },
+		{ (typeof(CollectRewardContent), "buttonCollect"), "Collect" },
+		{ (typeof(CNSaveMeContentAndroid), "SaveButton"), "SaveButton" },
+		{ (typeof(CNSaveMeContentAndroid), "CancelButton"), "CancelButton" },
+		{ (typeof(CNLevelFailedPopupContent), "buttonOk"), "Ok" },
+		{ (typeof(CNLevelFailedPopupContent), "buttonCancel"), "Cancel" },
+		{ (typeof(CNPausePopupContent), "btnRestart"), "Restart" },
+		{ (typeof(CNPausePopupContent), "btnResume"), "Resume" },
+		{ (typeof(CNPausePopupContent), "btnEndGame"), "End Game" },
+		{ (typeof(CNPausePopupContent), "btnSound"), "Sound" },
+		{ (typeof(CNPausePopupContent), "btnMusic"), "Music" },
+		{ (typeof(CNQuitLevelPopupContent), "buttonOk"), "Ok" },
+		{ (typeof(CNQuitLevelPopupContent), "buttonCancel"), "Cancel" },
+		{ (typeof(BossBoosterPopupContent), "boosterButton1"), "BoosterPurchase0" },
+		{ (typeof(BossBoosterPopupContent), "boosterButton2"), "BoosterPurchase1" },
+		{ (typeof(BossBoosterPopupContent), "boosterButton3"), "BoosterPurchase2" },
+		{ (typeof(BoosterUnlockPopupContent), "buttonCollect"), "Collect" },
+		{ (typeof(CNBoosterBuyPopupContent), "hardCoinPurchaseButton"), "Hard Coin Purchase Button" },
+		{ (typeof(CNBoosterBuyPopupContent), "continueButton"), "Purchase_Complete" },
+		{ (typeof(CNErrorPopupContent), "button"), "Ok" },
+		{ (typeof(ExtraSlashBuyContent), "purchaseButton"), "Purchase" },
+		{ (typeof(ExtraSlashBuyContent), "skipButton"), "Skip" }
+	};
+
+	// Layout objects of a popup's content (owner type, GameObject field) -> the buttons no field names
+	// that sit under it (buttonName, sent to the popup): the Android pay choices.
+	static readonly Dictionary<(Type, string), string[]> popupLayoutButtons = new Dictionary<(Type, string), string[]> {
+		{ (typeof(CNBoosterBuyPopupContent), "componentCarriers"), new[] { "Carriers Button" } },
+		{ (typeof(CNBoosterBuyPopupContent), "componentChannel"), new[] { "Channel Button" } },
+		{ (typeof(CNBoosterBuyPopupContent), "componentCarriersAndChannel"), new[] { "Carriers Button", "Channel Button" } }
+	};
+
+	// CircleButton fields (owner type, field) -> the item names it cycles through, in order.
+	static readonly Dictionary<(Type, string), string[]> circleButtonItems = new Dictionary<(Type, string), string[]> {
+		{ (typeof(SettingsPopupContent), "buttonLangugage"), new[] { "zh-CN", "zh-TW", "en" } },
+		{ (typeof(SettingsPopupContent), "buttonQuality"), new[] { "Low", "Medium", "High" } },
+		{ (typeof(SettingsPopupContent), "buttonBatterySaveMode"), new[] { "0", "1" } }
+	};
+
+	// Fields of a popup's content (owner type, field) -> the field holding the object they sit under
+	// (the settings' WeiXin and other layouts).
+	static readonly Dictionary<(Type, string), string> popupFieldParents = new Dictionary<(Type, string), string> {
+		{ (typeof(SettingsPopupContent), "weiXinSettingsButtonAbout"), "weiXinSettings" },
+		{ (typeof(SettingsPopupContent), "weiXinSettingsButtonHelp"), "weiXinSettings" },
+		{ (typeof(SettingsPopupContent), "weiXinSettingsFAQButton"), "weiXinSettings" },
+		{ (typeof(SettingsPopupContent), "weiXinSettingsButtonExit"), "weiXinSettings" },
+		{ (typeof(SettingsPopupContent), "otherSettingsButtonAbout"), "otherSettings" },
+		{ (typeof(SettingsPopupContent), "otherSettingsButtonHelp"), "otherSettings" },
+		{ (typeof(SettingsPopupContent), "otherSettingsFAQButton"), "otherSettings" },
+		{ (typeof(CNEnergyBuyBigPopupContentAndroid), "watchButton"), "watch" }
 	};
 
 	// Prefab fields (owner type, field) -> the components the code looks up on the prefab's copies;
@@ -79,7 +160,29 @@ public static class Scenes
 		{ (typeof(CNLifeBar), "lifeBarPrefab"), new[] { typeof(MeshFilter), typeof(MeshRenderer), typeof(BuildCircleMesh) } },
 		{ (typeof(GameBoard), "confirmPopupPrefab"), new[] { typeof(BoosterConfirmPopup) } },
 		{ (typeof(Map), "piecePrefab"), new[] { typeof(MapPiece) } },
-		{ (typeof(MapMenu), "eventMapPrefab"), new[] { typeof(EventMap) } }
+		{ (typeof(MapMenu), "eventMapPrefab"), new[] { typeof(EventMap) } },
+		{ (typeof(TargetPercentShowcase), "ribbon"), new[] { typeof(SpriteRenderer) } },
+		{ (typeof(CDKeyRewardContent), "iconCDkeyRewardPrefab"), new[] { typeof(IconCDkeyReward) } },
+		{ (typeof(CNShopSubContentPackage), "packageTime1"), new[] { typeof(CNPackageBuyPopupItem) } },
+		{ (typeof(CNShopSubContentPackage), "packageTime2"), new[] { typeof(CNPackageBuyPopupItem) } },
+		{ (typeof(CNShopSubContentPackage), "packageTime3"), new[] { typeof(CNPackageBuyPopupItem) } },
+		{ (typeof(CNShopSubContentProp), "propListItemPrefab"), new[] { typeof(CNPropBuyPopupItem) } },
+		{ (typeof(CNPackageBuyPopupItem), "priceView"), new[] { typeof(CNShopPackagePrice), typeof(TMPro.TextMeshPro) } },
+		{ (typeof(CNPackageBuyPopupItem), "nameView"), new[] { typeof(TMPro.TextMeshPro) } },
+		{ (typeof(CNPackageBuyPopupItem), "iconView"), new[] { typeof(CNShopPackageIconLabel) } },
+		{ (typeof(CNPackageBuyPopupItem), "iconViewTime2"), new[] { typeof(CNShopPackageIconLabel) } },
+		{ (typeof(CNPackageBuyPopupItem), "iconViewTime3"), new[] { typeof(CNShopPackageIconLabel) } },
+		{ (typeof(CNLevelCompletePopupContent), "rewardIcon"), new[] { typeof(SpriteRenderer) } },
+		{ (typeof(CNLevelCompletePopupContent), "rewardEnergyIcon"), new[] { typeof(SpriteRenderer) } }
+	};
+
+	// GameObject fields (owner type, field) that hold a live child (not a prefab), or an array of them
+	// -> the components the code looks up on it.
+	static readonly Dictionary<(Type, string), Type[]> childFields = new Dictionary<(Type, string), Type[]> {
+		{ (typeof(ItemBuyPopupIcon), "badge"), new[] { typeof(SpriteRenderer) } },
+		{ (typeof(TargetPercentShowcase), "targetBar"), new[] { typeof(MeshFilter), typeof(MeshRenderer) } },
+		{ (typeof(TargetPercentShowcase), "glowBar"), new[] { typeof(MeshFilter), typeof(MeshRenderer) } },
+		{ (typeof(CNLevelCompletePopupContent), "stars"), new[] { typeof(SpriteRenderer) } }
 	};
 
 	// Array and List fields (owner type, field) -> the length the code indexes; elements are blank
@@ -89,7 +192,14 @@ public static class Scenes
 		{ (typeof(MapPoint), "stars"), 3 },
 		{ (typeof(CNLevelStartPopupContent), "stars"), 3 },
 		{ (typeof(CNLevelStartPopupContent), "starContainers"), 3 },
-		{ (typeof(GameBoard), "boosterButtons"), 5 }
+		{ (typeof(GameBoard), "boosterButtons"), 5 },
+		{ (typeof(CNShopPackagePopupContent), "spriteList"), 7 },
+		{ (typeof(CNShopPackageIconLabel), "packageLabelsList"), 0 },
+		{ (typeof(CDKeyRewardContent), "spriteList"), 10 },
+		{ (typeof(CNLevelCompletePopupContent), "stars"), 3 },
+		{ (typeof(CNLevelCompletePopupContent), "starBgs"), 3 },
+		{ (typeof(CNLevelCompletePopupContent), "starParticles"), 3 },
+		{ (typeof(CNLevelCompletePopupContent), "soundStars"), 3 }
 	};
 
 	// Button fields of the menus -> buttonName (sent to the menu holding the field).
@@ -104,6 +214,10 @@ public static class Scenes
 		{ "btnHome", "Home" }, { "btnSettings", "Settings" }
 	};
 
+	// The share server of the share-friend popup (its serialized severUrl): this machine, never the
+	// address the code names.
+	public static string shareServerUrl = "http://127.0.0.1:1116/";
+
 	public static void Register()
 	{
 		Engine.RegisterScene("Boot", BuildBoot);
@@ -112,6 +226,8 @@ public static class Scenes
 		Engine.RegisterScene("Game", BuildGame);
 		Engine.RegisterPrefab("Cheat/CheatManager", BuildCheatManager);
 		Engine.RegisterPrefab("KT/KTPlay", () => Fill(Root("KTPlay", typeof(KTManager))));
+		// The map's timed gift (AssetManager "Map Gift"), its labels' art filled like the scenes'.
+		Engine.RegisterPrefab("Map Gift", () => Fill(Root("Map Gift", typeof(MapGift))));
 		// Stage backgrounds by set (setSettings backgroundName; "Game_Bg_1" is the tests' data's).
 		Engine.RegisterPrefab("Bg/Game_Bg_1", () => new GameObject("Game_Bg_1"));
 		Engine.RegisterPrefab("Bg/Game_Bg_Event", () => Root("Game_Bg_Event", typeof(MeshRenderer)));
@@ -130,10 +246,26 @@ public static class Scenes
 		OpeningComic comic = splash.m_comic;
 		comic.eventListener = Child(comic.gameObject, "Anim", typeof(Animator), typeof(AnimationEventListener)).GetComponent<AnimationEventListener>();
 		comic.anim = comic.eventListener.GetComponent<Animator>();
+		comic.anim.runtimeAnimatorController = ComicController();
 		Child(comic.gameObject, "Button Bg", typeof(Button));
 		FillScene();
 		SetButton(comic.btnSkip, "Button Next", comic.gameObject);
 		SetButton(comic.transform.Find("Button Bg").GetComponent<Button>(), "Button Bg", comic.gameObject);
+	}
+
+	// The comic's Animator data: a state a ComicAnim step, named after it, whose clip tells the listener
+	// its step as it starts; the last one also "comic end" as it ends. The first is the default state.
+	static RuntimeAnimatorController ComicController()
+	{
+		List<AnimationClip> clips = new List<AnimationClip>();
+		foreach (OpeningComic.ComicAnim step in Enum.GetValues(typeof(OpeningComic.ComicAnim))) {
+			AnimationClip clip = new AnimationClip { name = step.ToString(), length = 1f };
+			clip.AddEvent(new AnimationEvent { functionName = "OnFrameEvent", intParameter = (int)step, time = 0f });
+			if (step == OpeningComic.ComicAnim.Comic_2_4)
+				clip.AddEvent(new AnimationEvent { functionName = "OnFrameEventStr", stringParameter = "comic end", time = clip.length });
+			clips.Add(clip);
+		}
+		return new RuntimeAnimatorController(clips.ToArray());
 	}
 
 	static void BuildMenu()
@@ -157,11 +289,37 @@ public static class Scenes
 			point.SetLevel(level);
 			map.points.Add(point);
 		}
+		// The map's roadblocks (one per Roadblock.unlockLevels entry) and its chests (the levels the
+		// data's level chests name; id format "LevelChest_<mode>_<level>").
+		map.roadblockContainer = Child(map.gameObject, "Roadblocks").transform;
+		map.roadblocks = new List<MapRoadblock>();
+		foreach (KeyValuePair<string, int> r in Roadblock.unlockLevels) {
+			MapRoadblock roadblock = Child(map.roadblockContainer.gameObject, "Roadblock - " + r.Key, typeof(SpriteRenderer), typeof(MapRoadblock)).GetComponent<MapRoadblock>();
+			typeof(MapRoadblock).GetField("_roadblockId", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(roadblock, r.Key);
+			roadblock.receiverGameObject = map.gameObject;
+			map.roadblocks.Add(roadblock);
+		}
+		map.chestContainer = Child(map.gameObject, "Chests").transform;
+		map.chests = new List<MapChest>();
+		foreach (int level in new[] { 10, 20, 30 }) {
+			MapChest chest = Child(map.chestContainer.gameObject, "Chest", typeof(SpriteRenderer), typeof(Animation), typeof(MapChest)).GetComponent<MapChest>();
+			chest.Init(map, "LevelChest_{1}_{0}", level);
+			chest.SetLevel(level);
+			map.chests.Add(chest);
+		}
 		Root("Music Manager", typeof(AudioSource), typeof(MusicManager));
 		Root("Sound Manager", typeof(AudioSource), typeof(SoundManager));
 		FillScene();
 		SetButtons(menu.mainMenu, mainMenuButtons);
+		LevelModeButton tab = mapMenu.levelModeButtonCtrl.levelModeButtonPrefab.GetComponent<LevelModeButton>();
+		SetButton(tab.button, "Level Mode", tab.gameObject);
+		// The login buttons sit in the WeiXin login panel.
+		foreach (Button b in new Button[] { menu.mainMenu.buttonWeiXinLogin, menu.mainMenu.buttonQQLogin, menu.mainMenu.buttonGuestLogin })
+			b.transform.SetParent(menu.mainMenu.weiXinUIComponent.transform, false);
 		SetButtons(mapMenu, mapMenuButtons);
+		DashboardCells(mapMenu.dashboard);
+		SideButtons(mapMenu);
+		mapMenu.sideButtonCtrl.buttons = new[] { mapMenu.cnStarterPackButton.gameObject, mapMenu.cnShopButton.gameObject, mapMenu.cnButtonAdVideo.gameObject };
 	}
 
 	static void BuildLoader()
@@ -176,13 +334,23 @@ public static class Scenes
 		Camera().AddComponent<CameraFade>();
 		GameObject perspective = Root("Perspective Camera", typeof(Camera));
 		perspective.tag = "PerspectiveCamera";
+		// The shape is built at the origin; the perspective camera looks at it from in front.
+		perspective.transform.position = new Vector3(0f, 0f, -10f);
 		Root("EasyTouch", typeof(EasyTouch));
 		GameObject controllers = Controllers(typeof(GameController), typeof(GameBoard), typeof(BoosterController),
 			typeof(PowerUpController), typeof(BonusController), typeof(SlashLineController), typeof(Combo),
-			typeof(GameSoundManager), typeof(TutorialManager), typeof(StarBar));
+			typeof(AudioSource), typeof(GameSoundManager), typeof(TutorialManager), typeof(StarBar));
 		Root("Music Manager", typeof(AudioSource), typeof(MusicManager));
 		Root("Share Camera", typeof(Camera), typeof(ShareCamera));
 		FillScene();
+		// The board's buttons report to the board: "Pause" and its booster slots; its confirm bar's to the bar.
+		GameBoard board = controllers.GetComponent<GameBoard>();
+		SetButton(board.pauseButton, "Pause", controllers);
+		foreach (BoosterButton button in board.boosterButtons)
+			button.receiverGameObject = controllers;
+		BoosterConfirmPopup confirm = board.confirmPopupPrefab.GetComponent<BoosterConfirmPopup>();
+		SetButton(confirm.okButton, "Ok", confirm.gameObject);
+		SetButton(confirm.cancelButton, "Cancel", confirm.gameObject);
 	}
 
 	// The scene's "Controllers": the popup factory with one item per popup, the CN popups, the asset
@@ -195,15 +363,120 @@ public static class Scenes
 		PopupController popups = controllers.GetComponent<PopupController>();
 		foreach (KeyValuePair<string, Type> p in popupContents) {
 			GameObject prefab = Prefab(controllers, p.Key, typeof(Popup), p.Value);
+			// The window's close button (Popup hears it by its object).
+			GameObject close = Child(prefab, "buttonClose", typeof(StandardButton));
+			prefab.GetComponent<Popup>().buttonClose = close;
+			SetButton(close.GetComponent<Button>(), "Close", prefab);
 			string[] buttons;
 			if (popupButtons.TryGetValue(p.Key, out buttons))
 				foreach (string name in buttons)
 					SetButton(Child(prefab, name, typeof(StandardButton)).GetComponent<Button>(), name, prefab);
+			if (p.Key == "Shop")
+				ShopTabs(prefab.GetComponent<CNShopContent>());
+			// The energy popups' content plays its purchase animations on its own Animator.
+			if (typeof(EnergyBuyBasePopupContent).IsAssignableFrom(p.Value))
+				prefab.AddComponent<Animator>();
+			if (p.Key == "Hard Coin Buy")
+				prefab.GetComponent<CNHardCoinBuyContent>().listItemPrefabAndroid = CoinItemPrefab(prefab);
+			FieldButtons((MonoBehaviour)prefab.GetComponent(p.Value));
+			if (p.Key == "CNShareFriendContent")
+				prefab.GetComponent<CNShareFriendContent>().severUrl = shareServerUrl;
 			popups.popups.Add(new PopupControllerItem { name = p.Key, prefab = prefab });
 		}
 		popups.giftPackBottomPopupPrefab = Prefab(controllers, "Gift Pack Bottom Popup", typeof(CNGiftPackBottomPopup));
 		controllers.GetComponent<CNPopupController>().energyPackBottomPopupPrefab = Prefab(controllers, "Energy Pack Bottom Popup", typeof(CNEnergyPackBottomPopup));
+		EnergyPackItemPrefab(controllers.GetComponent<CNPopupController>().energyPackBottomPopupPrefab.GetComponent<CNEnergyPackBottomPopup>());
 		return controllers;
+	}
+
+	// The shop's tabs and their contents (tabs[i] pairs with contents[i], matched by name).
+	static void ShopTabs(CNShopContent shop)
+	{
+		Type[] contents = { typeof(CNShopSubContentPackage), typeof(CNShopSubContentProp), typeof(CNShopSubContentCoin) };
+		string[] names = { "Package", "Prop", "Coin" };
+		shop.tabs = new StandardButton[3];
+		shop.contents = new CNShopSubContent[3];
+		for (int i = 0; i < 3; i++) {
+			shop.tabs[i] = Child(shop.gameObject, "Tab " + names[i], typeof(StandardButton), typeof(CNShopSubTab)).GetComponent<StandardButton>();
+			SetButton(shop.tabs[i], names[i], shop.gameObject);
+			shop.contents[i] = (CNShopSubContent)Child(shop.gameObject, names[i], contents[i]).GetComponent(contents[i]);
+			shop.contents[i].contentName = names[i];
+		}
+		// The coin item's pay buttons, named as the item tells them apart.
+		CNShopSubContentCoin coin = (CNShopSubContentCoin)shop.contents[2];
+		coin.listItemPrefabAndroid = CoinItemPrefab(coin.gameObject);
+	}
+
+	// The energy pack bottom popup's item: a pack used by its own button.
+	static void EnergyPackItemPrefab(CNEnergyPackBottomPopup packs)
+	{
+		packs.energyPackItemPrefab = Prefab(packs.gameObject, "energyPackItemPrefab", typeof(CNEnergyPackItem));
+		CNEnergyPackItem item = packs.energyPackItemPrefab.GetComponent<CNEnergyPackItem>();
+		item.styles = new EnergyButtonStyle[0];
+		item.button = Child(item.gameObject, "Use Button", typeof(StandardButton)).GetComponent<Button>();
+		SetButton(item.button, "Use", item.gameObject);
+	}
+
+	// A hard coin pack's list item, its pay buttons named as the item tells them apart.
+	static GameObject CoinItemPrefab(GameObject owner)
+	{
+		GameObject prefab = Prefab(owner, "listItemPrefabAndroid", typeof(CNCoinBuyPopupItemAndroid));
+		CNCoinBuyPopupItemAndroid item = prefab.GetComponent<CNCoinBuyPopupItemAndroid>();
+		item.purchaseButtonCarrires = Child(prefab, "Purchase Button Carrires", typeof(StandardButton)).GetComponent<StandardButton>();
+		item.purchaseButtonChannel = Child(prefab, "Purchase Button Channel", typeof(StandardButton)).GetComponent<StandardButton>();
+		return prefab;
+	}
+
+	// The content's button fields the table names: a button (under its layout's object, if listed) named
+	// for the popup, and a CircleButton's items.
+	static void FieldButtons(MonoBehaviour content)
+	{
+		foreach (KeyValuePair<(Type, string), string> b in popupFieldButtons) {
+			if (b.Key.Item1 != content.GetType())
+				continue;
+			GameObject parent = content.gameObject;
+			string parentField;
+			if (popupFieldParents.TryGetValue(b.Key, out parentField)) {
+				FieldInfo pf = b.Key.Item1.GetField(parentField);
+				if (pf.GetValue(content) == null)
+					pf.SetValue(content, Child(content.gameObject, parentField));
+				parent = (GameObject)pf.GetValue(content);
+			}
+			FieldInfo f = b.Key.Item1.GetField(b.Key.Item2);
+			Button button = (Button)Child(parent, f.Name, f.FieldType).GetComponent(f.FieldType);
+			f.SetValue(content, button);
+			SetButton(button, b.Value, content.gameObject);
+			string[] items;
+			if (circleButtonItems.TryGetValue(b.Key, out items))
+				((CircleButton)button).items = items.Select(n => new SpriteListItem { name = n, sprite = (Sprite)Blank(typeof(Sprite), null, n) }).ToList();
+		}
+		foreach (KeyValuePair<(Type, string), string[]> b in popupLayoutButtons) {
+			if (b.Key.Item1 != content.GetType())
+				continue;
+			FieldInfo f = b.Key.Item1.GetField(b.Key.Item2);
+			if (f.GetValue(content) == null)
+				f.SetValue(content, Child(content.gameObject, f.Name));
+			foreach (string name in b.Value)
+				SetButton(Child((GameObject)f.GetValue(content), name, typeof(StandardButton)).GetComponent<Button>(), name, content.gameObject);
+		}
+	}
+
+	// The shop's and the start pack's side buttons, each pressed through its own button.
+	static void SideButtons(MapMenu mapMenu)
+	{
+		foreach (CNMapSideButton b in new CNMapSideButton[] { mapMenu.cnShopButton, mapMenu.cnStarterPackButton })
+			SetButton(b.button, b.name, b.gameObject);
+	}
+
+	// The dashboard's cells by name, each with its "Plus" button.
+	static void DashboardCells(Dashboard dashboard)
+	{
+		DashboardCell[] cells = { dashboard.energyCell, dashboard.softCoinCell, dashboard.hardCoinCell };
+		string[] names = { "Energy", "Soft Coin", "Hard Coin" };
+		for (int i = 0; i < 3; i++) {
+			cells[i].cellName = names[i];
+			SetButton(cells[i].button, "Plus", cells[i].gameObject);
+		}
 	}
 
 	static GameObject Camera()
@@ -217,7 +490,8 @@ public static class Scenes
 	{
 		GameObject go = new GameObject(name);
 		foreach (Type t in components)
-			go.AddComponent(t);
+			if (t != typeof(Transform))
+				go.AddComponent(t);
 		return go;
 	}
 
@@ -291,6 +565,13 @@ public static class Scenes
 							list[i] = Blank(element, mb.gameObject, f.Name + " " + i);
 					f.SetValue(mb, list);
 				}
+				Type[] childComponents;
+				if (childFields.TryGetValue((t, f.Name), out childComponents))
+					foreach (GameObject child in f.GetValue(mb) as GameObject[] ?? new[] { f.GetValue(mb) as GameObject })
+						if (child != null)
+							foreach (Type c in childComponents)
+								if (child.GetComponent(c) == null)
+									child.AddComponent(c);
 				if (!listed && !prefab)
 					continue;
 				object value = f.GetValue(mb);
@@ -349,6 +630,11 @@ public static class Scenes
 	{
 		if (type == typeof(Sprite))
 			return Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), new Vector2(0.5f, 0.5f));
+		if (type != typeof(GameObject) && !typeof(Component).IsAssignableFrom(type)) {
+			UnityEngine.Object asset = (UnityEngine.Object)Activator.CreateInstance(type, true);
+			asset.name = name;
+			return asset;
+		}
 		GameObject child = Child(owner, name);
 		return type == typeof(GameObject) ? (object)child : child.AddComponent(type);
 	}

@@ -28,15 +28,15 @@ public static class Keychain
 	}
 
 	/// <summary>
-	/// Gives the new name the checksum of the old one. The old name keeps it too: the save's
-	/// backup is checked against the main save's name after a bad main save was renamed aside.
-	/// When the old name has none, the new name is cleared, as the file renamed over it had none.
+	/// Moves the checksum of the old name to the new one. When the old name has none, the new name
+	/// is cleared, as the file renamed over it had none.
 	/// </summary>
 	public static void RenameChecksumKey(string name, string newName)
 	{
 		if (PlayerPrefs.HasKey(name))
 		{
 			PlayerPrefs.SetString(newName, PlayerPrefs.GetString(name));
+			PlayerPrefs.DeleteKey(name);
 		}
 		else
 		{

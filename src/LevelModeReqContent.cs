@@ -19,7 +19,7 @@ public class LevelModeReqContent : PopupContent {
 		else {
 			requiredLevel = dataManager.GetSpecialEvent(levelSetName).minLevel;
 		}
-		descLabel.text = string.Format(LocalizationManager.GetTermTranslation("LEVEL_MODE/REQUIREMENT"), requiredLevel);
+		descLabel.text = string.Format(LocalizationManager.GetTermTranslation("ROADBLOCK/REACH_LEVEL_DESC"), requiredLevel);
 	}
 
 	private void On_ButtonUp (Button button) {

@@ -24,6 +24,7 @@ public class MenuController : MonoBehaviour {
 
 	public void ShowMainMenu () {
 		mapMenu.gameObject.SetActive(false);
+		mapMenu.dashboard.Hide(false);
 		mainMenu.gameObject.SetActive(true);
 		mainMenu.Init(this);
 	}
@@ -32,5 +33,6 @@ public class MenuController : MonoBehaviour {
 		mainMenu.gameObject.SetActive(false);
 		mapMenu.gameObject.SetActive(true);
 		mapMenu.ShowMap(levelToShow, allowPopupAtStart, showReason);
+		mapMenu.dashboard.Show();
 	}
 }

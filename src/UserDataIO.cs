@@ -74,7 +74,7 @@ public static class UserDataIO
         {
             Debug.LogError("Main Save is Failed: " + filename + "   --> Using backup: " + backupFileName);
             // isBackup is true here, so a backup that loads is not saved again over itself.
-            result = ReadFileRawString(backupFileName, checksumName, true);
+            result = ReadFileRawString(backupFileName, backupFileName + checksumSubFix, true);
         }
 
         return result;

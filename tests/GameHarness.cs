@@ -42,6 +42,8 @@ public sealed class GameHarness : IDisposable
 		Yodo1SDK.testPayAnswer = Yodo1U3dConstants.PayStatus.PayFail;
 		Yodo1SDK.testVideoAdFinishes = false;
 		Yodo1SDK.testCDKeyAnswer = null;
+		GUI.testPressedButton = null;
+		GUI.testTypedText = null;
 		Console.SetOut(log);
 		Console.SetError(log);
 		Scenes.Register();
@@ -63,6 +65,21 @@ public sealed class GameHarness : IDisposable
 	public void Start()
 	{
 		SceneManager.LoadScene(0);
+	}
+
+	// Quits the program and launches it again on the same data folder (PlayerPrefs and files kept),
+	// with the same codec; the game's statics start afresh. whileStopped runs between the two.
+	public void Restart(Action whileStopped = null)
+	{
+		Func<byte[], byte[]> codec = Crypto.codec;
+		Engine.Quit();
+		if (whileStopped != null)
+			whileStopped();
+		Engine.Reset();
+		ResetStatics();
+		Crypto.codec = codec;
+		Scenes.Register();
+		Start();
 	}
 
 	// Runs frames until condition holds (checked after each frame); false when maxFrames ran out.

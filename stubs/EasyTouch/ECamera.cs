@@ -3,10 +3,7 @@ using UnityEngine;
 
 public class ECamera
 {
-	public Camera camera;
-
 	public ECamera(Camera cam)
 	{
-		camera = cam;
 	}
 }

@@ -67,35 +67,26 @@ namespace Holoville.HOTween
 
 		public static int Pause(int intId)
 		{
-			int count = 0;
-			foreach (TweenComponent tween in _tweens) {
-				if (tween._intId == intId) {
-					tween._paused = true;
-					count++;
-				}
-			}
-			return count;
+			return SetPaused(tween => tween._intId == intId, true);
 		}
 
 		public static int Play(int intId)
 		{
-			int count = 0;
-			foreach (TweenComponent tween in _tweens) {
-				if (tween._intId == intId) {
-					tween._paused = false;
-					count++;
-				}
-			}
-			return count;
+			return SetPaused(tween => tween._intId == intId, false);
 		}
 
 		// Plays the given tween or sequence, or every tween of the given target.
 		public static int Play(object target)
 		{
+			return SetPaused(tween => tween.Has(target), false);
+		}
+
+		static int SetPaused(System.Predicate<TweenComponent> match, bool paused)
+		{
 			int count = 0;
 			foreach (TweenComponent tween in _tweens) {
-				if (tween.Has(target)) {
-					tween._paused = false;
+				if (match(tween)) {
+					tween._paused = paused;
 					count++;
 				}
 			}

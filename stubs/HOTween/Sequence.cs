@@ -48,11 +48,6 @@ namespace Holoville.HOTween
 			_paused = false;
 		}
 
-		internal override float fullDuration
-		{
-			get { return _duration * Math.Max(_loops, 1); }
-		}
-
 		internal override bool Has(object target)
 		{
 			return ReferenceEquals(this, target);

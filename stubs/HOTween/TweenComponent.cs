@@ -27,9 +27,6 @@ namespace Holoville.HOTween.Core
 			set { _loopType = value; }
 		}
 
-		// Seconds from the start (delay included) to the end of the last loop.
-		internal abstract float fullDuration { get; }
-
 		// Moves to the given time since the start (delay included), calling the callbacks passed on the way.
 		internal abstract void Goto(float elapsed);
 

@@ -58,7 +58,7 @@ namespace Holoville.HOTween
 			}
 		}
 
-		internal override float fullDuration
+		internal float fullDuration
 		{
 			get { return _delay + _duration * Math.Max(_loops, 1); }
 		}

@@ -8,11 +8,9 @@ namespace UnityEngine
 	{
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static bool isEditor { get { return false; } }
-		public static bool isPlaying { get { return !Engine.hasQuit; } }
 		public static string version { get { return Engine.version; } }
 		public static string bundleIdentifier { get { return Engine.bundleIdentifier; } }
 		public static string productName { get { return Engine.productName; } }
-		public static string companyName { get { return Engine.companyName; } }
 		public static SystemLanguage systemLanguage { get { return Engine.systemLanguage; } }
 		public static NetworkReachability internetReachability { get { return Engine.internetReachability; } }
 		public static int targetFrameRate { get; set; } = -1;
@@ -32,24 +30,9 @@ namespace UnityEngine
 			get { return Path.GetDirectoryName(Player.resourcesRoot); }
 		}
 
-		public static string loadedLevelName
-		{
-			get { return SceneManager.GetActiveScene().name; }
-		}
-
-		public static int loadedLevel
-		{
-			get { return SceneManager.GetActiveScene().buildIndex; }
-		}
-
 		public static void LoadLevel(string name)
 		{
 			SceneManager.LoadScene(name);
-		}
-
-		public static void LoadLevel(int index)
-		{
-			SceneManager.LoadScene(index);
 		}
 
 		// Nothing is opened: the url is kept in Engine.openedUrls.

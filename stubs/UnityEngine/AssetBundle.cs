@@ -13,11 +13,6 @@ namespace UnityEngine
 			return binary == null ? null : new AssetBundle();
 		}
 
-		public bool Contains(string name)
-		{
-			return _assets.ContainsKey(name);
-		}
-
 		public Object LoadAsset(string name)
 		{
 			return LoadAsset(name, typeof(Object));
@@ -32,21 +27,6 @@ namespace UnityEngine
 		{
 			Object asset;
 			return _assets.TryGetValue(name, out asset) && type.IsInstanceOfType(asset) ? asset : null;
-		}
-
-		public Object[] LoadAllAssets()
-		{
-			return LoadAllAssets(typeof(Object));
-		}
-
-		public T[] LoadAllAssets<T>() where T : Object
-		{
-			return Array.ConvertAll(LoadAllAssets(typeof(T)), a => (T)a);
-		}
-
-		public Object[] LoadAllAssets(Type type)
-		{
-			return new List<Object>(_assets.Values).FindAll(type.IsInstanceOfType).ToArray();
 		}
 
 		public void Unload(bool unloadAllLoadedObjects)

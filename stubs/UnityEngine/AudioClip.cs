@@ -7,10 +7,5 @@ namespace UnityEngine
 		private AudioClip()
 		{
 		}
-
-		public float length { get; private set; }
-		public int samples { get; private set; }
-		public int channels { get; private set; }
-		public int frequency { get; private set; }
 	}
 }

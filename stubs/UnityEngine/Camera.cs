@@ -12,9 +12,6 @@ namespace UnityEngine
 
 		public bool orthographic { get; set; }
 		public float nearClipPlane { get; set; } = 0.3f;
-		public float farClipPlane { get; set; } = 1000f;
-		public float depth { get; set; }
-		public int cullingMask { get; set; } = -1;
 		public Color backgroundColor { get; set; } = new Color(0.192156866f, 0.3019608f, 0.4745098f, 0.0196078438f);
 		public RenderTexture targetTexture { get; set; }
 
@@ -22,12 +19,6 @@ namespace UnityEngine
 		{
 			get { return _orthographicSize; }
 			set { _orthographicSize = value; }
-		}
-
-		public float fieldOfView
-		{
-			get { return _fieldOfView; }
-			set { _fieldOfView = value; }
 		}
 
 		// The first enabled camera tagged "MainCamera".
@@ -53,11 +44,6 @@ namespace UnityEngine
 						cameras.Add(camera);
 				return cameras.ToArray();
 			}
-		}
-
-		public static int allCamerasCount
-		{
-			get { return allCameras.Length; }
 		}
 
 		public int pixelWidth
@@ -123,14 +109,6 @@ namespace UnityEngine
 		public Vector3 WorldToScreenPoint(Vector3 position)
 		{
 			return ViewportToScreenPoint(WorldToViewportPoint(position));
-		}
-
-		public Ray ScreenPointToRay(Vector3 position)
-		{
-			Vector3 near = ScreenToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
-			if (orthographic)
-				return new Ray(near, transform.rotation * Vector3.forward);
-			return new Ray(transform.position, near - transform.position);
 		}
 	}
 }

@@ -10,11 +10,6 @@ namespace UnityEngine
 			Console.Out.WriteLine(message ?? "Null");
 		}
 
-		public static void Log(object message, Object context)
-		{
-			Log(message);
-		}
-
 		public static void LogFormat(string format, params object[] args)
 		{
 			Log(string.Format(format, args));
@@ -35,37 +30,9 @@ namespace UnityEngine
 			Console.Error.WriteLine("Error: " + message);
 		}
 
-		public static void LogError(object message, Object context)
-		{
-			LogError(message);
-		}
-
 		public static void LogException(Exception exception)
 		{
 			Console.Error.WriteLine("Exception: " + exception);
-		}
-
-		public static void LogException(Exception exception, Object context)
-		{
-			LogException(exception);
-		}
-
-		public static void Assert(bool condition)
-		{
-			if (!condition)
-				LogError("Assertion failed");
-		}
-
-		public static void Assert(bool condition, object message)
-		{
-			if (!condition)
-				LogError(message);
-		}
-
-		public static void Assert(bool condition, string message)
-		{
-			if (!condition)
-				LogError(message);
 		}
 	}
 }

@@ -41,12 +41,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static Vector3 acceleration
-		{
-			get { return Input._acceleration; }
-			set { Input._acceleration = value; }
-		}
-
 		// True once Quit (or Application.Quit) has run.
 		public static bool hasQuit { get; private set; }
 
@@ -103,11 +97,6 @@ namespace UnityEngine
 			Player.SendToLive("OnApplicationPause", paused);
 			if (paused)
 				PlayerPrefs.Save();
-		}
-
-		public static void Focus(bool focused)
-		{
-			Player.SendToLive("OnApplicationFocus", focused);
 		}
 
 		// OnApplicationQuit to every live behaviour, PlayerPrefs saved, then every object destroyed.

@@ -13,9 +13,6 @@ namespace UnityEngine
 			this.name = name;
 		}
 
-		public string[] fontNames { get; set; }
-		public int fontSize { get; private set; }
-
 		public static Font CreateDynamicFontFromOSFont(string fontname, int size)
 		{
 			return CreateDynamicFontFromOSFont(new string[] { fontname }, size);
@@ -23,10 +20,7 @@ namespace UnityEngine
 
 		public static Font CreateDynamicFontFromOSFont(string[] fontnames, int size)
 		{
-			Font font = new Font(fontnames.Length > 0 ? fontnames[0] : "");
-			font.fontNames = fontnames;
-			font.fontSize = size;
-			return font;
+			return new Font(fontnames.Length > 0 ? fontnames[0] : "");
 		}
 	}
 }

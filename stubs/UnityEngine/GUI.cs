@@ -1,17 +1,19 @@
 // Stand-in for Unity's UnityEngine.GUI (engine stand-in, not the real engine).
-// Nothing is drawn (GUI.color and GUI.matrix are kept). A button answers true only when a host or a test has pressed it by its text.
+// Nothing is drawn (GUI.color and GUI.matrix are kept). A button answers true only when a host or a test has pressed it by its text;
+// a field shows only what a host or a test has typed into it.
 
 namespace UnityEngine
 {
 	public class GUI
 	{
 		private static GUISkin _skin;
-		private static string _nextControlName;
 		private static string _focusedControl = "";
 
 		// Test/host hook: the text of the button to press; the next Button call showing that text
 		// returns true once and clears it.
 		public static string testPressedButton;
+		// Test/host hook: text typed into the next text field or area drawn (added to its text), once.
+		public static string testTypedText;
 
 		public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
 		public static Color color { get; set; } = Color.white;
@@ -29,7 +31,6 @@ namespace UnityEngine
 
 		public static void SetNextControlName(string name)
 		{
-			_nextControlName = name;
 		}
 
 		public static string GetNameOfFocusedControl()
@@ -48,7 +49,6 @@ namespace UnityEngine
 
 		internal static bool Press(string text)
 		{
-			_nextControlName = null;
 			if (testPressedButton != null && testPressedButton == text)
 			{
 				testPressedButton = null;
@@ -59,7 +59,11 @@ namespace UnityEngine
 
 		internal static string Edit(string text)
 		{
-			_nextControlName = null;
+			if (testTypedText != null)
+			{
+				text += testTypedText;
+				testTypedText = null;
+			}
 			return text;
 		}
 	}

@@ -7,19 +7,15 @@ namespace UnityEngine
 	{
 		public static GUILayoutOption Width(float width)
 		{
-			return new GUILayoutOption(GUILayoutOption.Type.fixedWidth, width);
+			return new GUILayoutOption();
 		}
 
 		public static GUILayoutOption Height(float height)
 		{
-			return new GUILayoutOption(GUILayoutOption.Type.fixedHeight, height);
+			return new GUILayoutOption();
 		}
 
 		public static void Space(float pixels)
-		{
-		}
-
-		public static void Label(string text, params GUILayoutOption[] options)
 		{
 		}
 
@@ -43,14 +39,6 @@ namespace UnityEngine
 		}
 
 		public static void EndHorizontal()
-		{
-		}
-
-		public static void BeginVertical(params GUILayoutOption[] options)
-		{
-		}
-
-		public static void EndVertical()
 		{
 		}
 	}

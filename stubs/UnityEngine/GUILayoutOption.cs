@@ -4,19 +4,8 @@ namespace UnityEngine
 {
 	public sealed class GUILayoutOption
 	{
-		internal enum Type
+		internal GUILayoutOption()
 		{
-			fixedWidth,
-			fixedHeight
-		}
-
-		internal Type type;
-		internal float value;
-
-		internal GUILayoutOption(Type type, float value)
-		{
-			this.type = type;
-			this.value = value;
 		}
 	}
 }

@@ -31,12 +31,6 @@ namespace UnityEngine
 			Player.Register(this);
 		}
 
-		public GameObject(string name, params Type[] components) : this(name)
-		{
-			foreach (Type t in components)
-				AddComponent(t);
-		}
-
 		public Transform transform
 		{
 			get { return _transform; }
@@ -126,14 +120,6 @@ namespace UnityEngine
 			return (T)(object)GetComponent(typeof(T));
 		}
 
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in _components)
-				if (!c._dead && c.GetType().Name == type)
-					return c;
-			return null;
-		}
-
 		public Component[] GetComponents(Type type)
 		{
 			List<Component> list = new List<Component>();
@@ -144,11 +130,6 @@ namespace UnityEngine
 		public T[] GetComponents<T>()
 		{
 			return Array.ConvertAll(GetComponents(typeof(T)), c => (T)(object)c);
-		}
-
-		public Component GetComponentInChildren(Type type)
-		{
-			return GetComponentInChildren(type, false);
 		}
 
 		public Component GetComponentInChildren(Type type, bool includeInactive)
@@ -165,11 +146,6 @@ namespace UnityEngine
 		public T GetComponentInChildren<T>(bool includeInactive)
 		{
 			return (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-		}
-
-		public Component[] GetComponentsInChildren(Type type)
-		{
-			return GetComponentsInChildren(type, false);
 		}
 
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive)
@@ -189,22 +165,6 @@ namespace UnityEngine
 			return Array.ConvertAll(GetComponentsInChildren(typeof(T), includeInactive), c => (T)(object)c);
 		}
 
-		public Component GetComponentInParent(Type type)
-		{
-			Component[] all = GetComponentsInParent(type, false);
-			return all.Length > 0 ? all[0] : null;
-		}
-
-		public T GetComponentInParent<T>()
-		{
-			return (T)(object)GetComponentInParent(typeof(T));
-		}
-
-		public Component[] GetComponentsInParent(Type type)
-		{
-			return GetComponentsInParent(type, false);
-		}
-
 		public Component[] GetComponentsInParent(Type type, bool includeInactive)
 		{
 			List<Component> list = new List<Component>();
@@ -212,11 +172,6 @@ namespace UnityEngine
 				if (includeInactive || t.gameObject.activeInHierarchy)
 					t.gameObject.Collect(type, list, false, true);
 			return list.ToArray();
-		}
-
-		public T[] GetComponentsInParent<T>()
-		{
-			return Array.ConvertAll(GetComponentsInParent(typeof(T)), c => (T)(object)c);
 		}
 
 		void Collect(Type type, List<Component> list, bool children, bool includeInactive)
@@ -241,29 +196,9 @@ namespace UnityEngine
 			Player.SendMessage(this, methodName, value, true, SendMessageOptions.RequireReceiver);
 		}
 
-		public void SendMessage(string methodName, SendMessageOptions options)
-		{
-			Player.SendMessage(this, methodName, null, false, options);
-		}
-
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			Player.SendMessage(this, methodName, value, true, options);
-		}
-
-		public void BroadcastMessage(string methodName)
-		{
-			BroadcastMessage(methodName, null, false, SendMessageOptions.RequireReceiver);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter)
-		{
-			BroadcastMessage(methodName, parameter, true, SendMessageOptions.RequireReceiver);
-		}
-
-		public void BroadcastMessage(string methodName, SendMessageOptions options)
-		{
-			BroadcastMessage(methodName, null, false, options);
 		}
 
 		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
@@ -280,35 +215,6 @@ namespace UnityEngine
 				received |= Player.SendMessage(go, methodName, value, hasValue, SendMessageOptions.DontRequireReceiver);
 			if (!received && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-		}
-
-		public void SendMessageUpwards(string methodName)
-		{
-			SendMessageUpwards(methodName, null, false, SendMessageOptions.RequireReceiver);
-		}
-
-		public void SendMessageUpwards(string methodName, object value)
-		{
-			SendMessageUpwards(methodName, value, true, SendMessageOptions.RequireReceiver);
-		}
-
-		public void SendMessageUpwards(string methodName, SendMessageOptions options)
-		{
-			SendMessageUpwards(methodName, null, false, options);
-		}
-
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
-		{
-			SendMessageUpwards(methodName, value, true, options);
-		}
-
-		void SendMessageUpwards(string methodName, object value, bool hasValue, SendMessageOptions options)
-		{
-			bool received = false;
-			for (Transform t = _transform; t != null; t = t.parent)
-				received |= Player.SendMessage(t.gameObject, methodName, value, hasValue, SendMessageOptions.DontRequireReceiver);
-			if (!received && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
 
 		// Only active objects of the loaded scenes; a name with '/' is a path ("/A/B": A is a root).

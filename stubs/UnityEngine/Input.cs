@@ -11,17 +11,15 @@ namespace UnityEngine
 		internal static readonly HashSet<int> _queuedButtons = new HashSet<int>();
 		static readonly HashSet<int> _buttonDown = new HashSet<int>(), _buttonHeld = new HashSet<int>(), _buttonUp = new HashSet<int>();
 		internal static Vector3 _mousePosition;
-		internal static Vector3 _acceleration;
 
 		public static bool multiTouchEnabled { get; set; } = true;
 
 		public static Vector3 mousePosition { get { return _mousePosition; } }
-		public static Vector3 acceleration { get { return _acceleration; } }
+		public static Vector3 acceleration { get { return Vector3.zero; } }
 		public static int touchCount { get { return _buttonHeld.Contains(0) ? 1 : 0; } }
 
 		public static bool GetKey(KeyCode key) { return _held.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return _down.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return _up.Contains(key); }
 		public static bool GetMouseButton(int button) { return _buttonHeld.Contains(button); }
 		public static bool GetMouseButtonDown(int button) { return _buttonDown.Contains(button); }
 		public static bool GetMouseButtonUp(int button) { return _buttonUp.Contains(button); }
@@ -51,7 +49,7 @@ namespace UnityEngine
 				set.Clear();
 			foreach (var set in new[] { _queuedButtons, _buttonDown, _buttonHeld, _buttonUp })
 				set.Clear();
-			_mousePosition = _acceleration = Vector3.zero;
+			_mousePosition = Vector3.zero;
 			multiTouchEnabled = true;
 		}
 	}

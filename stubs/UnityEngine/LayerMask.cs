@@ -18,33 +18,6 @@ namespace UnityEngine
 			_layerNames[5] = "UI";
 		}
 
-		private int _mask;
-
-		public int value
-		{
-			get { return _mask; }
-			set { _mask = value; }
-		}
-
-		public static implicit operator int(LayerMask mask)
-		{
-			return mask._mask;
-		}
-
-		public static implicit operator LayerMask(int intVal)
-		{
-			LayerMask mask;
-			mask._mask = intVal;
-			return mask;
-		}
-
-		public static string LayerToName(int layer)
-		{
-			if (layer < 0 || layer > 31)
-				return "";
-			return _layerNames[layer] ?? "";
-		}
-
 		public static int NameToLayer(string layerName)
 		{
 			if (string.IsNullOrEmpty(layerName))
@@ -64,18 +37,6 @@ namespace UnityEngine
 				}
 			}
 			return -1;
-		}
-
-		public static int GetMask(params string[] layerNames)
-		{
-			int mask = 0;
-			foreach (string name in layerNames)
-			{
-				int layer = NameToLayer(name);
-				if (layer != -1)
-					mask |= 1 << layer;
-			}
-			return mask;
 		}
 	}
 }

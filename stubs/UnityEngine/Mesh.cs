@@ -18,8 +18,6 @@ namespace UnityEngine
 		{
 		}
 
-		public int vertexCount { get { return _vertices.Length; } }
-
 		public Vector3[] vertices
 		{
 			get { return (Vector3[])_vertices.Clone(); }
@@ -54,12 +52,6 @@ namespace UnityEngine
 			set { _colors = value != null ? (Color[])value.Clone() : new Color[0]; }
 		}
 
-		public Color32[] colors32
-		{
-			get { return Array.ConvertAll(_colors, c => (Color32)c); }
-			set { _colors = value != null ? Array.ConvertAll(value, c => (Color)c) : new Color[0]; }
-		}
-
 		public int[] triangles
 		{
 			get { return (int[])_triangles.Clone(); }
@@ -90,21 +82,6 @@ namespace UnityEngine
 			_bounds = new Bounds();
 		}
 
-		public void Clear(bool keepVertexLayout)
-		{
-			Clear();
-		}
-
-		public void SetTriangles(int[] triangles, int submesh)
-		{
-			this.triangles = triangles;
-		}
-
-		public int[] GetTriangles(int submesh)
-		{
-			return triangles;
-		}
-
 		public void RecalculateBounds()
 		{
 			if (_vertices.Length == 0)
@@ -121,22 +98,6 @@ namespace UnityEngine
 			}
 			_bounds = new Bounds();
 			_bounds.SetMinMax(min, max);
-		}
-
-		public void RecalculateNormals()
-		{
-			Vector3[] n = new Vector3[_vertices.Length];
-			for (int i = 0; i + 2 < _triangles.Length; i += 3)
-			{
-				int a = _triangles[i], b = _triangles[i + 1], c = _triangles[i + 2];
-				Vector3 face = Vector3.Cross(_vertices[b] - _vertices[a], _vertices[c] - _vertices[a]);
-				n[a] += face;
-				n[b] += face;
-				n[c] += face;
-			}
-			for (int i = 0; i < n.Length; i++)
-				n[i] = n[i].normalized;
-			_normals = n;
 		}
 	}
 }

@@ -8,8 +8,6 @@ namespace UnityEngine
 	{
 		internal bool _started;
 
-		public bool useGUILayout { get; set; } = true;
-
 		public static void print(object message)
 		{
 			Debug.Log(message);
@@ -48,11 +46,6 @@ namespace UnityEngine
 			Player.StopCoroutines(this, c => c._routine == routine);
 		}
 
-		public void StopCoroutine(Coroutine routine)
-		{
-			Player.StopCoroutines(this, c => c == routine);
-		}
-
 		public void StopCoroutine(string methodName)
 		{
 			Player.StopCoroutines(this, c => c._method == methodName);
@@ -68,24 +61,9 @@ namespace UnityEngine
 			Player.AddInvoke(this, methodName, time, -1f);
 		}
 
-		public void InvokeRepeating(string methodName, float time, float repeatRate)
-		{
-			Player.AddInvoke(this, methodName, time, repeatRate);
-		}
-
-		public void CancelInvoke()
-		{
-			Player.invokes.RemoveAll(i => ReferenceEquals(i.owner, this));
-		}
-
 		public void CancelInvoke(string methodName)
 		{
 			Player.invokes.RemoveAll(i => ReferenceEquals(i.owner, this) && i.method == methodName);
-		}
-
-		public bool IsInvoking()
-		{
-			return Player.invokes.Exists(i => ReferenceEquals(i.owner, this));
 		}
 
 		public bool IsInvoking(string methodName)

@@ -15,53 +15,21 @@ namespace UnityEngine
 			public float rotation { get; set; }
 			public float angularVelocity { get; set; }
 			public float size { get; set; }
-			public float startSize
-			{
-				get { return size; }
-				set { size = value; }
-			}
 			// Remaining lifetime.
 			public float lifetime { get; set; }
-			public float remainingLifetime
-			{
-				get { return lifetime; }
-				set { lifetime = value; }
-			}
 			public float startLifetime { get; set; }
 			public Color32 color { get; set; }
 		}
 
 		private List<Particle> _particles = new List<Particle>();
 		private float _simulatedTime = float.NaN;
-		private bool _playing;
-		private bool _paused;
 
 		public float startLifetime { get; set; } = 5f;
 		public float startSpeed { get; set; } = 5f;
 		public float startSize { get; set; } = 1f;
 		public float startRotation { get; set; }
 		public Color startColor { get; set; } = Color.white;
-		public bool loop { get; set; } = true;
-		public bool playOnAwake { get; set; } = true;
-		public float duration { get; set; } = 5f;
 		public int maxParticles { get; set; } = 1000;
-		public float emissionRate { get; set; } = 10f;
-		public bool enableEmission { get; set; } = true;
-
-		public bool isPlaying
-		{
-			get { return _playing && !_paused; }
-		}
-
-		public bool isPaused
-		{
-			get { return _paused; }
-		}
-
-		public bool isStopped
-		{
-			get { return !_playing && particleCount == 0; }
-		}
 
 		public int particleCount
 		{
@@ -74,41 +42,10 @@ namespace UnityEngine
 
 		public void Play()
 		{
-			Play(true);
-		}
-
-		public void Play(bool withChildren)
-		{
-			_playing = true;
-			_paused = false;
-			if (withChildren)
-				foreach (ParticleSystem child in ChildSystems())
-					child.Play(false);
 		}
 
 		public void Stop()
 		{
-			Stop(true);
-		}
-
-		public void Stop(bool withChildren)
-		{
-			_playing = false;
-			_paused = false;
-			if (withChildren)
-				foreach (ParticleSystem child in ChildSystems())
-					child.Stop(false);
-		}
-
-		public void Pause()
-		{
-			Simulate();
-			_paused = true;
-		}
-
-		public void Clear()
-		{
-			_particles.Clear();
 		}
 
 		public void Emit(int count)
@@ -156,15 +93,6 @@ namespace UnityEngine
 			return count;
 		}
 
-		public void SetParticles(Particle[] particles, int size)
-		{
-			Simulate();
-			_particles.Clear();
-			for (int i = 0; i < size && i < particles.Length; i++)
-				if (particles[i].lifetime > 0f)
-					_particles.Add(particles[i]);
-		}
-
 		private void Add(Particle p)
 		{
 			if (_particles.Count < maxParticles && p.lifetime > 0f)
@@ -175,7 +103,7 @@ namespace UnityEngine
 		private void Simulate()
 		{
 			float now = Time.time;
-			if (float.IsNaN(_simulatedTime) || _paused)
+			if (float.IsNaN(_simulatedTime))
 			{
 				_simulatedTime = now;
 				return;
@@ -197,15 +125,6 @@ namespace UnityEngine
 				p.rotation += p.angularVelocity * dt;
 				_particles[i] = p;
 			}
-		}
-
-		private IEnumerable<ParticleSystem> ChildSystems()
-		{
-			if (gameObject == null)
-				yield break;
-			foreach (ParticleSystem ps in gameObject.GetComponentsInChildren<ParticleSystem>(true))
-				if (ps != this)
-					yield return ps;
 		}
 	}
 }

@@ -13,6 +13,7 @@ namespace UnityEngine
 	{
 		internal static readonly List<GameObject> gameObjects = new List<GameObject>();
 		internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
+		internal static readonly List<Animator> animators = new List<Animator>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		internal static readonly List<Invocation> invokes = new List<Invocation>();
 		internal static readonly List<KeyValuePair<string, Action>> scenes = new List<KeyValuePair<string, Action>>();
@@ -63,6 +64,9 @@ namespace UnityEngine
 			SendAll("Update");
 			RunCoroutines(false);
 			RunInvokes();
+			foreach (Animator a in animators.ToArray())
+				if (!a._dead)
+					a.Advance(Time._deltaTime);
 			SendAll("LateUpdate");
 			SendAll("OnGUI");
 			RunCoroutines(true);
@@ -71,6 +75,7 @@ namespace UnityEngine
 			foreach (KeyValuePair<Object, float> d in due)
 				DestroyNow(d.Key);
 			behaviours.RemoveAll(b => b._dead);
+			animators.RemoveAll(a => a._dead);
 			gameObjects.RemoveAll(g => g._dead);
 			coroutines.RemoveAll(c => c._done);
 			if (_quitRequested)
@@ -82,6 +87,7 @@ namespace UnityEngine
 			DestroyAll();
 			gameObjects.Clear();
 			behaviours.Clear();
+			animators.Clear();
 			coroutines.Clear();
 			invokes.Clear();
 			_destroyQueue.Clear();
@@ -111,6 +117,8 @@ namespace UnityEngine
 			MonoBehaviour mb = c as MonoBehaviour;
 			if (mb != null)
 				behaviours.Add(mb);
+			if (c is Animator)
+				animators.Add((Animator)c);
 		}
 
 		internal static bool IsLive(GameObject go)
@@ -317,10 +325,8 @@ namespace UnityEngine
 		{
 			if (_loadIndex < 0)
 				return;
-			if (_loadOp != null && !_loadOp.allowSceneActivation) {
-				_loadOp._progress = 0.9f;
+			if (_loadOp != null && !_loadOp.allowSceneActivation)
 				return;
-			}
 			int index = _loadIndex;
 			AsyncOperation op = _loadOp;
 			_loadIndex = -1;
@@ -328,7 +334,7 @@ namespace UnityEngine
 			foreach (GameObject go in gameObjects.ToArray())
 				if (!go._dead && !go._isAsset && go._transform._parent == null && go._scene != SceneManager.dontDestroyScene)
 					DestroyNow(go);
-			SceneManager.NewScene(scenes[index].Key, index);
+			SceneManager.NewScene(scenes[index].Key);
 			_loading++;
 			try {
 				scenes[index].Value();
@@ -338,10 +344,8 @@ namespace UnityEngine
 				_loading--;
 			}
 			WakePending();
-			if (op != null) {
+			if (op != null)
 				op._isDone = true;
-				op._progress = 1f;
-			}
 		}
 
 		// ---- messages ----

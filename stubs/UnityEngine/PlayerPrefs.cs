@@ -99,11 +99,6 @@ namespace UnityEngine
 			Prefs.Remove(key);
 		}
 
-		public static void DeleteAll()
-		{
-			Prefs.Clear();
-		}
-
 		public static void Save()
 		{
 			XmlDocument doc = new XmlDocument();

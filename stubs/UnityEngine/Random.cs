@@ -7,21 +7,6 @@ namespace UnityEngine
 		private static int _seed = System.Environment.TickCount;
 		private static System.Random _random = new System.Random(_seed);
 
-		public static int seed
-		{
-			get { return _seed; }
-			set
-			{
-				_seed = value;
-				_random = new System.Random(value);
-			}
-		}
-
-		public static void InitState(int seed)
-		{
-			Random.seed = seed;
-		}
-
 		// [0, 1], both ends included.
 		public static float value
 		{
@@ -42,16 +27,6 @@ namespace UnityEngine
 			return _random.Next(min, max);
 		}
 
-		public static Vector2 insideUnitCircle
-		{
-			get
-			{
-				float angle = (float)(_random.NextDouble() * 2.0 * System.Math.PI);
-				float radius = (float)System.Math.Sqrt(_random.NextDouble());
-				return new Vector2(Mathf.Cos(angle) * radius, Mathf.Sin(angle) * radius);
-			}
-		}
-
 		public static Vector3 onUnitSphere
 		{
 			get
@@ -61,16 +36,6 @@ namespace UnityEngine
 				float r = Mathf.Sqrt(1f - z * z);
 				return new Vector3(r * Mathf.Cos(angle), r * Mathf.Sin(angle), z);
 			}
-		}
-
-		public static Vector3 insideUnitSphere
-		{
-			get { return onUnitSphere * (float)System.Math.Pow(_random.NextDouble(), 1.0 / 3.0); }
-		}
-
-		public static Quaternion rotation
-		{
-			get { return Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f)); }
 		}
 	}
 }

@@ -13,36 +13,19 @@ namespace UnityEngine
 		{
 			_width = width;
 			_height = height;
-			this.depth = depth;
 			_pixels = new Color[width * height];
 		}
 
-		public int depth { get; set; }
-
-		public override int width
+		public int width
 		{
 			get { return _width; }
 			set { _width = value; _pixels = new Color[_width * _height]; }
 		}
 
-		public override int height
+		public int height
 		{
 			get { return _height; }
 			set { _height = value; _pixels = new Color[_width * _height]; }
-		}
-
-		public bool Create()
-		{
-			return true;
-		}
-
-		public void Release()
-		{
-		}
-
-		public bool IsCreated()
-		{
-			return true;
 		}
 
 		internal Color GetPixel(int x, int y)

@@ -8,24 +8,12 @@ namespace UnityEngine
 	{
 		private static readonly List<string> _sortingLayers = new List<string> { "Default" };
 
-		private bool _enabled = true;
 		private Material[] _sharedMaterials = new Material[0];
 		// Instance id of the renderer that made the material instances in _sharedMaterials; a copy
 		// (Instantiate) has another id and makes its own.
 		private int _instanceOwner;
 		private int _sortingLayerID;
 		private int _sortingOrder;
-
-		public bool enabled
-		{
-			get { return _enabled; }
-			set { _enabled = value; }
-		}
-
-		public bool isVisible
-		{
-			get { return _enabled && gameObject != null && gameObject.activeInHierarchy; }
-		}
 
 		public Bounds bounds
 		{
@@ -63,16 +51,6 @@ namespace UnityEngine
 			}
 		}
 
-		public Material[] sharedMaterials
-		{
-			get { return (Material[])_sharedMaterials.Clone(); }
-			set
-			{
-				_sharedMaterials = value != null ? (Material[])value.Clone() : new Material[0];
-				_instanceOwner = 0;
-			}
-		}
-
 		// The first use makes this renderer's own copy of its materials (a blank one when it has none).
 		public Material material
 		{
@@ -82,16 +60,6 @@ namespace UnityEngine
 				return _sharedMaterials[0];
 			}
 			set { sharedMaterial = value; }
-		}
-
-		public Material[] materials
-		{
-			get
-			{
-				MakeInstances();
-				return (Material[])_sharedMaterials.Clone();
-			}
-			set { sharedMaterials = value; }
 		}
 
 		private void MakeInstances()

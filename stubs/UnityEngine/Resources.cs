@@ -54,17 +54,11 @@ namespace UnityEngine
 			return LoadAsync(path, typeof(Object));
 		}
 
-		public static ResourceRequest LoadAsync<T>(string path) where T : Object
-		{
-			return LoadAsync(path, typeof(T));
-		}
-
 		public static ResourceRequest LoadAsync(string path, Type type)
 		{
 			ResourceRequest request = new ResourceRequest();
 			request._asset = Load(path, type);
 			request._isDone = true;
-			request._progress = 1f;
 			return request;
 		}
 
@@ -77,7 +71,7 @@ namespace UnityEngine
 
 		public static AsyncOperation UnloadUnusedAssets()
 		{
-			return new AsyncOperation { _isDone = true, _progress = 1f };
+			return new AsyncOperation { _isDone = true };
 		}
 
 		internal static void Reset()
@@ -121,11 +115,6 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		readonly byte[] _bytes;
-
-		public TextAsset(string text)
-		{
-			_bytes = Encoding.UTF8.GetBytes(text);
-		}
 
 		internal TextAsset(byte[] bytes)
 		{

@@ -8,26 +8,13 @@ namespace UnityEngine
 		public Vector3 velocity { get; set; }
 		public Vector3 angularVelocity { get; set; }
 		public bool isKinematic { get; set; }
-		public bool useGravity { get; set; } = true;
 		public float mass { get; set; } = 1f;
-		public float drag { get; set; }
-		public float angularDrag { get; set; } = 0.05f;
-
-		public void AddForce(Vector3 force)
-		{
-			AddForce(force, ForceMode.Force);
-		}
 
 		public void AddForce(Vector3 force, ForceMode mode)
 		{
 			if (isKinematic)
 				return;
 			velocity += Change(force, mode, mass);
-		}
-
-		public void AddTorque(Vector3 torque)
-		{
-			AddTorque(torque, ForceMode.Force);
 		}
 
 		public void AddTorque(Vector3 torque, ForceMode mode)

@@ -5,33 +5,19 @@ namespace UnityEngine.SceneManagement
 	{
 		internal int _handle;
 		internal string _name;
-		internal int _buildIndex;
 
-		internal Scene(int handle, string name, int buildIndex)
+		internal Scene(int handle, string name)
 		{
 			_handle = handle;
 			_name = name;
-			_buildIndex = buildIndex;
 		}
 
 		public string name { get { return _name; } }
-		public int buildIndex { get { return _buildIndex; } }
-		public bool isLoaded { get { return IsValid(); } }
-
-		public bool IsValid()
-		{
-			return _handle != 0;
-		}
 
 		public GameObject[] GetRootGameObjects()
 		{
 			int handle = _handle;
 			return Player.gameObjects.FindAll(go => !go._dead && !go._isAsset && go.transform.parent == null && go._scene._handle == handle).ToArray();
-		}
-
-		public int rootCount
-		{
-			get { return GetRootGameObjects().Length; }
 		}
 
 		public override int GetHashCode()
@@ -57,9 +43,9 @@ namespace UnityEngine.SceneManagement
 
 	public class SceneManager
 	{
-		internal static readonly Scene dontDestroyScene = new Scene(-1, "DontDestroyOnLoad", -1);
+		internal static readonly Scene dontDestroyScene = new Scene(-1, "DontDestroyOnLoad");
 		static int _lastHandle = 1;
-		internal static Scene _active = new Scene(1, "", -1);
+		internal static Scene _active = new Scene(1, "");
 
 		public static Scene GetActiveScene()
 		{
@@ -81,20 +67,15 @@ namespace UnityEngine.SceneManagement
 			return Player.RequestLoad(Player.SceneIndex(sceneName), sceneName, true);
 		}
 
-		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex)
+		internal static Scene NewScene(string name)
 		{
-			return Player.RequestLoad(sceneBuildIndex, sceneBuildIndex.ToString(), true);
-		}
-
-		internal static Scene NewScene(string name, int buildIndex)
-		{
-			_active = new Scene(++_lastHandle, name, buildIndex);
+			_active = new Scene(++_lastHandle, name);
 			return _active;
 		}
 
 		internal static void Reset()
 		{
-			_active = new Scene(++_lastHandle, "", -1);
+			_active = new Scene(++_lastHandle, "");
 		}
 	}
 }

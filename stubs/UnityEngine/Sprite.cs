@@ -4,7 +4,6 @@ namespace UnityEngine
 {
 	public sealed class Sprite : Object
 	{
-		private Texture2D _texture;
 		private Rect _rect;
 		private Vector2 _pivot;
 		private float _pixelsPerUnit = 100f;
@@ -17,7 +16,6 @@ namespace UnityEngine
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
 		{
 			Sprite sprite = new Sprite();
-			sprite._texture = texture;
 			sprite._rect = rect;
 			sprite._pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height);
 			sprite._pixelsPerUnit = pixelsPerUnit;
@@ -28,12 +26,6 @@ namespace UnityEngine
 		{
 			return Create(texture, rect, pivot, 100f);
 		}
-
-		public Texture2D texture { get { return _texture; } }
-		public Rect rect { get { return _rect; } }
-		public Rect textureRect { get { return _rect; } }
-		public Vector2 pivot { get { return _pivot; } }
-		public float pixelsPerUnit { get { return _pixelsPerUnit; } }
 
 		// Local bounds in units: the rect scaled by pixelsPerUnit, placed around the pivot.
 		public Bounds bounds

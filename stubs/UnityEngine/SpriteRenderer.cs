@@ -6,8 +6,6 @@ namespace UnityEngine
 	{
 		private Sprite _sprite;
 		private Color _color = Color.white;
-		private bool _flipX;
-		private bool _flipY;
 
 		public Sprite sprite
 		{
@@ -21,18 +19,6 @@ namespace UnityEngine
 			set { _color = value; }
 		}
 
-		public bool flipX
-		{
-			get { return _flipX; }
-			set { _flipX = value; }
-		}
-
-		public bool flipY
-		{
-			get { return _flipY; }
-			set { _flipY = value; }
-		}
-
 		internal override bool GetLocalBounds(out Bounds local)
 		{
 			if (_sprite == null)
@@ -41,12 +27,6 @@ namespace UnityEngine
 				return false;
 			}
 			local = _sprite.bounds;
-			Vector3 c = local.center;
-			if (_flipX)
-				c.x = -c.x;
-			if (_flipY)
-				c.y = -c.y;
-			local.center = c;
 			return true;
 		}
 	}

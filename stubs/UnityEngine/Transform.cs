@@ -57,38 +57,12 @@ namespace UnityEngine
 			set { rotation = Quaternion.Euler(value); }
 		}
 
-		public Vector3 localEulerAngles
-		{
-			get { return _localRotation.eulerAngles; }
-			set { _localRotation = Quaternion.Euler(value); }
-		}
-
-		public Vector3 right
-		{
-			get { return rotation * Vector3.right; }
-		}
-
-		public Vector3 up
-		{
-			get { return rotation * Vector3.up; }
-		}
-
-		public Vector3 forward
-		{
-			get { return rotation * Vector3.forward; }
-		}
-
 		public Matrix4x4 localToWorldMatrix
 		{
 			get {
 				Matrix4x4 m = Matrix4x4.TRS(_localPosition, _localRotation, _localScale);
 				return _parent == null ? m : _parent.localToWorldMatrix * m;
 			}
-		}
-
-		public Matrix4x4 worldToLocalMatrix
-		{
-			get { return localToWorldMatrix.inverse; }
 		}
 
 		public Transform parent
@@ -115,11 +89,6 @@ namespace UnityEngine
 		public IEnumerator GetEnumerator()
 		{
 			return _children.ToArray().GetEnumerator();
-		}
-
-		public void SetParent(Transform parent)
-		{
-			SetParent(parent, true);
 		}
 
 		public void SetParent(Transform parent, bool worldPositionStays)
@@ -154,26 +123,6 @@ namespace UnityEngine
 		static float Div(float a, float b)
 		{
 			return b == 0f ? 0f : a / b;
-		}
-
-		public void DetachChildren()
-		{
-			foreach (Transform child in _children.ToArray())
-				child.SetParent(null, true);
-		}
-
-		public int GetSiblingIndex()
-		{
-			return _parent == null ? 0 : _parent._children.IndexOf(this);
-		}
-
-		public void SetSiblingIndex(int index)
-		{
-			if (_parent == null)
-				return;
-			List<Transform> list = _parent._children;
-			list.Remove(this);
-			list.Insert(Mathf.Clamp(index, 0, list.Count), this);
 		}
 
 		public bool IsChildOf(Transform parent)
@@ -230,21 +179,6 @@ namespace UnityEngine
 			position += relativeTo == Space.World ? translation : TransformDirection(translation);
 		}
 
-		public void Translate(float x, float y, float z)
-		{
-			Translate(new Vector3(x, y, z), Space.Self);
-		}
-
-		public void Translate(float x, float y, float z, Space relativeTo)
-		{
-			Translate(new Vector3(x, y, z), relativeTo);
-		}
-
-		public void Rotate(Vector3 eulerAngles)
-		{
-			Rotate(eulerAngles, Space.Self);
-		}
-
 		public void Rotate(Vector3 eulerAngles, Space relativeTo)
 		{
 			Quaternion q = Quaternion.Euler(eulerAngles);
@@ -257,11 +191,6 @@ namespace UnityEngine
 		public void Rotate(float xAngle, float yAngle, float zAngle)
 		{
 			Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self);
-		}
-
-		public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo)
-		{
-			Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo);
 		}
 	}
 }

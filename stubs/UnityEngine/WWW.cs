@@ -6,33 +6,23 @@ namespace UnityEngine
 {
 	public sealed class WWW : IDisposable
 	{
-		readonly string _url;
 		readonly byte[] _bytes;
 		readonly string _error;
 
 		public WWW(string url)
 		{
-			_url = url;
 			_bytes = Engine.webResponder != null ? Engine.webResponder(url) : null;
 			if (_bytes == null)
 				_error = "no network in the stand-in";
 		}
 
-		public string url { get { return _url; } }
 		public bool isDone { get { return true; } }
-		public float progress { get { return 1f; } }
 		public string error { get { return _error; } }
 		public byte[] bytes { get { return _bytes ?? new byte[0]; } }
 
 		public string text
 		{
 			get { return _bytes == null ? "" : new UTF8Encoding(false).GetString(_bytes).TrimStart('\uFEFF'); }
-		}
-
-		// Images are not decoded: a blank texture.
-		public Texture2D texture
-		{
-			get { return new Texture2D(1, 1); }
 		}
 
 		public AssetBundle assetBundle
@@ -45,11 +35,6 @@ namespace UnityEngine
 		}
 
 		public static WWW LoadFromCacheOrDownload(string url, int version)
-		{
-			return new WWW(url);
-		}
-
-		public static WWW LoadFromCacheOrDownload(string url, int version, uint crc)
 		{
 			return new WWW(url);
 		}

@@ -59,16 +59,10 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		internal bool _isDone;
-		internal float _progress;
 
 		public bool isDone
 		{
 			get { return _isDone; }
-		}
-
-		public float progress
-		{
-			get { return _progress; }
 		}
 
 		public bool allowSceneActivation { get; set; } = true;

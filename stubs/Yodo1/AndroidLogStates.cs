@@ -20,6 +20,5 @@ namespace AndroidLogStates
 	public enum LogoutStates
 	{
 		Success,
-		Failed
 	}
 }

@@ -4,7 +4,8 @@
 // - billing answers unpaid (PayFail) unless a test sets testPayAnswer;
 // - no video ad is available or watched unless a test sets testVideoAdFinishes;
 // - the CD-key server refuses every key unless a test sets testCDKeyAnswer;
-// - sign-in fails, share fails, online parameters are empty, analytics send nothing.
+// - sign-in fails unless a test sets testLoginUser;
+// - share fails, online parameters are empty, analytics send nothing.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -20,12 +21,18 @@ public class Yodo1SDK : MonoBehaviour
 	public static bool testVideoAdFinishes;
 	// The CD-key server's response to every key; null: it refuses the key.
 	public static string testCDKeyAnswer;
+	// The user every sign-in answers with (Success); null: sign-in fails.
+	public static GameUserVO testLoginUser;
+
+	// The build's channel code (a package setting the SDK reports; "TXWX" = the WeiXin channel).
+	public static string channelCode = "Default";
 
 	public static Action<LoginStates, GameUserVO> loginDelegate;
 	public static Action<LogoutStates> logoutDelegate;
 
 	private static Yodo1SDK _instance;
 	private static int _lastOrderId;
+	private static bool _isLogin;
 
 	public static Yodo1SDK Instance
 	{
@@ -61,7 +68,7 @@ public class Yodo1SDK : MonoBehaviour
 
 	public static string ChannelCodeKey
 	{
-		get { return "Default"; }
+		get { return channelCode; }
 	}
 
 	public static PublishChannelCode publishChannelCode
@@ -143,20 +150,23 @@ public class Yodo1SDK : MonoBehaviour
 
 	public static bool isLogin
 	{
-		get { return false; }
+		get { return _isLogin; }
 	}
 
 	public static void Login(LoginType type)
 	{
+		GameUserVO user = testLoginUser;
 		Later(() => {
+			_isLogin = user != null;
 			if (loginDelegate != null)
-				loginDelegate(LoginStates.Failed, new GameUserVO());
+				loginDelegate(user != null ? LoginStates.Success : LoginStates.Failed, user ?? new GameUserVO());
 		});
 	}
 
 	public static void Logout(LoginType type)
 	{
 		Later(() => {
+			_isLogin = false;
 			if (logoutDelegate != null)
 				logoutDelegate(LogoutStates.Success);
 		});

@@ -1,4 +1,4 @@
-// Stand-in for the publisher SDK's JSON class Yodo1SDKJson.Yodo1JSON (same reader and writer as Yodo1JSON.JSONObject).
+// Stand-in for the publisher SDK's JSON class Yodo1SDKJson.Yodo1JSON (same reader as Yodo1JSON.JSONObject).
 
 namespace Yodo1SDKJson
 {
@@ -7,11 +7,6 @@ namespace Yodo1SDKJson
 		public static object Deserialize(string json)
 		{
 			return global::Yodo1JSON.JSONObject.Deserialize(json);
-		}
-
-		public static string Serialize(object obj)
-		{
-			return global::Yodo1JSON.JSONObject.Serialize(obj);
 		}
 	}
 }
