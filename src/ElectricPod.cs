@@ -219,20 +219,7 @@ public class ElectricPod : MoveableObject
 
 		this.enabled = false;
 
-		transform.parent = null;
-
-		Rigidbody body = GetComponent<Rigidbody>();
-
-		if (body == null)
-		{
-			body = gameObject.AddComponent<Rigidbody>();
-		}
-
-		body.AddForce(force, ForceMode.Impulse);
-		body.AddTorque(torque, ForceMode.Impulse);
-
-		Remover remover = gameObject.AddComponent<Remover>();
-		remover.model = parts[0];
+		Remover.Throw(gameObject, parts[0], force, torque);
 	}
 
 	/// <summary>

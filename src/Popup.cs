@@ -134,8 +134,8 @@ public class Popup : MonoBehaviour {
 	#region Close
 
 	/// <summary>
-	/// Closes the popup. With destroy the popup is destroyed once closed; without it the popup
-	/// stays hidden and can be shown again.
+	/// Closes the popup. With destroy the popup is destroyed once closed, unless it hands over to
+	/// a next popup; otherwise it stays hidden and can be shown again.
 	/// </summary>
 	public void Close (bool withAnimation = true, bool destroy = true) {
 		if (!_isVisible) {
@@ -203,12 +203,12 @@ public class Popup : MonoBehaviour {
 			}
 		}
 
-		if (_destroyOnClose) {
+		if (_destroyOnClose && next == null) {
 			Destroy(gameObject);
 		}
 		else {
-			// Kept alive (its content still hears events while it waits to be shown again), only
-			// out of sight.
+			// Kept alive (its content still hears events while it waits to be shown again, as
+			// after handing over to a next popup that may hand back to it), only out of sight.
 			Color clear = background.color;
 			clear.a = 0f;
 			background.color = clear;

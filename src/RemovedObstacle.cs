@@ -25,19 +25,6 @@ public class RemovedObstacle : MonoBehaviour
 
 		isKicked = true;
 
-		transform.parent = null;
-
-		Rigidbody body = GetComponent<Rigidbody>();
-
-		if (body == null)
-		{
-			body = gameObject.AddComponent<Rigidbody>();
-		}
-
-		body.AddForce(force, ForceMode.Impulse);
-		body.AddTorque(torque, ForceMode.Impulse);
-
-		Remover remover = gameObject.AddComponent<Remover>();
-		remover.model = gameObject;
+		Remover.Throw(gameObject, gameObject, force, torque);
 	}
 }

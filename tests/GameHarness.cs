@@ -100,7 +100,9 @@ public sealed class GameHarness : IDisposable
 	// The live popup made by PopupController.CreatePopup(name), or null.
 	public static Popup FindPopup(string name)
 	{
-		return UnityEngine.Object.FindObjectsOfType<Popup>().FirstOrDefault(p => p.gameObject.name == "Popup - " + name);
+		// A popup kept after handing over to the next one is out of sight (window scaled to zero).
+		return UnityEngine.Object.FindObjectsOfType<Popup>().FirstOrDefault(p => p.gameObject.name == "Popup - " + name
+			&& p.window.localScale != Vector3.zero);
 	}
 
 	// Taps the active button named buttonName under root (a popup, its content, a menu).

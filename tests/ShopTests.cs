@@ -150,9 +150,14 @@ public class ShopTests
 			// The spend under the shop refuses a negative balance, and money is never a coin balance.
 			Assert.False(GameAPI.Instance.ChangeCoin(-10, CoinType.Hard));
 			Assert.False(GameAPI.Instance.ChangeCoin(-1, CoinType.Currency));
-			Assert.True(GameAPI.Instance.ChangeCoin(-9, CoinType.Hard));
-			Assert.Equal(0, data.hardCoin);
+			Assert.Equal(9, data.hardCoin);
 			Assert.DoesNotContain("Exception", game.log.ToString());
+			// A paid top-up in that shop goes on with the waiting prop purchase.
+			Yodo1SDK.testPayAnswer = Yodo1U3dConstants.PayStatus.PaySuccess;
+			GameHarness.Press(GameHarness.FindPopup("Hard Coin Buy"), "HardCoin60");
+			game.RunUntil(() => false, 200);
+			Assert.Equal(9 + 60 - 10, data.hardCoin);
+			Assert.Equal(shields + 1, data.GetInGameItem("Shield").count);
 		}
 	}
 

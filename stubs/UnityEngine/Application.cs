@@ -35,10 +35,9 @@ namespace UnityEngine
 			SceneManager.LoadScene(name);
 		}
 
-		// Nothing is opened: the url is kept in Engine.openedUrls.
+		// Nothing is opened.
 		public static void OpenURL(string url)
 		{
-			Engine.openedUrls.Add(url);
 		}
 
 		// Quits at the end of the frame (see Engine.Quit).

@@ -20,8 +20,6 @@ namespace UnityEngine
 		public static float frameDelta = 1f / 60f;
 		// Answers a WWW request (url -> response bytes); null or a null answer = no network.
 		public static Func<string, byte[]> webResponder;
-		// Every url passed to Application.OpenURL.
-		public static readonly List<string> openedUrls = new List<string>();
 		// The Resources folder; null = the first "Resources" next to a "src" folder, going up from
 		// the current directory or the program's folder.
 		public static string resourcesFolder;
@@ -125,11 +123,9 @@ namespace UnityEngine
 			internetReachability = NetworkReachability.NotReachable;
 			frameDelta = 1f / 60f;
 			webResponder = null;
-			openedUrls.Clear();
 			Application.targetFrameRate = -1;
 			Time.Reset();
 			Input.Reset();
-			Screen.Reset();
 			SceneManager.Reset();
 			Resources.Reset();
 			PlayerPrefs.Unload();

@@ -1,14 +1,12 @@
 // Stand-in for Unity's UnityEngine.Material (engine stand-in, not the real engine).
-// Keeps the property values set on it.
+// Keeps the colours and textures set on it.
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
 	public class Material : Object
 	{
-		private Dictionary<string, float> _floats = new Dictionary<string, float>();
 		private Dictionary<string, Color> _colors = new Dictionary<string, Color>();
-		private Dictionary<string, Vector4> _vectors = new Dictionary<string, Vector4>();
 		private Dictionary<string, Texture> _textures = new Dictionary<string, Texture>();
 
 		private Material()
@@ -17,24 +15,16 @@ namespace UnityEngine
 
 		public Material(Shader shader)
 		{
-			this.shader = shader;
 			if (shader != null)
 				name = shader.name;
 		}
 
 		public Material(Material source)
 		{
-			shader = source.shader;
 			name = source.name;
-			renderQueue = source.renderQueue;
-			_floats = new Dictionary<string, float>(source._floats);
 			_colors = new Dictionary<string, Color>(source._colors);
-			_vectors = new Dictionary<string, Vector4>(source._vectors);
 			_textures = new Dictionary<string, Texture>(source._textures);
 		}
-
-		public Shader shader { get; set; }
-		public int renderQueue { get; set; }
 
 		public Color color
 		{
@@ -50,7 +40,6 @@ namespace UnityEngine
 
 		public void SetFloat(string propertyName, float value)
 		{
-			_floats[propertyName] = value;
 		}
 
 		// A colour never set reads as white, the usual default of a shader's colour property.

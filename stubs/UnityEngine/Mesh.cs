@@ -7,10 +7,7 @@ namespace UnityEngine
 	public sealed class Mesh : Object
 	{
 		private Vector3[] _vertices = new Vector3[0];
-		private Vector3[] _normals = new Vector3[0];
 		private Vector2[] _uv = new Vector2[0];
-		private Vector2[] _uv2 = new Vector2[0];
-		private Color[] _colors = new Color[0];
 		private int[] _triangles = new int[0];
 		private Bounds _bounds;
 
@@ -28,28 +25,10 @@ namespace UnityEngine
 			}
 		}
 
-		public Vector3[] normals
-		{
-			get { return (Vector3[])_normals.Clone(); }
-			set { _normals = value != null ? (Vector3[])value.Clone() : new Vector3[0]; }
-		}
-
 		public Vector2[] uv
 		{
 			get { return (Vector2[])_uv.Clone(); }
 			set { _uv = value != null ? (Vector2[])value.Clone() : new Vector2[0]; }
-		}
-
-		public Vector2[] uv2
-		{
-			get { return (Vector2[])_uv2.Clone(); }
-			set { _uv2 = value != null ? (Vector2[])value.Clone() : new Vector2[0]; }
-		}
-
-		public Color[] colors
-		{
-			get { return (Color[])_colors.Clone(); }
-			set { _colors = value != null ? (Color[])value.Clone() : new Color[0]; }
 		}
 
 		public int[] triangles
@@ -74,10 +53,7 @@ namespace UnityEngine
 		public void Clear()
 		{
 			_vertices = new Vector3[0];
-			_normals = new Vector3[0];
 			_uv = new Vector2[0];
-			_uv2 = new Vector2[0];
-			_colors = new Color[0];
 			_triangles = new int[0];
 			_bounds = new Bounds();
 		}

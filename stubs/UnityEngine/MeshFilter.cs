@@ -31,10 +31,7 @@ namespace UnityEngine
 				{
 					instance.name = _sharedMesh.name + " Instance";
 					instance.vertices = _sharedMesh.vertices;
-					instance.normals = _sharedMesh.normals;
 					instance.uv = _sharedMesh.uv;
-					instance.uv2 = _sharedMesh.uv2;
-					instance.colors = _sharedMesh.colors;
 					instance.triangles = _sharedMesh.triangles;
 					instance.bounds = _sharedMesh.bounds;
 				}

@@ -27,7 +27,6 @@ namespace UnityEngine
 		public float startLifetime { get; set; } = 5f;
 		public float startSpeed { get; set; } = 5f;
 		public float startSize { get; set; } = 1f;
-		public float startRotation { get; set; }
 		public Color startColor { get; set; } = Color.white;
 		public int maxParticles { get; set; } = 1000;
 
@@ -50,20 +49,9 @@ namespace UnityEngine
 
 		public void Emit(int count)
 		{
-			Simulate();
 			Vector3 position = transform != null ? transform.position : Vector3.zero;
 			for (int i = 0; i < count; i++)
-			{
-				Particle p = new Particle();
-				p.position = position;
-				p.velocity = Random.onUnitSphere * startSpeed;
-				p.size = startSize;
-				p.rotation = startRotation;
-				p.startLifetime = startLifetime;
-				p.lifetime = startLifetime;
-				p.color = startColor;
-				Add(p);
-			}
+				Emit(position, Random.onUnitSphere * startSpeed, startSize, startLifetime, startColor);
 		}
 
 		public void Emit(Vector3 position, Vector3 velocity, float size, float lifetime, Color32 color)

@@ -3,20 +3,7 @@ namespace UnityEngine
 {
 	public sealed class Screen
 	{
-		static int _width = 720, _height = 1280;
-
-		public static int width { get { return _width; } }
-		public static int height { get { return _height; } }
-
-		public static void SetResolution(int width, int height, bool fullscreen)
-		{
-			_width = width;
-			_height = height;
-		}
-
-		internal static void Reset()
-		{
-			SetResolution(720, 1280, true);
-		}
+		public static int width { get { return 720; } }
+		public static int height { get { return 1280; } }
 	}
 }

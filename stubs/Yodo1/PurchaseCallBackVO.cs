@@ -3,14 +3,10 @@
 public class PurchaseCallBackVO
 {
 	public Yodo1U3dConstants.PayStatus status;
-	public string orderId;
-	public string productId;
 
 	public PurchaseCallBackVO(Yodo1U3dConstants.PayStatus status, string orderId, string productId)
 	{
 		this.status = status;
-		this.orderId = orderId;
-		this.productId = productId;
 	}
 
 	public bool isSuccess

@@ -187,10 +187,7 @@ public class Yodo1SDK : MonoBehaviour
 
 	public static Yodo1U3dShareInfo GetShareInfo(string imagePath, string text)
 	{
-		Yodo1U3dShareInfo info = new Yodo1U3dShareInfo();
-		info.imagePath = imagePath;
-		info.text = text;
-		return info;
+		return new Yodo1U3dShareInfo();
 	}
 
 	public static void Share(Action<bool> callback, Yodo1U3dShareInfo shareInfo)

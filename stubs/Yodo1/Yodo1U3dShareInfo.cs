@@ -1,7 +1,5 @@
-// Stand-in for the publisher SDK's Yodo1U3dShareInfo: what a share would post.
+// Stand-in for the publisher SDK's Yodo1U3dShareInfo: what a share would post (no share is posted, so it holds nothing).
 
 public class Yodo1U3dShareInfo
 {
-	public string imagePath;
-	public string text;
 }
