@@ -228,8 +228,7 @@ public static class Scenes
 		Engine.RegisterPrefab("KT/KTPlay", () => Fill(Root("KTPlay", typeof(KTManager))));
 		// The map's timed gift (AssetManager "Map Gift"), its labels' art filled like the scenes'.
 		Engine.RegisterPrefab("Map Gift", () => Fill(Root("Map Gift", typeof(MapGift))));
-		// Stage backgrounds by set (setSettings backgroundName; "Game_Bg_1" is the tests' data's).
-		Engine.RegisterPrefab("Bg/Game_Bg_1", () => new GameObject("Game_Bg_1"));
+		// The event stage background the code names (the sets' own are named by the hidden settings).
 		Engine.RegisterPrefab("Bg/Game_Bg_Event", () => Root("Game_Bg_Event", typeof(MeshRenderer)));
 	}
 

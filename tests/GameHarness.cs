@@ -46,7 +46,14 @@ public sealed class GameHarness : IDisposable
 		GUI.testTypedText = null;
 		Console.SetOut(log);
 		Console.SetError(log);
+		Register();
+	}
+
+	// The program's scenes, and the stage background that the tests' data's set names (art).
+	static void Register()
+	{
 		Scenes.Register();
+		Engine.RegisterPrefab("Bg/Game_Bg_1", () => new GameObject("Game_Bg_1"));
 	}
 
 	public void Dispose()
@@ -78,7 +85,7 @@ public sealed class GameHarness : IDisposable
 		Engine.Reset();
 		ResetStatics();
 		Crypto.codec = codec;
-		Scenes.Register();
+		Register();
 		Start();
 	}
 

@@ -10,7 +10,6 @@ namespace UnityEngine
 	public class Animator : Behaviour
 	{
 		private readonly Dictionary<string, object> _parameters = new Dictionary<string, object>();
-		private string _state;
 		private RuntimeAnimatorController _controller;
 		private AnimationClip _clip;
 		private float _time;
@@ -29,20 +28,13 @@ namespace UnityEngine
 
 		public void Play(string stateName)
 		{
-			Play(stateName, -1, float.NegativeInfinity);
-		}
-
-		public void Play(string stateName, int layer, float normalizedTime)
-		{
-			_state = stateName;
 			AnimationClip clip = _controller != null ? System.Array.Find(_controller.animationClips, c => c.name == stateName) : null;
 			if (clip != null && _on)
-				Enter(clip, float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime * clip.length);
+				Enter(clip, 0f);
 		}
 
 		private void Enter(AnimationClip clip, float time)
 		{
-			_state = clip.name;
 			_clip = clip;
 			_time = time;
 			_entered = true;
