@@ -1,4 +1,7 @@
-// The start: a console program that does the host's part, as Unity's player would.
+// The start: a console program that does the host's part, as Unity's player would. It runs the
+// frames given on its command line (default 1800, 30 simulated seconds), until the game quits, or
+// until Ctrl-C.
+using System;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -6,14 +9,16 @@ public static class Program
 {
 	public static int Main(string[] args)
 	{
+		bool stop = false;
+		Console.CancelKeyPress += (sender, e) => { e.Cancel = true; stop = true; };
 		Scenes.Register();
 		SceneManager.LoadScene(0);
-		float seconds = args.Length > 0 ? float.Parse(args[0]) : 30f;
-		for (float t = 0f; t < seconds && !Engine.hasQuit; t += 1f) {
-			Engine.RunFor(Mathf.Min(1f, seconds - t));
+		int frames = args.Length > 0 ? int.Parse(args[0]) : 1800;
+		for (int frame = 1; frame <= frames && !stop && !Engine.hasQuit; frame++) {
+			Engine.Step();
 			// A user taps through the opening comic, once a second while it is up.
 			GameObject comicBg = GameObject.Find("Button Bg");
-			if (comicBg != null)
+			if (frame % 60 == 0 && comicBg != null)
 				comicBg.GetComponent<Button>().Press();
 		}
 		Engine.Quit();

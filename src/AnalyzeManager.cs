@@ -36,7 +36,7 @@ public static class AnalyzeManager
             // The count read here is compared with limitTimes. For example, with limitTimes 3 and
             // a stored count of 2, the event is sent once more and the count becomes 3, after
             // which sending stops.
-            int itemCount = dataManager.GetInt(eventId);
+            int itemCount = PlayerPrefs.GetInt(eventId);
             if (itemCount < limitTimes)
             {
                 Yodo1SDK.CustomEvent(eventId, null);

@@ -30,7 +30,7 @@ namespace UnityEngine
 		public static string dataFolder
 		{
 			get {
-				return _dataFolder ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData),
+				return _dataFolder ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.Create),
 					"unity3d", companyName, productName);
 			}
 			set {
