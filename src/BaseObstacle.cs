@@ -388,14 +388,7 @@ public abstract class BaseObstacle : MoveableObject
 
 		Detach();
 
-		if (shadow != null)
-		{
-			shadow.SetActive(false);
-		}
-
-		this.enabled = false;
-
-		Remover.Throw(gameObject, parts[0], force, torque);
+		ThrowOff(force, torque);
 	}
 
 	/// <summary>

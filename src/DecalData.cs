@@ -5,18 +5,7 @@ using System.Xml;
 /// </summary>
 public class DecalData
 {
-	public string name;
-
 	public DecalData(XmlNodeList xmlNodes)
 	{
-		foreach (XmlNode xmlNode in xmlNodes)
-		{
-			switch (xmlNode.Name)
-			{
-				case "name":
-					name = xmlNode.InnerText;
-					break;
-			}
-		}
 	}
 }

@@ -212,14 +212,7 @@ public class ElectricPod : MoveableObject
 
 		Detach();
 
-		if (shadow != null)
-		{
-			shadow.SetActive(false);
-		}
-
-		this.enabled = false;
-
-		Remover.Throw(gameObject, parts[0], force, torque);
+		ThrowOff(force, torque);
 	}
 
 	/// <summary>

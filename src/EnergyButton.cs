@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// The board's energy button.
 /// </summary>

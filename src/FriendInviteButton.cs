@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// The map menu's community button ("FriendInvite").
 /// </summary>

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// The level scene's sound player.
 /// </summary>

@@ -1,4 +1,3 @@
-using UnityEngine;
 using TMPro;
 using I2.Loc;
 

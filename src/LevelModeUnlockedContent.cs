@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// The "Level Mode Unlocked" popup: announces a newly opened level mode. It can only be closed by
 /// its button, and once closed for Ninja mode the map menu starts the tutorial that points at the Ninja tab.

@@ -15,16 +15,12 @@ public class MapRoadblock : Button {
 	public SpriteRenderer spriteRenderer;
 	public float unlockAnimDuration = 0.5f;
 
-	private Color _color = Color.white;
-
 	public string roadblockId {
 		get { return _roadblockId; }
 	}
 
 	public Color color {
-		get { return _color; }
 		set {
-			_color = value;
 			spriteRenderer.color = value;
 		}
 	}

@@ -190,6 +190,21 @@ public abstract class MoveableObject : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// Hides the shadow, stops updating and throws the object off with the force and torque.
+	/// </summary>
+	protected void ThrowOff(Vector3 force, Vector3 torque)
+	{
+		if (_shadow != null)
+		{
+			_shadow.SetActive(false);
+		}
+
+		this.enabled = false;
+
+		Remover.Throw(gameObject, _parts[0], force, torque);
+	}
+
 	protected virtual void UpdateLogic(float delta)
 	{
 		if (_isMoving)

@@ -161,13 +161,6 @@ public class Star : MoveableObject
 
 		_gameController.DetachObject(this);
 
-		if (shadow != null)
-		{
-			shadow.SetActive(false);
-		}
-
-		this.enabled = false;
-
-		Remover.Throw(gameObject, parts[0], force, torque);
+		ThrowOff(force, torque);
 	}
 }
