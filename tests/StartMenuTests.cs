@@ -231,23 +231,6 @@ public class StartMenuTests
 		}
 	}
 
-	// Job 5: below energyUnlockedLevel a start is free: with no energy left level 1 still loads and
-	// no energy is taken.
-	[Fact]
-	public void BelowLevelFiveAStartNeedsNoEnergy()
-	{
-		using (GameHarness game = new GameHarness()) {
-			CNMainMenu menu = StartAtMenu(game);
-			DataManager data = DataManager.Instance;
-			data.ChangeInGameItemCount(data.energyItem, 0);
-			OpenMap(game, menu);
-			GameHarness.Press(OpenLevelStart(game, 1), "PlayCostEnergy");
-			Assert.True(game.RunUntil(() => GameHarness.activeScene == "Game", 600), game.log.ToString());
-			Assert.Null(GameHarness.FindPopup("Energy Buy Big Android"));
-			Assert.Equal(0, data.energyItem.count);
-		}
-	}
-
 	// The map's point for level, tapped: its "Level Start" popup (the one already up, if any).
 	static Popup OpenLevelStart(GameHarness game, int level)
 	{

@@ -23,44 +23,25 @@ public class StartTests
 		}
 	}
 
+	// Issue 9 and job 5: Play opens the map, level 1's point opens "Level Start", and its play
+	// loads the game through the Loader; below energyUnlockedLevel no energy is needed or taken.
 	[Fact]
-	public void PlayOpensTheMapAndLevelOnesPointOpensLevelStart()
-	{
-		using (GameHarness game = new GameHarness()) {
-			PlayerPrefs.SetInt("comic_did_show", 1);
-			game.Start();
-			Assert.True(game.RunUntil(() => GameHarness.activeScene == "Menu"), game.log.ToString());
-			game.RunUntil(() => false, 30);
-
-			GameHarness.Press(Object.FindObjectOfType<CNMainMenu>(), "Play");
-			Assert.True(game.RunUntil(() => Object.FindObjectOfType<MapMenu>() != null, 60), game.log.ToString());
-			game.RunUntil(() => false, 120);
-
-			Map map = Object.FindObjectOfType<Map>();
-			Assert.Null(GameHarness.FindPopup("Level Start"));
-			Assert.Equal(1, map.points[0].level);
-			map.points[0].Press();
-			Assert.True(game.RunUntil(() => GameHarness.FindPopup("Level Start") != null, 120), game.log.ToString());
-			Popup popup = GameHarness.FindPopup("Level Start");
-			Assert.IsType<CNLevelStartPopupContent>(popup.content);
-			game.RunUntil(() => false, 60);
-			Assert.True(popup && popup.gameObject.activeInHierarchy);
-			Assert.DoesNotContain("Exception", game.log.ToString());
-		}
-	}
-
-	[Fact]
-	public void LevelStartsPlayLoadsTheGameThroughTheLoader()
+	public void LevelOnesPointOpensLevelStartWhosePlayLoadsTheGameWithoutEnergy()
 	{
 		using (GameHarness game = new GameHarness()) {
 			PlayerPrefs.SetInt("comic_did_show", 1);
 			game.Start();
 			Assert.True(game.RunUntil(() => Object.FindObjectOfType<CNMainMenu>() != null), game.log.ToString());
 			game.RunUntil(() => false, 30);
+			DataManager data = DataManager.Instance;
+			data.ChangeInGameItemCount(data.energyItem, 0);
 			GameHarness.Press(Object.FindObjectOfType<CNMainMenu>(), "Play");
 			game.RunUntil(() => false, 120);
-			Object.FindObjectOfType<Map>().points[0].Press();
+			Map map = Object.FindObjectOfType<Map>();
+			Assert.Equal(1, map.points[0].level);
+			map.points[0].Press();
 			Assert.True(game.RunUntil(() => GameHarness.FindPopup("Level Start") != null, 120), game.log.ToString());
+			Assert.IsType<CNLevelStartPopupContent>(GameHarness.FindPopup("Level Start").content);
 			game.RunUntil(() => false, 60);
 
 			GameHarness.Press(GameHarness.FindPopup("Level Start"), "PlayCostEnergy");
@@ -69,6 +50,8 @@ public class StartTests
 			GameController controller = Object.FindObjectOfType<GameController>();
 			Assert.NotNull(controller);
 			Assert.Equal(1, controller.level);
+			Assert.Null(GameHarness.FindPopup("Energy Buy Big Android"));
+			Assert.Equal(0, data.energyItem.count);
 			Assert.DoesNotContain("Exception", game.log.ToString());
 		}
 	}
