@@ -10,6 +10,8 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using Xunit;
+using Object = UnityEngine.Object;
 
 // The engine and the game's singletons are static: one test at a time.
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
@@ -108,8 +110,16 @@ public sealed class GameHarness : IDisposable
 	public static Popup FindPopup(string name)
 	{
 		// A popup kept after handing over to the next one is out of sight (window scaled to zero).
-		return UnityEngine.Object.FindObjectsOfType<Popup>().FirstOrDefault(p => p.gameObject.name == "Popup - " + name
+		return Object.FindObjectsOfType<Popup>().FirstOrDefault(p => p.gameObject.name == "Popup - " + name
 			&& p.window.localScale != Vector3.zero);
+	}
+
+	// Runs frames until the popup is up, then while it comes in: its buttons work.
+	public Popup WaitForPopup(string name)
+	{
+		Assert.True(RunUntil(() => FindPopup(name) != null, 600), name + "\n" + log);
+		RunUntil(() => false, 60);
+		return FindPopup(name);
 	}
 
 	// Taps the active button named buttonName under root (a popup, its content, a menu).
@@ -119,6 +129,145 @@ public sealed class GameHarness : IDisposable
 		if (button == null)
 			throw new InvalidOperationException("No active button " + buttonName + " under " + root.name);
 		button.Press();
+	}
+
+	// The main menu, reached as on a second launch (the opening comic seen).
+	public CNMainMenu StartAtMenu()
+	{
+		PlayerPrefs.SetInt("comic_did_show", 1);
+		Start();
+		Assert.True(RunUntil(() => Object.FindObjectOfType<CNMainMenu>() != null), log.ToString());
+		RunUntil(() => false, 30);
+		return Object.FindObjectOfType<CNMainMenu>();
+	}
+
+	// Casual levels 1 to lastLevel won with stars, as the game saves the progress.
+	public static void FinishLevels(int lastLevel, int stars = 3)
+	{
+		for (int level = 1; level <= lastLevel; level++)
+			DataManager.Instance.LevelComplete(Level.mainLevelSetName, LevelMode.Casual, level, 60000, stars, 0);
+	}
+
+	// The boosters that unlock up to level, collected as on their "Booster Unlock" popups.
+	public static void MeetBoosters(int level)
+	{
+		foreach (BoosterType booster in GameBoard.boosterDisplayOrder)
+			if (DataManager.Instance.GetBoosterUnlockLevel(booster) <= level)
+				DataManager.Instance.BoosterUnlocked(booster);
+	}
+
+	// The main menu's "Play": the map.
+	public MapMenu OpenMap()
+	{
+		Press(Object.FindObjectOfType<CNMainMenu>(), "Play");
+		Assert.True(RunUntil(() => Object.FindObjectOfType<MapMenu>() != null, 60), log.ToString());
+		RunUntil(() => false, 120);
+		return Object.FindObjectOfType<MapMenu>();
+	}
+
+	// The map's point for level, tapped: its "Level Start" popup (the one already up, if any).
+	public Popup OpenLevelStart(int level)
+	{
+		if (FindPopup("Level Start") == null)
+			Object.FindObjectOfType<Map>().points[level - 1].Press();
+		return WaitForPopup("Level Start");
+	}
+
+	// Levels before level won and the boosters met so far collected, then setup; the map and the
+	// level's "Level Start".
+	public Popup GoToLevelStart(int level, Action setup = null)
+	{
+		StartAtMenu();
+		FinishLevels(level - 1, 1);
+		MeetBoosters(level);
+		if (setup != null)
+			setup();
+		OpenMap();
+		return OpenLevelStart(level);
+	}
+
+	// The game's own way in: map point, "Level Start" "PlayCostEnergy", the Loader, the Game scene.
+	public GameController EnterLevel(int level, Action setup = null)
+	{
+		GoToLevelStart(level, setup);
+		return PlayFromLevelStart(level);
+	}
+
+	public GameController PlayFromLevelStart(int level)
+	{
+		Press(FindPopup("Level Start"), "PlayCostEnergy");
+		Assert.True(RunUntil(() => activeScene == "Game", 600), log.ToString());
+		return WaitUntilPlaying(level);
+	}
+
+	// Until the Game scene's level is playable.
+	public GameController WaitUntilPlaying(int level)
+	{
+		GameController controller = null;
+		Assert.True(RunUntil(() => (controller = Object.FindObjectOfType<GameController>()) != null && controller.status == GameStatus.Playing, 600), log.ToString());
+		Assert.Equal(level, controller.level);
+		return controller;
+	}
+
+	// The test's own level data: xml added to the level's element in this harness's copy of tests/Data.
+	public void AddToLevel(int level, string xml)
+	{
+		string path = Path.Combine(resourcesFolder, "Data", "LevelData.xml");
+		System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
+		doc.Load(path);
+		System.Xml.XmlDocumentFragment fragment = doc.CreateDocumentFragment();
+		fragment.InnerXml = xml;
+		doc.GetElementsByTagName("level")[level - 1].AppendChild(fragment);
+		doc.Save(path);
+	}
+
+	// A finger swipe between two points of the shape's plane, in steps framesPerStep frames apart, as
+	// the perspective camera that GameController projects touches with sees them.
+	public void Swipe(Vector2 from, Vector2 to, int steps = 4, int framesPerStep = 1)
+	{
+		EasyTouch.FingerDown(ToScreen(from));
+		RunUntil(() => false, framesPerStep);
+		for (int i = 1; i <= steps; i++) {
+			EasyTouch.FingerMove(ToScreen(Vector2.Lerp(from, to, (float)i / steps)));
+			RunUntil(() => false, framesPerStep);
+		}
+		EasyTouch.FingerUp(ToScreen(to));
+		RunUntil(() => false, 1);
+	}
+
+	// GameController takes the touch's point on the plane distanceFromCamera in front of the camera as
+	// the shape's point.
+	static Vector2 ToScreen(Vector2 shapePoint)
+	{
+		Camera camera = GameController.cameraPerspective;
+		float z = camera.transform.position.z + Object.FindObjectOfType<BoundaryShape>().distanceFromCamera;
+		return camera.WorldToScreenPoint(new Vector3(shapePoint.x, shapePoint.y, z));
+	}
+
+	// The main menu's "Settings", once the popup has come in and its buttons work.
+	public Popup OpenSettings()
+	{
+		Press(Object.FindObjectOfType<CNMainMenu>(), "Settings");
+		return WaitForPopup("SettingsAndroid");
+	}
+
+	// The popup's "Close", until it is gone.
+	public void Close(Popup popup)
+	{
+		string name = popup.name;
+		Press(popup, "Close");
+		Assert.True(RunUntil(() => !popup, 120), name + " stays");
+		RunUntil(() => false, 60);
+	}
+
+	// The current player's save file, and what it holds as written (the tests' codec passes it through).
+	public string saveFile {
+		get { return Path.Combine(dataFolder, UserDataIO.saveSubFix + DataManager.Instance.userData.playerId); }
+	}
+
+	public string SavedUserData()
+	{
+		return File.ReadAllText(saveFile);
 	}
 
 	// A fresh process for each test: the static fields of the game and the non-engine stand-ins go back
@@ -188,11 +337,12 @@ public sealed class GameHarness : IDisposable
 		throw new DirectoryNotFoundException("repository root (tests/Data and Resources) not found");
 	}
 
-	static void CopyFolder(string from, string to)
+	// The files under from copied to the same places under to (replacing those there).
+	public static void CopyFolder(string from, string to)
 	{
 		Directory.CreateDirectory(to);
 		foreach (string file in Directory.GetFiles(from))
-			File.Copy(file, Path.Combine(to, Path.GetFileName(file)));
+			File.Copy(file, Path.Combine(to, Path.GetFileName(file)), true);
 		foreach (string dir in Directory.GetDirectories(from))
 			CopyFolder(dir, Path.Combine(to, Path.GetFileName(dir)));
 	}

@@ -1,9 +1,7 @@
 // Jobs 8-11 of jobs.md §2: fail, retries and save-me; boss boosters; in-game boosters; pause and quit.
 // Each level is entered the game's own way (map point, "Level Start" "PlayCostEnergy", the Loader) with
 // the tests' own plain data; a test adds what its level needs (a doom star: a hazard) to its copy.
-using System.IO;
 using System.Linq;
-using System.Xml;
 using UnityEngine;
 using Xunit;
 
@@ -16,8 +14,8 @@ public class PlayRulesTests
 	public void AHazardHitFailsTheLevelInPlaceUntilTheRetriesAreUsedThenLevelFailedOkReopensTheLevel()
 	{
 		using (GameHarness game = new GameHarness()) {
-			AddToLevel(game, 2, doomStar);
-			GameController controller = EnterLevel(game, 2);
+			game.AddToLevel(2, doomStar);
+			GameController controller = game.EnterLevel(2);
 			Assert.Equal(3, DataManager.Instance.levelRetryCount);
 
 			// Each of the first two hits uses a retry: the level fails and refreshes in place.
@@ -46,8 +44,8 @@ public class PlayRulesTests
 	public void AShieldAbsorbsAHitAndWithoutSaveMeItemsTheSaveMePackIsOfferedAndClosingItFailsTheLevel()
 	{
 		using (GameHarness game = new GameHarness()) {
-			AddToLevel(game, 2, doomStar);
-			GameController controller = EnterLevel(game, 2);
+			game.AddToLevel(2, doomStar);
+			GameController controller = game.EnterLevel(2);
 			Assert.Equal(0, Count("SaveMe"));
 
 			// The Shield booster (job 10): one item used, the hit is absorbed.
@@ -80,8 +78,8 @@ public class PlayRulesTests
 	public void ASaveMeItemIsOfferedCloseToTheTargetSaveButtonSpendsItAndPlayGoesOnCancelButtonFails()
 	{
 		using (GameHarness game = new GameHarness()) {
-			AddToLevel(game, 2, doomStar);
-			GameController controller = EnterLevel(game, 2, () => SetCount("SaveMe", 2));
+			game.AddToLevel(2, doomStar);
+			GameController controller = game.EnterLevel(2, () => SetCount("SaveMe", 2));
 
 			// A hit before any cut is no offer: the level fails (a retry).
 			HitTheStar(game);
@@ -93,9 +91,7 @@ public class PlayRulesTests
 
 			CutCloseToTheTarget(game, controller);
 			HitTheStar(game);
-			Assert.True(game.RunUntil(() => GameHarness.FindPopup("CN Save Me Content Android") != null, 300), game.log.ToString());
-			game.RunUntil(() => false, 60);
-			GameHarness.Press(GameHarness.FindPopup("CN Save Me Content Android"), "SaveButton");
+			GameHarness.Press(game.WaitForPopup("CN Save Me Content Android"), "SaveButton");
 			game.RunUntil(() => false, 200);
 			Assert.Equal(1, Count("SaveMe"));
 			Assert.Equal(GameStatus.Playing, controller.status);
@@ -109,9 +105,7 @@ public class PlayRulesTests
 			Assert.Equal(0, controller.powerUpContoller.shieldCount);
 			Assert.Null(GameHarness.FindPopup("CN Save Me Content Android"));
 			HitTheStar(game);
-			Assert.True(game.RunUntil(() => GameHarness.FindPopup("CN Save Me Content Android") != null, 300), game.log.ToString());
-			game.RunUntil(() => false, 60);
-			GameHarness.Press(GameHarness.FindPopup("CN Save Me Content Android"), "CancelButton");
+			GameHarness.Press(game.WaitForPopup("CN Save Me Content Android"), "CancelButton");
 			Assert.True(game.RunUntil(() => controller.status == GameStatus.GameOver, 300), game.log.ToString());
 			Assert.Equal(1, Count("SaveMe"));
 			Assert.Equal(2, FailCount(2));
@@ -124,17 +118,14 @@ public class PlayRulesTests
 	{
 		using (GameHarness game = new GameHarness()) {
 			int price = 0;
-			GoToLevelStart(game, 1, () => {
+			game.GoToLevelStart(1, () => {
 				// Ninja mode opens once casual level 20 is finished.
-				for (int l = 1; l <= 20; l++)
-					DataManager.Instance.LevelComplete(Level.mainLevelSetName, LevelMode.Casual, l, 1000, 1, 0);
+				GameHarness.FinishLevels(20, 1);
 				DataManager.Instance.currentLevelMode = LevelMode.Ninja;
 				price = DataManager.Instance.GetQuickItem(BoosterType.ExtraSlash).settings.costOriginal;
 				DataManager.Instance.hardCoin = price - 1;
 			});
-			GameHarness.Press(GameHarness.FindPopup("Level Start"), "PlayCostEnergy");
-			Assert.True(game.RunUntil(() => GameHarness.activeScene == "Game", 600), game.log.ToString());
-			GameController controller = WaitUntilPlaying(game, 1);
+			GameController controller = game.PlayFromLevelStart(1);
 			Assert.Equal(LevelMode.Ninja, controller.levelMode);
 
 			// Level 1 allows 3 slashes in Ninja mode (4 x 4 square, 50 % target): thin cuts.
@@ -142,17 +133,14 @@ public class PlayRulesTests
 			Cut(game, -1.4f);
 			Assert.Null(GameHarness.FindPopup("Extra Slash Buy"));
 			Cut(game, -1.1f);
-			Assert.True(game.RunUntil(() => GameHarness.FindPopup("Extra Slash Buy") != null, 300), game.log.ToString());
-			game.RunUntil(() => false, 60);
+			game.WaitForPopup("Extra Slash Buy");
 
 			// Short of hard coins: the hard-coin shop.
 			GameHarness.Press(GameHarness.FindPopup("Extra Slash Buy"), "Purchase");
 			Assert.True(game.RunUntil(() => GameHarness.FindPopup("Hard Coin Buy") != null, 120), game.log.ToString());
 			Assert.Equal(price - 1, DataManager.Instance.hardCoin);
 			game.RunUntil(() => false, 60);
-			GameHarness.Press(GameHarness.FindPopup("Hard Coin Buy"), "Close");
-			Assert.True(game.RunUntil(() => GameHarness.FindPopup("Hard Coin Buy") == null, 120), game.log.ToString());
-			game.RunUntil(() => false, 60);
+			game.Close(GameHarness.FindPopup("Hard Coin Buy"));
 
 			// Enough: the price is spent and play goes on with more slashes.
 			DataManager.Instance.hardCoin = price + 2;
@@ -165,8 +153,7 @@ public class PlayRulesTests
 			Cut(game, -0.5f);
 			Assert.Null(GameHarness.FindPopup("Extra Slash Buy"));
 			Cut(game, -0.2f);
-			Assert.True(game.RunUntil(() => GameHarness.FindPopup("Extra Slash Buy") != null, 300), game.log.ToString());
-			game.RunUntil(() => false, 60);
+			game.WaitForPopup("Extra Slash Buy");
 
 			// "Skip": the level fails.
 			GameHarness.Press(GameHarness.FindPopup("Extra Slash Buy"), "Skip");
@@ -180,15 +167,11 @@ public class PlayRulesTests
 	public void LevelSevensBossPopupBuysTheMidBoosterWithSoftCoinsAndTheFightStartsWithIt()
 	{
 		using (GameHarness game = new GameHarness()) {
-			GoToLevelStart(game, 7, () => DataManager.Instance.softCoin = 1500);
-			GameHarness.Press(GameHarness.FindPopup("Level Start"), "PlayCostEnergy");
-			Assert.True(game.RunUntil(() => GameHarness.FindPopup("Level Boss") != null, 300), game.log.ToString());
-			game.RunUntil(() => false, 60);
-
-			GameHarness.Press(GameHarness.FindPopup("Level Boss"), "BoosterPurchase1");
+			GameHarness.Press(game.GoToLevelStart(7, () => DataManager.Instance.softCoin = 1500), "PlayCostEnergy");
+			GameHarness.Press(game.WaitForPopup("Level Boss"), "BoosterPurchase1");
 			Assert.Equal(500, DataManager.Instance.softCoin);
 			Assert.True(game.RunUntil(() => GameHarness.activeScene == "Game", 600), game.log.ToString());
-			GameController controller = WaitUntilPlaying(game, 7);
+			GameController controller = game.WaitUntilPlaying(7);
 			Assert.Equal(GameMode.Boss, controller.gameMode);
 			Assert.Equal(SlashType.BossMid, controller.slashType);
 			Assert.Equal(1.5f, controller.bossBoosterPower);
@@ -201,22 +184,19 @@ public class PlayRulesTests
 	public void ABossBoosterBeyondTheSoftCoinsOpensTheSoftCoinPopupAndTheFreeOneStartsTheFight()
 	{
 		using (GameHarness game = new GameHarness()) {
-			GoToLevelStart(game, 7, () => DataManager.Instance.softCoin = 1500);
-			GameHarness.Press(GameHarness.FindPopup("Level Start"), "PlayCostEnergy");
-			Assert.True(game.RunUntil(() => GameHarness.FindPopup("Level Boss") != null, 300), game.log.ToString());
-			game.RunUntil(() => false, 60);
+			GameHarness.Press(game.GoToLevelStart(7, () => DataManager.Instance.softCoin = 1500), "PlayCostEnergy");
+			game.WaitForPopup("Level Boss");
 
 			// The high booster costs 2000.
 			GameHarness.Press(GameHarness.FindPopup("Level Boss"), "BoosterPurchase2");
-			Assert.True(game.RunUntil(() => GameHarness.FindPopup("CN Soft Coin Buy Content") != null, 120), game.log.ToString());
-			game.RunUntil(() => false, 60);
+			game.WaitForPopup("CN Soft Coin Buy Content");
 			Assert.Equal(1500, DataManager.Instance.softCoin);
 			Assert.Equal("Menu", GameHarness.activeScene);
 
 			// The plain booster is free.
 			GameHarness.Press(GameHarness.FindPopup("Level Boss"), "BoosterPurchase0");
 			Assert.True(game.RunUntil(() => GameHarness.activeScene == "Game", 600), game.log.ToString());
-			GameController controller = WaitUntilPlaying(game, 7);
+			GameController controller = game.WaitUntilPlaying(7);
 			Assert.Equal(SlashType.Normal, controller.slashType);
 			Assert.Equal(1500, DataManager.Instance.softCoin);
 		}
@@ -230,8 +210,8 @@ public class PlayRulesTests
 	{
 		using (GameHarness game = new GameHarness()) {
 			// Level 16: every booster is open; its iron obstacle burns.
-			AddToLevel(game, 16, ironAndStar.Replace("</ps>", "</ps><set><fm>1</fm><fon>1</fon></set>"));
-			GameController controller = EnterLevel(game, 16);
+			game.AddToLevel(16, ironAndStar.Replace("</ps>", "</ps><set><fm>1</fm><fon>1</fon></set>"));
+			GameController controller = game.EnterLevel(16);
 			Assert.Equal(1, controller.ironObjectCount);
 			Assert.Equal(1, controller.explodableStarCount);
 			Obstacle obstacle = Object.FindObjectOfType<Obstacle>();
@@ -270,21 +250,12 @@ public class PlayRulesTests
 	{
 		using (GameHarness game = new GameHarness()) {
 			// Level 2 unlocks the Shield; the player has not met it yet.
-			PlayerPrefs.SetInt("comic_did_show", 1);
-			game.Start();
-			Assert.True(game.RunUntil(() => Object.FindObjectOfType<CNMainMenu>() != null), game.log.ToString());
-			DataManager.Instance.LevelComplete(Level.mainLevelSetName, LevelMode.Casual, 1, 1000, 1, 0);
-			game.RunUntil(() => false, 30);
-			GameHarness.Press(Object.FindObjectOfType<CNMainMenu>(), "Play");
-			game.RunUntil(() => false, 120);
-			if (GameHarness.FindPopup("Level Start") == null)
-				Object.FindObjectOfType<Map>().points[1].Press();
-			Assert.True(game.RunUntil(() => GameHarness.FindPopup("Level Start") != null, 120), game.log.ToString());
-			game.RunUntil(() => false, 60);
-			GameHarness.Press(GameHarness.FindPopup("Level Start"), "PlayCostEnergy");
+			game.StartAtMenu();
+			GameHarness.FinishLevels(1, 1);
+			game.OpenMap();
+			GameHarness.Press(game.OpenLevelStart(2), "PlayCostEnergy");
 
-			Assert.True(game.RunUntil(() => GameHarness.FindPopup("Booster Unlock") != null, 600), game.log.ToString());
-			game.RunUntil(() => false, 60);
+			game.WaitForPopup("Booster Unlock");
 			GameController controller = Object.FindObjectOfType<GameController>();
 			Assert.NotEqual(GameStatus.Playing, controller.status);
 			GameHarness.Press(GameHarness.FindPopup("Booster Unlock"), "Collect");
@@ -299,13 +270,12 @@ public class PlayRulesTests
 	public void AnEmptyBoosterOpensBoosterBuyWhosePurchaseAddsTheBoosterOnlyWhenPaid()
 	{
 		using (GameHarness game = new GameHarness()) {
-			AddToLevel(game, 10, ironAndStar);
-			GameController controller = EnterLevel(game, 10, () => SetCount("Bomb", 0));
+			game.AddToLevel(10, ironAndStar);
+			GameController controller = game.EnterLevel(10, () => SetCount("Bomb", 0));
 			int hardCoin = DataManager.Instance.hardCoin;
 
 			PressBooster(game, BoosterType.Bomb);
-			Assert.True(game.RunUntil(() => GameHarness.FindPopup("Booster Buy") != null, 120), game.log.ToString());
-			game.RunUntil(() => false, 60);
+			game.WaitForPopup("Booster Buy");
 
 			// Billing answers unpaid: an error, no booster.
 			GameHarness.Press(GameHarness.FindPopup("Booster Buy"), "Carriers Button");
@@ -337,10 +307,9 @@ public class PlayRulesTests
 	public void PauseStopsTheGameResumeGoesOnAndEndGameAsksBeforeQuitting()
 	{
 		using (GameHarness game = new GameHarness()) {
-			GameController controller = EnterLevel(game, 2);
+			GameController controller = game.EnterLevel(2);
 			GameHarness.Press(Object.FindObjectOfType<GameBoard>(), "Pause");
-			Assert.True(game.RunUntil(() => GameHarness.FindPopup("Pause") != null, 60), game.log.ToString());
-			game.RunUntil(() => false, 60);
+			game.WaitForPopup("Pause");
 			Assert.Equal(0f, Time.timeScale);
 
 			GameHarness.Press(GameHarness.FindPopup("Pause"), "Resume");
@@ -350,24 +319,16 @@ public class PlayRulesTests
 
 			// "End Game" asks; "Cancel" plays on, "Ok" leaves for the map.
 			GameHarness.Press(Object.FindObjectOfType<GameBoard>(), "Pause");
-			Assert.True(game.RunUntil(() => GameHarness.FindPopup("Pause") != null, 60), game.log.ToString());
-			game.RunUntil(() => false, 60);
-			GameHarness.Press(GameHarness.FindPopup("Pause"), "End Game");
-			Assert.True(game.RunUntil(() => GameHarness.FindPopup("Quit Level") != null, 120), game.log.ToString());
-			game.RunUntil(() => false, 60);
-			GameHarness.Press(GameHarness.FindPopup("Quit Level"), "Cancel");
+			GameHarness.Press(game.WaitForPopup("Pause"), "End Game");
+			GameHarness.Press(game.WaitForPopup("Quit Level"), "Cancel");
 			Assert.True(game.RunUntil(() => GameHarness.FindPopup("Quit Level") == null, 120), game.log.ToString());
 			game.RunUntil(() => false, 30);
 			Assert.Equal(1f, Time.timeScale);
 			Assert.Equal("Game", GameHarness.activeScene);
 
 			GameHarness.Press(Object.FindObjectOfType<GameBoard>(), "Pause");
-			Assert.True(game.RunUntil(() => GameHarness.FindPopup("Pause") != null, 60), game.log.ToString());
-			game.RunUntil(() => false, 60);
-			GameHarness.Press(GameHarness.FindPopup("Pause"), "End Game");
-			Assert.True(game.RunUntil(() => GameHarness.FindPopup("Quit Level") != null, 120), game.log.ToString());
-			game.RunUntil(() => false, 60);
-			GameHarness.Press(GameHarness.FindPopup("Quit Level"), "Ok");
+			GameHarness.Press(game.WaitForPopup("Pause"), "End Game");
+			GameHarness.Press(game.WaitForPopup("Quit Level"), "Ok");
 			Assert.True(game.RunUntil(() => GameHarness.activeScene == "Menu", 600), game.log.ToString());
 			Assert.DoesNotContain("Exception", game.log.ToString());
 		}
@@ -377,13 +338,11 @@ public class PlayRulesTests
 	public void PauseSoundAndMusicToggleTheSettingsAndRestartPlaysTheLevelAgain()
 	{
 		using (GameHarness game = new GameHarness()) {
-			EnterLevel(game, 2);
+			game.EnterLevel(2);
 			bool sound = DataManager.Instance.isSoundEnabled;
 			bool music = DataManager.Instance.isMusicEnabled;
 			GameHarness.Press(Object.FindObjectOfType<GameBoard>(), "Pause");
-			Assert.True(game.RunUntil(() => GameHarness.FindPopup("Pause") != null, 60), game.log.ToString());
-			game.RunUntil(() => false, 60);
-			GameHarness.Press(GameHarness.FindPopup("Pause"), "Sound");
+			GameHarness.Press(game.WaitForPopup("Pause"), "Sound");
 			GameHarness.Press(GameHarness.FindPopup("Pause"), "Music");
 			Assert.Equal(!sound, DataManager.Instance.isSoundEnabled);
 			Assert.Equal(!music, DataManager.Instance.isMusicEnabled);
@@ -399,12 +358,11 @@ public class PlayRulesTests
 	public void TheApplicationGoingToTheBackgroundOpensThePausePopup()
 	{
 		using (GameHarness game = new GameHarness()) {
-			EnterLevel(game, 2);
+			game.EnterLevel(2);
 			Engine.Pause(true);
 			game.RunUntil(() => false, 30);
 			Engine.Pause(false);
-			Assert.True(game.RunUntil(() => GameHarness.FindPopup("Pause") != null, 60), game.log.ToString());
-			game.RunUntil(() => false, 60);
+			game.WaitForPopup("Pause");
 			Assert.Equal(0f, Time.timeScale);
 			GameHarness.Press(GameHarness.FindPopup("Pause"), "Resume");
 			Assert.True(game.RunUntil(() => GameHarness.FindPopup("Pause") == null, 120), game.log.ToString());
@@ -412,69 +370,16 @@ public class PlayRulesTests
 		}
 	}
 
-	// Levels before level are finished and the boosters met so far are collected (setup); then the
-	// game's own way in: map point, "Level Start" "PlayCostEnergy", the Loader, the Game scene.
-	static GameController EnterLevel(GameHarness game, int level, System.Action setup = null)
-	{
-		GoToLevelStart(game, level, setup);
-		GameHarness.Press(GameHarness.FindPopup("Level Start"), "PlayCostEnergy");
-		Assert.True(game.RunUntil(() => GameHarness.activeScene == "Game", 600), game.log.ToString());
-		return WaitUntilPlaying(game, level);
-	}
-
-	static void GoToLevelStart(GameHarness game, int level, System.Action setup)
-	{
-		PlayerPrefs.SetInt("comic_did_show", 1);
-		game.Start();
-		Assert.True(game.RunUntil(() => Object.FindObjectOfType<CNMainMenu>() != null), game.log.ToString());
-		for (int l = 1; l < level; l++)
-			DataManager.Instance.LevelComplete(Level.mainLevelSetName, LevelMode.Casual, l, 1000, 1, 0);
-		foreach (BoosterType booster in GameBoard.boosterDisplayOrder)
-			if (DataManager.Instance.GetBoosterUnlockLevel(booster) <= level)
-				DataManager.Instance.BoosterUnlocked(booster);
-		if (setup != null)
-			setup();
-		game.RunUntil(() => false, 30);
-		GameHarness.Press(Object.FindObjectOfType<CNMainMenu>(), "Play");
-		game.RunUntil(() => false, 120);
-		if (GameHarness.FindPopup("Level Start") == null) {
-			Object.FindObjectOfType<Map>().points[level - 1].Press();
-			Assert.True(game.RunUntil(() => GameHarness.FindPopup("Level Start") != null, 120), game.log.ToString());
-		}
-		game.RunUntil(() => false, 60);
-	}
-
-	static GameController WaitUntilPlaying(GameHarness game, int level)
-	{
-		GameController controller = null;
-		Assert.True(game.RunUntil(() => (controller = Object.FindObjectOfType<GameController>()) != null && controller.status == GameStatus.Playing, 600), game.log.ToString());
-		Assert.Equal(level, controller.level);
-		game.RunUntil(() => false, 30);
-		return controller;
-	}
-
-	// The test's own level data: xml added to the level's element in the harness's copy of tests/Data.
-	static void AddToLevel(GameHarness game, int level, string xml)
-	{
-		string path = Path.Combine(game.resourcesFolder, "Data", "LevelData.xml");
-		XmlDocument doc = new XmlDocument();
-		doc.Load(path);
-		XmlDocumentFragment fragment = doc.CreateDocumentFragment();
-		fragment.InnerXml = xml;
-		doc.GetElementsByTagName("level")[level - 1].AppendChild(fragment);
-		doc.Save(path);
-	}
-
 	// A horizontal swipe across the doom star at (1, 0.5).
 	static void HitTheStar(GameHarness game)
 	{
-		Swipe(game, new Vector2(3f, 0.5f), new Vector2(-3f, 0.5f));
+		game.Swipe(new Vector2(3f, 0.5f), new Vector2(-3f, 0.5f), 8);
 	}
 
 	// A vertical cut at x = -0.6 through level 2's rectangle: 64 % is left (the target is 45 %).
 	static void CutCloseToTheTarget(GameHarness game, GameController controller)
 	{
-		Swipe(game, new Vector2(-0.6f, 3f), new Vector2(-0.6f, -3f));
+		game.Swipe(new Vector2(-0.6f, 3f), new Vector2(-0.6f, -3f), 8);
 		game.RunUntil(() => false, 60);
 		Assert.InRange(controller.shapePercent, 0.6f, 0.7f);
 	}
@@ -482,28 +387,8 @@ public class PlayRulesTests
 	// A vertical cut at x through the shape.
 	static void Cut(GameHarness game, float x)
 	{
-		Swipe(game, new Vector2(x, 3f), new Vector2(x, -3f));
+		game.Swipe(new Vector2(x, 3f), new Vector2(x, -3f), 8);
 		game.RunUntil(() => false, 60);
-	}
-
-	// A finger swipe between two points of the shape's plane, a frame for each step.
-	static void Swipe(GameHarness game, Vector2 from, Vector2 to, int steps = 8)
-	{
-		EasyTouch.FingerDown(ScreenPoint(from));
-		game.RunUntil(() => false, 1);
-		for (int i = 1; i <= steps; i++) {
-			EasyTouch.FingerMove(ScreenPoint(Vector2.Lerp(from, to, (float)i / steps)));
-			game.RunUntil(() => false, 1);
-		}
-		EasyTouch.FingerUp(ScreenPoint(to));
-		game.RunUntil(() => false, 1);
-	}
-
-	static Vector2 ScreenPoint(Vector2 shapePoint)
-	{
-		Camera camera = GameObject.FindWithTag("PerspectiveCamera").GetComponent<Camera>();
-		BoundaryShape shape = Object.FindObjectOfType<BoundaryShape>();
-		return camera.WorldToScreenPoint(shape.transform.TransformPoint(new Vector3(shapePoint.x, shapePoint.y, 0f)));
 	}
 
 	// Taps the board's button of the booster.

@@ -7,33 +7,6 @@ using Xunit;
 
 public class ServicesTests
 {
-	static void StartToMenu(GameHarness game)
-	{
-		PlayerPrefs.SetInt("comic_did_show", 1);
-		game.Start();
-		Assert.True(game.RunUntil(() => Object.FindObjectOfType<CNMainMenu>() != null), game.log.ToString());
-		game.RunUntil(() => false, 30);
-	}
-
-	// The map, with the first levels won as the game saves them (energy counts from level 5 on).
-	static MapMenu OpenMap(GameHarness game, int finishedLevels)
-	{
-		StartToMenu(game);
-		for (int level = 1; level <= finishedLevels; level++)
-			DataManager.Instance.LevelComplete(Level.mainLevelSetName, LevelMode.Casual, level, 60000, 3, 0);
-		GameHarness.Press(Object.FindObjectOfType<CNMainMenu>(), "Play");
-		game.RunUntil(() => false, 120);
-		return Object.FindObjectOfType<MapMenu>();
-	}
-
-	static Popup OpenSettings(GameHarness game)
-	{
-		GameHarness.Press(Object.FindObjectOfType<CNMainMenu>(), "Settings");
-		Assert.True(game.RunUntil(() => GameHarness.FindPopup("SettingsAndroid") != null, 120), game.log.ToString());
-		game.RunUntil(() => false, 60);
-		return GameHarness.FindPopup("SettingsAndroid");
-	}
-
 	// Job 17: an event entry of the extends settings, switched on and timed by the stored EVENT_SET
 	// (online parameters answer nothing): without its bundle, or with a bundle whose data stays
 	// hidden, the failure is logged, the event stays inactive and the map shows only the main tabs.
@@ -52,7 +25,9 @@ public class ServicesTests
 				}
 				long now = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 				PlayerPrefs.SetString("islash_cn_event_local", "weekly_" + (now - 3600) + "_" + (now + 86400) + "_3|10086");
-				MapMenu mapMenu = OpenMap(game, 5);
+				game.StartAtMenu();
+				GameHarness.FinishLevels(5);
+				MapMenu mapMenu = game.OpenMap();
 
 				SpecialEventSettings settings = DataManager.Instance.GetSpecialEventSettings("weekly");
 				Assert.True(settings.isActive);
@@ -81,12 +56,12 @@ public class ServicesTests
 			PlayerPrefs.SetInt("CoinVideoAdPlay", 2);
 			DataManager.Instance.userData.SetInt("todayHardCoinRewardTimes", 4);
 			PlayerPrefs.Save();
-			CopyFiles(game.dataFolder, saved);
+			GameHarness.CopyFolder(game.dataFolder, saved);
 		}
 		try {
 			foreach (bool newDay in new[] { true, false }) {
 				using (GameHarness game = new GameHarness()) {
-					CopyFiles(saved, game.dataFolder);
+					GameHarness.CopyFolder(saved, game.dataFolder);
 					PlayerPrefs.SetInt(DataManager.LastQuitDay, newDay ? today - 1 : today);
 					game.Start();
 					Assert.True(game.RunUntil(() => MainController.Instance != null, 10), game.log.ToString());
@@ -101,16 +76,6 @@ public class ServicesTests
 		}
 	}
 
-	static void CopyFiles(string from, string to)
-	{
-		System.IO.Directory.CreateDirectory(to);
-		foreach (string file in System.IO.Directory.GetFiles(from, "*", System.IO.SearchOption.AllDirectories)) {
-			string target = System.IO.Path.Combine(to, System.IO.Path.GetRelativePath(from, file));
-			System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(target));
-			System.IO.File.Copy(file, target, true);
-		}
-	}
-
 	// Job 19: the Android build offers no rewarded video: the energy popup hides its "Watch" and the
 	// map's coin-video side button (iOS devices only) hides itself, even when an ad would finish.
 	[Fact]
@@ -118,15 +83,15 @@ public class ServicesTests
 	{
 		using (GameHarness game = new GameHarness()) {
 			Yodo1SDK.testVideoAdFinishes = true;
-			MapMenu mapMenu = OpenMap(game, 5);
+			game.StartAtMenu();
+			GameHarness.FinishLevels(5);
+			MapMenu mapMenu = game.OpenMap();
 			Assert.False(mapMenu.cnButtonAdVideo.gameObject.activeSelf);
 
 			DataManager data = DataManager.Instance;
 			int energy = data.energyItem.count;
 			GameHarness.Press(Dashboard.Instance.energyCell, "Plus");
-			Assert.True(game.RunUntil(() => GameHarness.FindPopup("Energy Buy Big Android") != null, 60), game.log.ToString());
-			game.RunUntil(() => false, 60);
-			Popup popup = GameHarness.FindPopup("Energy Buy Big Android");
+			Popup popup = game.WaitForPopup("Energy Buy Big Android");
 			Assert.Contains(popup.GetComponentsInChildren<Button>(true), b => b.buttonName == "Watch");
 			Assert.DoesNotContain(popup.GetComponentsInChildren<Button>(), b => b.buttonName == "Watch");
 			Assert.Equal(energy, data.energyItem.count);
@@ -141,8 +106,8 @@ public class ServicesTests
 	public void CDKeyRefusedOrEmptyGrantsNothingAndAcceptedGrantsTheRewards()
 	{
 		using (GameHarness game = new GameHarness()) {
-			StartToMenu(game);
-			Popup settings = OpenSettings(game);
+			game.StartAtMenu();
+			Popup settings = game.OpenSettings();
 			SettingsPopupContent content = (SettingsPopupContent)settings.content;
 			DataManager data = DataManager.Instance;
 			int hard = data.hardCoin;

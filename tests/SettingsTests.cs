@@ -10,37 +10,12 @@ using Xunit;
 
 public class SettingsTests
 {
-	static void ToMenu(GameHarness game)
-	{
-		PlayerPrefs.SetInt("comic_did_show", 1);
-		game.Start();
-		Assert.True(game.RunUntil(() => Object.FindObjectOfType<CNMainMenu>() != null), game.log.ToString());
-		game.RunUntil(() => false, 30);
-	}
-
-	// The main menu's "Settings", once the popup has come in and its buttons work.
-	static Popup OpenSettings(GameHarness game)
-	{
-		GameHarness.Press(Object.FindObjectOfType<CNMainMenu>(), "Settings");
-		game.RunUntil(() => false, 40);
-		Popup popup = GameHarness.FindPopup("SettingsAndroid");
-		Assert.NotNull(popup);
-		return popup;
-	}
-
-	// The popup's close button, then its closing.
-	static void Close(GameHarness game, Popup popup)
-	{
-		GameHarness.Press(popup, "Close");
-		game.RunUntil(() => false, 40);
-	}
-
 	// The settings' "About", then the about popup closed.
 	static void About(GameHarness game, Popup settings)
 	{
 		GameHarness.Press(settings, "About");
 		game.RunUntil(() => false, 40);
-		Close(game, GameHarness.FindPopup("About"));
+		game.Close(GameHarness.FindPopup("About"));
 	}
 
 	static void Press(Popup popup, string buttonName, int times)
@@ -65,25 +40,21 @@ public class SettingsTests
 	// The secret code in one settings session: Sound twice, Music more than 20 times, then About.
 	static void OpenConsole(GameHarness game)
 	{
-		Popup settings = OpenSettings(game);
+		Popup settings = game.OpenSettings();
 		Press(settings, "Sound", 2);
 		Press(settings, "Music", 21);
 		GameHarness.Press(settings, "About");
 		game.RunUntil(() => false, 40);
 		Assert.True(console.enabled);
-		Close(game, GameHarness.FindPopup("About"));
-		Close(game, settings);
+		game.Close(GameHarness.FindPopup("About"));
+		game.Close(settings);
 	}
 
 	// The level from its map point, "Level Start" and its "PlayCostEnergy", into the Game scene.
 	static void PlayLevel(GameHarness game, int level)
 	{
-		GameHarness.Press(Object.FindObjectOfType<CNMainMenu>(), "Play");
-		game.RunUntil(() => false, 120);
-		Object.FindObjectOfType<Map>().points[level - 1].Press();
-		Assert.True(game.RunUntil(() => GameHarness.FindPopup("Level Start") != null, 120), game.log.ToString());
-		game.RunUntil(() => false, 60);
-		GameHarness.Press(GameHarness.FindPopup("Level Start"), "PlayCostEnergy");
+		game.OpenMap();
+		GameHarness.Press(game.OpenLevelStart(level), "PlayCostEnergy");
 		Assert.True(game.RunUntil(() => GameHarness.activeScene == "Game", 600), game.log.ToString());
 		game.RunUntil(() => false, 120);
 	}
@@ -96,8 +67,8 @@ public class SettingsTests
 	public void SettingsButtonsSwitchSoundMusicLanguageQualityAndBatterySave()
 	{
 		using (GameHarness game = new GameHarness()) {
-			ToMenu(game);
-			Popup popup = OpenSettings(game);
+			game.StartAtMenu();
+			Popup popup = game.OpenSettings();
 			SettingsPopupContent settings = (SettingsPopupContent)popup.content;
 			Assert.Equal("zh-CN", I2.Loc.LocalizationManager.CurrentLanguageCode);
 			Assert.Equal("音乐", settings.labelMusic.text);
@@ -124,7 +95,7 @@ public class SettingsTests
 			game.RunUntil(() => false, 40);
 			Popup reminder = GameHarness.FindPopup("Text Info");
 			Assert.NotNull(reminder);
-			Close(game, reminder);
+			game.Close(reminder);
 			Assert.False(reminder);
 
 			GameHarness.Press(popup, "BatterySave");
@@ -141,14 +112,14 @@ public class SettingsTests
 	public void SettingsFaqOpensContactUsAndAboutOpensTheVersion()
 	{
 		using (GameHarness game = new GameHarness()) {
-			ToMenu(game);
-			Popup settings = OpenSettings(game);
+			game.StartAtMenu();
+			Popup settings = game.OpenSettings();
 			GameHarness.Press(settings, "FAQ");
 			game.RunUntil(() => false, 40);
 			CNContactUsContent contact = (CNContactUsContent)GameHarness.FindPopup("Contact Us").content;
 			Assert.Equal("联系我们", contact.labelTitle.text);
 			Assert.Equal("客服电话", contact.labelContent.text);
-			Close(game, contact.popup);
+			game.Close(contact.popup);
 			Assert.Null(GameHarness.FindPopup("Contact Us"));
 
 			GameHarness.Press(settings, "About");
@@ -164,9 +135,9 @@ public class SettingsTests
 	public void TheSecretCodeOpensTheConsoleOnlyWhenComplete()
 	{
 		using (GameHarness game = new GameHarness()) {
-			ToMenu(game);
+			game.StartAtMenu();
 			Assert.False(console.enabled);
-			Popup settings = OpenSettings(game);
+			Popup settings = game.OpenSettings();
 			// Music 20 times is one short: About then starts the code over.
 			Press(settings, "Sound", 2);
 			Press(settings, "Music", 20);
@@ -182,8 +153,8 @@ public class SettingsTests
 			// Closing the settings starts the code over too.
 			Press(settings, "Sound", 2);
 			Press(settings, "Music", 21);
-			Close(game, settings);
-			settings = OpenSettings(game);
+			game.Close(settings);
+			settings = game.OpenSettings();
 			About(game, settings);
 			Assert.False(console.enabled);
 
@@ -203,7 +174,7 @@ public class SettingsTests
 	public void ConsoleSetsCoinsAndEnergyAndRejectsBadCommands()
 	{
 		using (GameHarness game = new GameHarness()) {
-			ToMenu(game);
+			game.StartAtMenu();
 			OpenConsole(game);
 
 			Assert.Equal("#设置金币: 321", Command(game, "set hc 321"));
@@ -231,7 +202,7 @@ public class SettingsTests
 			Assert.Equal(400, user.hardCoin);
 			Assert.Equal(4500, user.softCoin);
 			// The save holds the console's values.
-			string save = File.ReadAllText(Path.Combine(game.dataFolder, "UserData_" + user.playerId));
+			string save = game.SavedUserData();
 			Assert.Contains("<hardCoin>400</hardCoin><softCoin>4500</softCoin>", save);
 		}
 	}
@@ -240,7 +211,7 @@ public class SettingsTests
 	public void ConsoleUnlocksLevelsSwitchesPlayerExportsAndGivesInfiniteEnergy()
 	{
 		using (GameHarness game = new GameHarness()) {
-			ToMenu(game);
+			game.StartAtMenu();
 			OpenConsole(game);
 			string firstPlayer = user.playerId;
 
@@ -280,9 +251,9 @@ public class SettingsTests
 	public void SpaceWinsTheLevelAndProgressAndCoinsAreLoadedAfterARestart()
 	{
 		using (GameHarness game = new GameHarness()) {
-			ToMenu(game);
+			game.StartAtMenu();
 			// The cheat manager comes with the settings: nothing else in these scenes asks for it.
-			Close(game, OpenSettings(game));
+			game.Close(game.OpenSettings());
 			PlayLevel(game, 1);
 			int softCoin = user.softCoin;
 			Engine.PressKey(KeyCode.Space);
@@ -306,17 +277,17 @@ public class SettingsTests
 	public void TheBackupTakesOverWhenTheSaveIsUnreadable()
 	{
 		using (GameHarness game = new GameHarness()) {
-			ToMenu(game);
-			Close(game, OpenSettings(game));
+			game.StartAtMenu();
+			game.Close(game.OpenSettings());
 			PlayLevel(game, 1);
 			Engine.PressKey(KeyCode.Space);
 			Assert.True(game.RunUntil(() => GameHarness.FindPopup("Level Complete") != null, 600), game.log.ToString());
-			string save = Path.Combine(game.dataFolder, "UserData_" + user.playerId);
+			string save = game.saveFile;
 			// The next launch loads the save and keeps a backup of it; then level 2 is won and saved.
 			game.Restart();
 			Assert.True(game.RunUntil(() => Object.FindObjectOfType<CNMainMenu>() != null), game.log.ToString());
 			Assert.True(File.Exists(save + "_Backup"));
-			Close(game, OpenSettings(game));
+			game.Close(game.OpenSettings());
 			PlayLevel(game, 2);
 			Engine.PressKey(KeyCode.Space);
 			Assert.True(game.RunUntil(() => GameHarness.FindPopup("Level Complete") != null, 600), game.log.ToString());
@@ -336,10 +307,10 @@ public class SettingsTests
 	public void WithoutTheCodecTheSaveFailsAndItsPopupRetriesUntilASaveIsWritten()
 	{
 		using (GameHarness game = new GameHarness()) {
-			ToMenu(game);
-			Close(game, OpenSettings(game));
+			game.StartAtMenu();
+			game.Close(game.OpenSettings());
 			PlayLevel(game, 1);
-			string save = Path.Combine(game.dataFolder, "UserData_" + user.playerId);
+			string save = game.saveFile;
 			File.Delete(save);
 			// Without the codec the save cannot be written: the level's completion is not saved.
 			Crypto.codec = null;

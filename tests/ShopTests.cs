@@ -9,26 +9,12 @@ public class ShopTests
 	// The map, reached as a user reaches it: the menu's "Play".
 	static Map OpenMap(GameHarness game, int finishedLevels = 5, int stars = 3)
 	{
-		PlayerPrefs.SetInt("comic_did_show", 1);
-		game.Start();
-		Assert.True(game.RunUntil(() => Object.FindObjectOfType<CNMainMenu>() != null), game.log.ToString());
-		game.RunUntil(() => false, 30);
-		// Progress as the game saves it when levels are won.
-		for (int level = 1; level <= finishedLevels; level++)
-			DataManager.Instance.LevelComplete(Level.mainLevelSetName, LevelMode.Casual, level, 60000, stars, 0);
+		game.StartAtMenu();
+		GameHarness.FinishLevels(finishedLevels, stars);
 		// The Ninja mode's unlock tutorial (from level 20) was seen.
 		DataManager.Instance.isNinjaLevelsTutorialShowed = true;
-		GameHarness.Press(Object.FindObjectOfType<CNMainMenu>(), "Play");
-		game.RunUntil(() => false, 120);
+		game.OpenMap();
 		return Object.FindObjectOfType<Map>();
-	}
-
-	// The saved user data, as written (the tests' codec passes it through).
-	static string SavedUserData(GameHarness game)
-	{
-		string file = System.IO.Directory.GetFiles(game.dataFolder, "UserData_*", System.IO.SearchOption.AllDirectories)
-			.First(f => !f.Contains("_Backup") && !f.Contains("_CheckSum") && !f.Contains("_Error"));
-		return System.IO.File.ReadAllText(file);
 	}
 
 	static Popup OpenShopFromDashboard(GameHarness game, string cellName)
@@ -58,7 +44,7 @@ public class ShopTests
 
 				GameHarness.Press(shop, pack.id);
 				// The receipt is saved while the answer is awaited.
-				Assert.Contains("<receipt>", SavedUserData(game));
+				Assert.Contains("<receipt>", game.SavedUserData());
 				// A second purchase while one is pending is refused.
 				bool secondAnswered = false;
 				GameAPI.Instance.BuyHardCoinWithCurrency(pack.name, (ok, res) => secondAnswered = true, PayType.carriers);
@@ -66,7 +52,7 @@ public class ShopTests
 
 				Assert.False(secondAnswered);
 				Assert.Equal(paid ? coins + pack.amount : coins, data.hardCoin);
-				Assert.DoesNotContain("<receipt>", SavedUserData(game));
+				Assert.DoesNotContain("<receipt>", game.SavedUserData());
 				Assert.False(PurchaseManager.IsOnPurchasing);
 				// The result shows in an info popup (complete or failed); the shop closed.
 				Assert.NotNull(GameHarness.FindPopup("Item Buy Info"));
@@ -258,7 +244,7 @@ public class ShopTests
 			Assert.Equal(100 - cost, data.hardCoin);
 			Assert.True(data.IsRoadblockUnlocked("R1", LevelMode.Casual));
 			Assert.Null(GameHarness.FindPopup("Roadblock"));
-			Assert.Contains("R1", SavedUserData(game).Substring(SavedUserData(game).IndexOf("<roadblocks")));
+			Assert.Contains("R1", game.SavedUserData().Substring(game.SavedUserData().IndexOf("<roadblocks")));
 			Assert.DoesNotContain("Exception", game.log.ToString());
 		}
 	}
@@ -313,7 +299,7 @@ public class ShopTests
 			Assert.Equal(soft + 500, data.softCoin);
 			Assert.Equal(bombs + 1, data.GetInGameItem("Bomb").count);
 			Assert.True(data.rewardManager.IsRewardCollected("LevelChest_Casual_10"));
-			Assert.Contains("LevelChest_Casual_10", SavedUserData(game));
+			Assert.Contains("LevelChest_Casual_10", game.SavedUserData());
 
 			MapChest chest = map.chests.First(c => c.level == 10);
 			Assert.Equal(MapChest.ChestStatus.Collected, chest.status);

@@ -43,16 +43,13 @@ public class StartMenuTests
 	public void MainMenuButtonsOpenTheirPopupsAndExitQuits()
 	{
 		using (GameHarness game = new GameHarness()) {
-			CNMainMenu menu = StartAtMenu(game);
+			CNMainMenu menu = game.StartAtMenu();
 			Assert.False(menu.btnMoreGame.gameObject.activeSelf);
 			foreach (string[] p in new[] { new[] { "Help", "Help" }, new[] { "About", "About" }, new[] { "Settings", "SettingsAndroid" } }) {
 				GameHarness.Press(menu, p[0]);
-				Assert.True(game.RunUntil(() => GameHarness.FindPopup(p[1]) != null, 60), p[1] + "\n" + game.log);
-				game.RunUntil(() => false, 60);
+				game.WaitForPopup(p[1]);
 				menu.btnExit.Press();
-				Engine.PressKey(KeyCode.Escape);
-				Assert.True(game.RunUntil(() => GameHarness.FindPopup(p[1]) == null, 120), p[1]);
-				game.RunUntil(() => false, 60);
+				CloseTopPopup(game, p[1]);
 				Assert.False(Engine.hasQuit);
 			}
 			GameHarness.Press(menu, "Exit");
@@ -70,7 +67,7 @@ public class StartMenuTests
 		using (GameHarness game = new GameHarness()) {
 			Yodo1SDK.channelCode = "TXWX";
 			PlayerPrefs.SetInt("key_weixin_notice_did_show", 1);
-			CNMainMenu menu = StartAtMenu(game);
+			CNMainMenu menu = game.StartAtMenu();
 			Assert.True(menu.weiXinUIComponent.activeSelf);
 			Assert.False(menu.btnPlay.gameObject.activeSelf);
 
@@ -91,7 +88,7 @@ public class StartMenuTests
 			Assert.True(menu.btnPlay.gameObject.activeSelf);
 			Assert.False(menu.weiXinUIComponent.activeSelf);
 
-			LogOut(game, menu);
+			LogOut(game);
 			Assert.Equal((int)AndroidLogStates.LoginType.Offline, PlayerPrefs.GetInt(CNAccountManager.loginTypeKey));
 			Assert.True(menu.weiXinUIComponent.activeSelf);
 			Assert.False(menu.btnPlay.gameObject.activeSelf);
@@ -107,7 +104,7 @@ public class StartMenuTests
 		using (GameHarness game = new GameHarness()) {
 			Yodo1SDK.channelCode = "TXWX";
 			PlayerPrefs.SetInt("key_weixin_notice_did_show", 1);
-			CNMainMenu menu = StartAtMenu(game);
+			CNMainMenu menu = game.StartAtMenu();
 			int startCoins = DataManager.Instance.hardCoin;
 			DataManager.Instance.hardCoin = startCoins + 7;
 
@@ -117,12 +114,12 @@ public class StartMenuTests
 			Assert.True(System.IO.File.Exists(System.IO.Path.Combine(game.dataFolder, UserDataIO.saveSubFix + UserData.guestPlayerName)));
 			DataManager.Instance.hardCoin = startCoins + 20;
 
-			LogOut(game, menu);
+			LogOut(game);
 			menu = LogIn(game, menu, "Guest Login", UserData.guestPlayerName);
 			Assert.Equal(UserData.guestPlayerName, DataManager.Instance.currentPlayerId);
 			Assert.Equal(startCoins + 7, DataManager.Instance.hardCoin);
 
-			LogOut(game, menu);
+			LogOut(game);
 			menu = LogIn(game, menu, "QQ Login", "qq-2");
 			Assert.Equal(startCoins + 20, DataManager.Instance.hardCoin);
 			Assert.DoesNotContain("Exception", game.log.ToString());
@@ -146,16 +143,14 @@ public class StartMenuTests
 	public void NinjaTabNeedsCasualProgressAndHomeAndBackGoHome()
 	{
 		using (GameHarness game = new GameHarness()) {
-			CNMainMenu menu = StartAtMenu(game);
+			CNMainMenu menu = game.StartAtMenu();
 			DataManager.Instance.userData.SetLastFinishedLevel(Level.mainLevelSetName, LevelMode.Casual, 19, false);
-			MapMenu mapMenu = OpenMap(game, menu);
+			MapMenu mapMenu = game.OpenMap();
 			NinjaTab(mapMenu).button.Press();
 			Assert.True(game.RunUntil(() => GameHarness.FindPopup("Level Mode Req") != null, 60), game.log.ToString());
 			Assert.Equal(LevelMode.Casual, DataManager.Instance.currentLevelMode);
 			game.RunUntil(() => false, 60);
-			Engine.PressKey(KeyCode.Escape);
-			Assert.True(game.RunUntil(() => GameHarness.FindPopup("Level Mode Req") == null, 120));
-			game.RunUntil(() => false, 60);
+			CloseTopPopup(game, "Level Mode Req");
 			Assert.True(mapMenu.gameObject.activeSelf);
 
 			GameHarness.Press(mapMenu, "Home");
@@ -164,7 +159,7 @@ public class StartMenuTests
 			Assert.False(mapMenu.gameObject.activeSelf);
 
 			DataManager.Instance.userData.SetLastFinishedLevel(Level.mainLevelSetName, LevelMode.Casual, 20, false);
-			mapMenu = OpenMap(game, menu);
+			mapMenu = game.OpenMap();
 			// Ninja opens for the first time: its popup, then the tutorial points at the tab.
 			Popup unlocked = GameHarness.FindPopup("Level Mode Unlocked");
 			Assert.NotNull(unlocked);
@@ -191,14 +186,14 @@ public class StartMenuTests
 	public void FromLevelFiveAStartCostsEnergyAndPreBoostersCostSoftCoins()
 	{
 		using (GameHarness game = new GameHarness()) {
-			CNMainMenu menu = StartAtMenu(game);
+			game.StartAtMenu();
 			DataManager data = DataManager.Instance;
 			data.userData.SetLastFinishedLevel(Level.mainLevelSetName, LevelMode.Casual, 4, false);
 			data.ChangeInGameItemCount(data.energyItem, 0);
 			data.softCoin = 500;
-			OpenMap(game, menu);
+			game.OpenMap();
 
-			Popup levelStart = OpenLevelStart(game, 5);
+			Popup levelStart = game.OpenLevelStart(5);
 			GameHarness.Press(levelStart, "PlayCostEnergy");
 			Assert.True(game.RunUntil(() => GameHarness.FindPopup("Energy Buy Big Android") != null, 60));
 			game.RunUntil(() => false, 120);
@@ -207,7 +202,7 @@ public class StartMenuTests
 			CloseTopPopup(game, "Energy Buy Big Android");
 
 			data.ChangeInGameItemCount(data.energyItem, 5);
-			levelStart = OpenLevelStart(game, 5);
+			levelStart = game.OpenLevelStart(5);
 			PreBoosterButton preBooster = levelStart.GetComponentsInChildren<PreBoosterButton>().First(b => b.preBoosterType != PreBoosterType.None);
 			PreBooster item = data.GetPreBooster(preBooster.preBoosterType);
 			Assert.True(item.settings.cost > 500);
@@ -217,7 +212,7 @@ public class StartMenuTests
 			CloseTopPopup(game, "CN Soft Coin Buy Content");
 
 			data.softCoin = item.settings.cost + 500;
-			levelStart = OpenLevelStart(game, 5);
+			levelStart = game.OpenLevelStart(5);
 			preBooster = levelStart.GetComponentsInChildren<PreBoosterButton>().First(b => b.preBoosterType == item.settings.boosterType);
 			preBooster.Press();
 			Assert.Equal(1, preBooster.count);
@@ -231,29 +226,11 @@ public class StartMenuTests
 		}
 	}
 
-	// The map's point for level, tapped: its "Level Start" popup (the one already up, if any).
-	static Popup OpenLevelStart(GameHarness game, int level)
-	{
-		if (GameHarness.FindPopup("Level Start") == null)
-			Object.FindObjectOfType<Map>().points[level - 1].Press();
-		Assert.True(game.RunUntil(() => GameHarness.FindPopup("Level Start") != null, 120), game.log.ToString());
-		game.RunUntil(() => false, 60);
-		return GameHarness.FindPopup("Level Start");
-	}
-
 	static void CloseTopPopup(GameHarness game, string name)
 	{
 		Engine.PressKey(KeyCode.Escape);
 		Assert.True(game.RunUntil(() => GameHarness.FindPopup(name) == null, 120), name + " stays");
 		game.RunUntil(() => false, 60);
-	}
-
-	static MapMenu OpenMap(GameHarness game, CNMainMenu menu)
-	{
-		GameHarness.Press(menu, "Play");
-		Assert.True(game.RunUntil(() => Object.FindObjectOfType<MapMenu>() != null, 60), game.log.ToString());
-		game.RunUntil(() => false, 120);
-		return Object.FindObjectOfType<MapMenu>();
 	}
 
 	static LevelModeButton NinjaTab(MapMenu mapMenu)
@@ -262,21 +239,9 @@ public class StartMenuTests
 	}
 
 	// Settings "Exit": the sign-out back to the login panel.
-	static void LogOut(GameHarness game, CNMainMenu menu)
+	static void LogOut(GameHarness game)
 	{
-		GameHarness.Press(menu, "Settings");
-		Assert.True(game.RunUntil(() => GameHarness.FindPopup("SettingsAndroid") != null, 60));
+		GameHarness.Press(game.OpenSettings(), "Exit");
 		game.RunUntil(() => false, 60);
-		GameHarness.Press(GameHarness.FindPopup("SettingsAndroid"), "Exit");
-		game.RunUntil(() => false, 60);
-	}
-
-	static CNMainMenu StartAtMenu(GameHarness game)
-	{
-		PlayerPrefs.SetInt("comic_did_show", 1);
-		game.Start();
-		Assert.True(game.RunUntil(() => Object.FindObjectOfType<CNMainMenu>() != null), game.log.ToString());
-		game.RunUntil(() => false, 30);
-		return Object.FindObjectOfType<CNMainMenu>();
 	}
 }

@@ -29,14 +29,10 @@ public class StartTests
 	public void LevelOnesPointOpensLevelStartWhosePlayLoadsTheGameWithoutEnergy()
 	{
 		using (GameHarness game = new GameHarness()) {
-			PlayerPrefs.SetInt("comic_did_show", 1);
-			game.Start();
-			Assert.True(game.RunUntil(() => Object.FindObjectOfType<CNMainMenu>() != null), game.log.ToString());
-			game.RunUntil(() => false, 30);
+			game.StartAtMenu();
 			DataManager data = DataManager.Instance;
 			data.ChangeInGameItemCount(data.energyItem, 0);
-			GameHarness.Press(Object.FindObjectOfType<CNMainMenu>(), "Play");
-			game.RunUntil(() => false, 120);
+			game.OpenMap();
 			Map map = Object.FindObjectOfType<Map>();
 			Assert.Equal(1, map.points[0].level);
 			map.points[0].Press();

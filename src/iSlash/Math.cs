@@ -293,7 +293,8 @@ namespace iSlash
 			}
 			float removablePercent = 1f - targetPercent;
 			float cutRatio = removablePercent > 0f ? Mathf.Clamp01((1f - shapePercentage) / removablePercent) : 1f;
-			star = (int)(cutRatio * starScoreUnit);
+			// The area part is worth the level's one-star score, so a finished level earns a star.
+			star = (int)(cutRatio * (NewScoreKeeper.current != null ? NewScoreKeeper.current.starScores[0] : starScoreUnit));
 			int slashPar = targetSlashCount > 0 ? targetSlashCount : defaultSlashCount;
 			perfectSlash = Mathf.Max(0, slashPar - slashCount) * slashScoreUnit;
 			time = Mathf.Max(0, (int)((timeLimit - levelTime) * timeScoreUnit));
