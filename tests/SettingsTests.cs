@@ -256,12 +256,18 @@ public class SettingsTests
 			game.Close(game.OpenSettings());
 			PlayLevel(game, 1);
 			int softCoin = user.softCoin;
+			// Under the cap, so the level's energy reward shows.
+			int energy = 1;
+			DataManager.Instance.ChangeInGameItemCount(DataManager.Instance.energyItem, energy);
 			Engine.PressKey(KeyCode.Space);
 			Assert.True(game.RunUntil(() => GameHarness.FindPopup("Level Complete") != null, 600), game.log.ToString());
 			Assert.Equal(1, user.LastFinishedLevel(Level.mainLevelSetName, LevelMode.Casual));
 			int stars = user.LevelProgress(Level.mainLevelSetName, LevelMode.Casual, 1).stars;
 			Assert.True(stars > 0);
 			Assert.True(user.softCoin > softCoin);
+			int energyReward = DataManager.Instance.adSettings.rewardEnergySet[Object.FindObjectOfType<GameController>().totalStars - 1];
+			Assert.Equal(energy + energyReward, DataManager.Instance.energyItem.count);
+			Assert.DoesNotContain("Exception", game.log.ToString());
 			softCoin = user.softCoin;
 			string playerId = user.playerId;
 

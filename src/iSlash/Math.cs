@@ -292,7 +292,7 @@ namespace iSlash
 				targetSlashCount = levelData.settings.targetSlashCount;
 			}
 			float removablePercent = 1f - targetPercent;
-			float cutRatio = removablePercent > 0f ? Mathf.Clamp01((1f - shapePercentage) / removablePercent) : 1f;
+			float cutRatio = removablePercent > 0f ? Mathf.Clamp01(shapePercentage / removablePercent) : 1f;
 			// The area part is worth the level's one-star score, so a finished level earns a star.
 			star = (int)(cutRatio * (NewScoreKeeper.current != null ? NewScoreKeeper.current.starScores[0] : starScoreUnit));
 			int slashPar = targetSlashCount > 0 ? targetSlashCount : defaultSlashCount;
