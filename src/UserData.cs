@@ -52,29 +52,29 @@ public class UserData
 	public string lastPlayedGameVersion;
 	public int launchGameTimes;
 
-	public int hardCoin;
-	public int softCoin;
+	private int _hardCoin;
+	private int _softCoin;
 	public int FriendPoint;
 
 	public Dictionary<string, InGameItem> inGameItems = new Dictionary<string, InGameItem>();
 	public int collectedEnergyCount;
-	public int energyPackSmallCount;
-	public int energyPackMidCount;
-	public int energyPackLargeCount;
-	public long energyInfiniteStartTime;
-	public long energyRewardStartTime;
-	public long coinRewardStartTime;
+	private int _energyPackSmallCount;
+	private int _energyPackMidCount;
+	private int _energyPackLargeCount;
+	private long _energyInfiniteStartTime;
+	private long _energyRewardStartTime;
+	private long _coinRewardStartTime;
 
 	public string currentLevelSetName = Level.mainLevelSetName;
 	public LevelMode currentLevelMode = LevelMode.Casual;
-	public int continuousDieTimes;
+	private int _continuousDieTimes;
 	public bool isNinjaLevelsTutorialShowed;
-	public int playLevelOneFirstCount;
+	private int _playLevelOneFirstCount;
 
 	public bool didSpendMoney;
-	public int startPackBuyCount;
-	public int refillEnergyFirstBuyCount;
-	public int saveMeFirstBuyCount;
+	private int _startPackBuyCount;
+	private int _refillEnergyFirstBuyCount;
+	private int _saveMeFirstBuyCount;
 	public int saveMeOfferDismissCountAfterUse;
 	private long _saveMeRewardVideoDay;
 	private int _saveMeRewardVideoShowCount;
@@ -104,6 +104,21 @@ public class UserData
 	private Dictionary<string, int> _vGoods = new Dictionary<string, int>();
 	public Dictionary<string, string> segments = new Dictionary<string, string>();
 	private Dictionary<string, string> _values = new Dictionary<string, string>();
+
+	// Members the game sets straight: each change is saved, as the Set… methods do.
+	public int hardCoin { get { return _hardCoin; } set { SetHardCoin(value); } }
+	public int softCoin { get { return _softCoin; } set { SetSoftCoin(value); } }
+	public int energyPackSmallCount { get { return _energyPackSmallCount; } set { _energyPackSmallCount = value; Save(); } }
+	public int energyPackMidCount { get { return _energyPackMidCount; } set { _energyPackMidCount = value; Save(); } }
+	public int energyPackLargeCount { get { return _energyPackLargeCount; } set { _energyPackLargeCount = value; Save(); } }
+	public int continuousDieTimes { get { return _continuousDieTimes; } set { _continuousDieTimes = value; Save(); } }
+	public int playLevelOneFirstCount { get { return _playLevelOneFirstCount; } set { _playLevelOneFirstCount = value; Save(); } }
+	public int startPackBuyCount { get { return _startPackBuyCount; } set { _startPackBuyCount = value; Save(); } }
+	public int refillEnergyFirstBuyCount { get { return _refillEnergyFirstBuyCount; } set { _refillEnergyFirstBuyCount = value; Save(); } }
+	public int saveMeFirstBuyCount { get { return _saveMeFirstBuyCount; } set { _saveMeFirstBuyCount = value; Save(); } }
+	public long energyInfiniteStartTime { get { return _energyInfiniteStartTime; } set { _energyInfiniteStartTime = value; Save(); } }
+	public long energyRewardStartTime { get { return _energyRewardStartTime; } set { _energyRewardStartTime = value; Save(); } }
+	public long coinRewardStartTime { get { return _coinRewardStartTime; } set { _coinRewardStartTime = value; Save(); } }
 
 	/// <summary>
 	/// Loads the player's save, the backup when the save is unreadable, or starts a new player when
@@ -199,13 +214,13 @@ public class UserData
 
 	public void SetHardCoin(int count, bool save = true)
 	{
-		hardCoin = count;
+		_hardCoin = count;
 		SaveIf(save);
 	}
 
 	public void SetSoftCoin(int count, bool save = true)
 	{
-		softCoin = count;
+		_softCoin = count;
 		SaveIf(save);
 	}
 
@@ -1100,16 +1115,16 @@ public class UserData
 		lastPlayedGameVersion = string.IsNullOrEmpty(version) ? null : version;
 		launchGameTimes = XmlDataHelper.GetIntFromChild(root, "launchGameTimes");
 
-		hardCoin = XmlDataHelper.GetIntFromChild(root, "hardCoin");
-		softCoin = XmlDataHelper.GetIntFromChild(root, "softCoin");
+		_hardCoin = XmlDataHelper.GetIntFromChild(root, "hardCoin");
+		_softCoin = XmlDataHelper.GetIntFromChild(root, "softCoin");
 		FriendPoint = XmlDataHelper.GetIntFromChild(root, "friendPoint");
 		collectedEnergyCount = XmlDataHelper.GetIntFromChild(root, "collectedEnergy");
-		energyPackSmallCount = XmlDataHelper.GetIntFromChild(root, "energyPackSmall");
-		energyPackMidCount = XmlDataHelper.GetIntFromChild(root, "energyPackMid");
-		energyPackLargeCount = XmlDataHelper.GetIntFromChild(root, "energyPackLarge");
-		energyInfiniteStartTime = GetLong(root, "energyInfiniteStartTime");
-		energyRewardStartTime = GetLong(root, "energyRewardStartTime");
-		coinRewardStartTime = GetLong(root, "coinRewardStartTime");
+		_energyPackSmallCount = XmlDataHelper.GetIntFromChild(root, "energyPackSmall");
+		_energyPackMidCount = XmlDataHelper.GetIntFromChild(root, "energyPackMid");
+		_energyPackLargeCount = XmlDataHelper.GetIntFromChild(root, "energyPackLarge");
+		_energyInfiniteStartTime = GetLong(root, "energyInfiniteStartTime");
+		_energyRewardStartTime = GetLong(root, "energyRewardStartTime");
+		_coinRewardStartTime = GetLong(root, "coinRewardStartTime");
 
 		string levelSetName = XmlDataHelper.GetStringFromChild(root, "currentLevelSet");
 		if (!string.IsNullOrEmpty(levelSetName))
@@ -1121,14 +1136,14 @@ public class UserData
 		{
 			currentLevelMode = levelMode;
 		}
-		continuousDieTimes = XmlDataHelper.GetIntFromChild(root, "continuousDieTimes");
+		_continuousDieTimes = XmlDataHelper.GetIntFromChild(root, "continuousDieTimes");
 		isNinjaLevelsTutorialShowed = XmlDataHelper.GetBoolFromChild(root, "ninjaLevelsTutorialShowed");
-		playLevelOneFirstCount = XmlDataHelper.GetIntFromChild(root, "playLevelOneFirstCount");
+		_playLevelOneFirstCount = XmlDataHelper.GetIntFromChild(root, "playLevelOneFirstCount");
 
 		didSpendMoney = XmlDataHelper.GetBoolFromChild(root, "didSpendMoney");
-		startPackBuyCount = XmlDataHelper.GetIntFromChild(root, "startPackBuyCount");
-		refillEnergyFirstBuyCount = XmlDataHelper.GetIntFromChild(root, "refillEnergyFirstBuyCount");
-		saveMeFirstBuyCount = XmlDataHelper.GetIntFromChild(root, "saveMeFirstBuyCount");
+		_startPackBuyCount = XmlDataHelper.GetIntFromChild(root, "startPackBuyCount");
+		_refillEnergyFirstBuyCount = XmlDataHelper.GetIntFromChild(root, "refillEnergyFirstBuyCount");
+		_saveMeFirstBuyCount = XmlDataHelper.GetIntFromChild(root, "saveMeFirstBuyCount");
 		saveMeOfferDismissCountAfterUse = XmlDataHelper.GetIntFromChild(root, "saveMeOfferDismissCountAfterUse");
 		_saveMeRewardVideoDay = GetLong(root, "saveMeRewardVideoDay");
 		_saveMeRewardVideoShowCount = XmlDataHelper.GetIntFromChild(root, "saveMeRewardVideoCount");

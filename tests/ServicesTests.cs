@@ -129,14 +129,21 @@ public class ServicesTests
 
 			int shield = data.GetInGameItem(BoosterType.Shield).count;
 			int soft = data.softCoin;
-			Yodo1SDK.testCDKeyAnswer = "{\"code\":1,\"reward\":{\"Shield\":\"2\",\"HardCoin\":\"50\",\"SoftCoin\":\"300\"}}";
+			Yodo1SDK.testCDKeyAnswer = "{\"code\":1,\"reward\":{\"Shield\":\"2\",\"HardCoin\":\"50\",\"SoftCoin\":\"300\",\"EnergyPackMid\":\"2\"}}";
 			content.inputField.text = "GIFT2018";
 			GameHarness.Press(settings, "CDKey");
 			Assert.True(game.RunUntil(() => GameHarness.FindPopup("CN CDKey Reward") != null, 60), game.log.ToString());
 			Assert.Equal(hard + 50, data.hardCoin);
 			Assert.Equal(soft + 300, data.softCoin);
 			Assert.Equal(shield + 2, data.GetInGameItem(BoosterType.Shield).count);
+			Assert.Equal(2, data.energyPackMidCount);
 			Assert.DoesNotContain("Exception", game.log.ToString());
+
+			// Kept across a relaunch, as is the one-yuan refill's count that the quit raises.
+			game.Restart();
+			Assert.True(game.RunUntil(() => Object.FindObjectOfType<CNMainMenu>() != null), game.log.ToString());
+			Assert.Equal(2, DataManager.Instance.energyPackMidCount);
+			Assert.Equal(1, DataManager.Instance.refillEnergyFirstBuyCount);
 		}
 	}
 }
