@@ -28,6 +28,9 @@ public class PlayTests
 			Assert.Equal(GameStatus.LevelCompleted, controller.status);
 			Assert.True(game.RunUntil(() => GameHarness.FindPopup("Level Complete") != null, 900), game.log.ToString());
 			Assert.DoesNotContain("Exception", game.log.ToString());
+			// The level's analytics events (job 28), as the SDK stand-in logs them.
+			Assert.Contains("Yodo1 analytics EventStartLevel: Panda_Level_1", game.log.ToString());
+			Assert.Contains("Yodo1 analytics EventFinishLevel: Panda_Level_1", game.log.ToString());
 		}
 	}
 

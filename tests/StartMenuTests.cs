@@ -37,7 +37,7 @@ public class StartMenuTests
 	}
 
 	// Job 2: Help, About and Settings open their popups; while one is up the menu takes no tap and the
-	// back key closes the popup instead of quitting; More Game is hidden off the Android main channels;
+	// back key closes the popup instead of quitting; More Game shows only on the Android main channels;
 	// Exit quits.
 	[Fact]
 	public void MainMenuButtonsOpenTheirPopupsAndExitQuits()
@@ -55,6 +55,11 @@ public class StartMenuTests
 			GameHarness.Press(menu, "Exit");
 			Assert.True(game.RunUntil(() => Engine.hasQuit, 10));
 			Assert.DoesNotContain("Exception", game.log.ToString());
+		}
+		// A carrier's publish channel shows More Game.
+		using (GameHarness game = new GameHarness()) {
+			Yodo1SDK.publishChannelCode = PublishChannelCode.CMCC;
+			Assert.True(game.StartAtMenu().btnMoreGame.gameObject.activeSelf);
 		}
 	}
 

@@ -5,7 +5,7 @@
 // - no video ad is available or watched unless a test sets testVideoAdFinishes;
 // - the CD-key server refuses every key unless a test sets testCDKeyAnswer;
 // - sign-in fails unless a test sets testLoginUser;
-// - share fails, online parameters are empty, analytics send nothing.
+// - share fails, online parameters are empty, analytics events are only logged.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -26,6 +26,8 @@ public class Yodo1SDK : MonoBehaviour
 
 	// The build's channel code (a package setting the SDK reports; "TXWX" = the WeiXin channel).
 	public static string channelCode = "Default";
+	// The build's publish channel (a package setting the SDK reports: a carrier, or Others).
+	public static PublishChannelCode publishChannelCode = PublishChannelCode.Others;
 
 	public static Action<LoginStates, GameUserVO> loginDelegate;
 	public static Action<LogoutStates> logoutDelegate;
@@ -69,11 +71,6 @@ public class Yodo1SDK : MonoBehaviour
 	public static string ChannelCodeKey
 	{
 		get { return channelCode; }
-	}
-
-	public static PublishChannelCode publishChannelCode
-	{
-		get { return PublishChannelCode.Others; }
 	}
 
 	public static string BundleVersion
@@ -205,46 +202,61 @@ public class Yodo1SDK : MonoBehaviour
 
 	#endregion
 
-	#region Analytics (sends nothing)
+	#region Analytics (logged, sends nothing)
 
 	public static void CustomEvent(string eventId, Dictionary<string, string> parameters = null)
 	{
+		Log("CustomEvent", eventId, parameters == null ? "" : string.Join(" ", parameters));
 	}
 
 	public static void EventStartLevel(string level)
 	{
+		Log("EventStartLevel", level);
 	}
 
 	public static void EventFinishLevel(string level)
 	{
+		Log("EventFinishLevel", level);
 	}
 
 	public static void EventFailLevel(string level, string cause)
 	{
+		Log("EventFailLevel", level, cause);
 	}
 
 	public static void EventUserLevelId(int level)
 	{
+		Log("EventUserLevelId", level);
 	}
 
 	public static void EventUseItem(string item, int number, double price)
 	{
+		Log("EventUseItem", item, number, price);
 	}
 
 	public static void EventPurchaseAnalytics(string item, int number, double price)
 	{
+		Log("EventPurchaseAnalytics", item, number, price);
 	}
 
 	public static void EventReward(double virtualCurrencyAmount, string reason, int source)
 	{
+		Log("EventReward", virtualCurrencyAmount, reason, source);
 	}
 
 	public static void EventChargeRequst(string orderId, string iapId, double currencyAmount, string currencyType, double virtualCurrencyAmount, string paymentType)
 	{
+		Log("EventChargeRequst", orderId, iapId, currencyAmount, currencyType, virtualCurrencyAmount, paymentType);
 	}
 
 	public static void EventChargeSuccess(string orderId, int source)
 	{
+		Log("EventChargeSuccess", orderId, source);
+	}
+
+	private static void Log(string eventName, params object[] values)
+	{
+		Debug.Log("Yodo1 analytics " + eventName + ": " + string.Join(", ", values));
 	}
 
 	#endregion

@@ -1,5 +1,7 @@
-// Stand-in for the publisher SDK's Yodo1U3dAnalytics: sends nothing; super properties are kept here.
+// Stand-in for the publisher SDK's Yodo1U3dAnalytics: sends nothing, logs each track; super properties
+// are kept here.
 using System.Collections.Generic;
+using UnityEngine;
 
 public static class Yodo1U3dAnalytics
 {
@@ -7,14 +9,17 @@ public static class Yodo1U3dAnalytics
 
 	public static void onTrack(string eventName)
 	{
+		Debug.Log("D+ track: " + eventName);
 	}
 
 	public static void onSaveTrack<T>(string eventName, string propertyKey, T propertyValue)
 	{
+		Debug.Log("D+ save track: " + eventName + ", " + propertyKey + " = " + propertyValue);
 	}
 
 	public static void onSubmitTrack(string eventName)
 	{
+		Debug.Log("D+ submit track: " + eventName);
 	}
 
 	public static void onRegisterSuperProperty(string propertyName, string propertyValue)
