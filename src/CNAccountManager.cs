@@ -104,12 +104,12 @@ public class CNAccountManager {
 	}
 	
 	public static void UserLogin(AndroidLogStates.LoginType type) {
-		// LastLogin resolves to the stored type. If that is Offline, a Guest login is sent, but
-		// tmpLoginType stays Offline, so a success still records Offline.
+		// LastLogin resolves to the stored type; from Offline a Guest login is sent and recorded.
 		if (type == AndroidLogStates.LoginType.LastLogin) {
 			tmpLoginType = currentPlayerLoginType;
 			if (tmpLoginType == AndroidLogStates.LoginType.Offline) {
 				type = AndroidLogStates.LoginType.Guest;
+				tmpLoginType = type;
 			}
 		}
 		else {

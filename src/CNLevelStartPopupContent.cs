@@ -160,7 +160,7 @@ public class CNLevelStartPopupContent : PopupContent
         {
             // 竹子百分比转义为要求百分比
             float bamPercent = (1f - settings.GetTargetPercent(dataManager.currentLevelMode)) * 100f;
-            var item = AddRequirementItem(reqSpriteBamboo, string.Format(LocalizationManager.GetTermTranslation("LEVEL_START/X_PERCENT_BAMBOO"), ((int)bamPercent).ToString()));
+            var item = AddRequirementItem(reqSpriteBamboo, string.Format(LocalizationManager.GetTermTranslation("LEVEL_START/X_PERCENT_BAMBOO"), Mathf.RoundToInt(bamPercent).ToString()));
             reqItems.Add(item);
         }
 

@@ -240,13 +240,14 @@ public class CNRoadblockContent : PopupContent
 	
 	/// <summary>
 	/// Called once the coin top up finishes, this retries the unlock with the new balance; the info
-	/// popup is kept only if a request went out or coins are still short.
+	/// popup is set first, since the answer may come before the call returns, and dropped on an error.
 	/// </summary>
 	public void OnCoinPurchaseCompleted (Popup coinPopup, Popup infoPopup) {
+		coinBuyInfoPopup = infoPopup;
 		PurchaseStatus purchaseStatus = PurchaseItem();
 		
-		if (purchaseStatus != PurchaseStatus.Error) {
-			coinBuyInfoPopup = infoPopup;
+		if (purchaseStatus == PurchaseStatus.Error) {
+			coinBuyInfoPopup = null;
 		}
 	}
 	

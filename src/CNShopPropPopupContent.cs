@@ -427,9 +427,10 @@ public class CNShopPropPopupContent : PopupContent
 	/// <param name="coinPopup">Coin popup.</param>
 	/// <param name="infoPopup">Info popup.</param>
 	public void OnCoinPurchaseCompleted (Popup coinPopup, Popup infoPopup) {
+		coinBuyInfoPopup = infoPopup;
 		PurchaseStatus purchaseStatus = PurchaseProp ();
-		if (purchaseStatus != PurchaseStatus.Error) {
-			coinBuyInfoPopup = infoPopup;
+		if (purchaseStatus == PurchaseStatus.Error) {
+			coinBuyInfoPopup = null;
 		}
 	}
 	

@@ -3056,25 +3056,26 @@ public class DataManager
             lastDay = GetLastSunday(DateTime.Now).ToString("yyyy-MM-dd");
         }
         string today = DateTime.Today.ToString("yyyy-MM-dd");
-        if (IfNewWeek(GetLastSunday(DateTime.Now)))
+        if (IfNewWeek(DateTime.Parse(lastDay)))
         {
             AdManager.Instance.energyVideoAdPlay = 0;
             AdManager.Instance.coinVideoAdPlay = 0;
             EventManager.ANewWeek();
             UpdataDataEveryWeek();
+            lastDay = GetLastSunday(DateTime.Now).ToString("yyyy-MM-dd");
         }
+        PlayerPrefs.SetString("LastSunDay", lastDay);
 
     }
 
     /// <summary>
-    /// Counts whole days from lastday to today's midnight and treats only more than 7 as a new
-    /// week.
+    /// Counts whole days from lastday to today's midnight and treats 7 or more as a new week.
     /// </summary>
     bool IfNewWeek(DateTime lastday)
     {
         TimeSpan ts = DateTime.Today - lastday;
         Debug.LogWarning(ts.Days);
-        if (ts.Days>7)
+        if (ts.Days>=7)
         {
             return true;
             

@@ -62,8 +62,8 @@ public class EnergyInfiniteCell : MonoBehaviour {
 	}
 
   /// <summary>
-  /// Reuses the data manager's timer and only creates one when none exists, so that every view
-  /// counts down the same end time.
+  /// Reuses the data manager's timer while its end is ahead, so that every view counts down the same
+  /// end time; creates one when none exists or its end has passed: a purchase gets the full duration.
   /// </summary>
   public void StartEnergyInfiniteCD() {
     if (!dataManager.IsUserWithEnergyInfiniteBuff) {
@@ -71,7 +71,7 @@ public class EnergyInfiniteCell : MonoBehaviour {
     }
 
     energyInfiniteTimer = dataManager.energyInfiniteTimer;
-    if (energyInfiniteTimer == null) {
+    if (energyInfiniteTimer == null || dataManager.energyInfiniteTimerIsOver) {
       energyInfiniteTimer = dataManager.CreateEnergyInfiniteTimer (-1);
     }
 

@@ -43,9 +43,12 @@ public class ServicesTests
 
 	// Job 18: the player quits, then launches again on another day: the day's video-ad counters and
 	// the saved daily hard-coin reward count reset and the new day is stored; on the same day they stay.
+	// So with the week: a launch a week (to the day) after the stored Sunday resets the weekly count
+	// and stores this week's Sunday; within the week it stays.
 	[Fact]
-	public void ALaunchOnANewDayResetsTheDailyCountersAndTheSameDayKeepsThem()
+	public void ALaunchOnANewDayOrWeekResetsItsCountersAndTheSameDayKeepsThem()
 	{
+		System.DateTime sunday = System.DateTime.Today.AddDays(-(int)System.DateTime.Today.DayOfWeek);
 		string saved = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "services-test-" + System.Guid.NewGuid().ToString("N"));
 		int today;
 		using (GameHarness game = new GameHarness()) {
@@ -55,6 +58,7 @@ public class ServicesTests
 			PlayerPrefs.SetInt("EnergyVideoAdPlay", 3);
 			PlayerPrefs.SetInt("CoinVideoAdPlay", 2);
 			DataManager.Instance.userData.SetInt("todayHardCoinRewardTimes", 4);
+			DataManager.Instance.userData.SetInt("weekHardCoinRewardTimes", 5);
 			PlayerPrefs.Save();
 			GameHarness.CopyFolder(game.dataFolder, saved);
 		}
@@ -63,12 +67,15 @@ public class ServicesTests
 				using (GameHarness game = new GameHarness()) {
 					GameHarness.CopyFolder(saved, game.dataFolder);
 					PlayerPrefs.SetInt(DataManager.LastQuitDay, newDay ? today - 1 : today);
+					PlayerPrefs.SetString("LastSunDay", (newDay ? System.DateTime.Today.AddDays(-7) : sunday).ToString("yyyy-MM-dd"));
 					game.Start();
 					Assert.True(game.RunUntil(() => MainController.Instance != null, 10), game.log.ToString());
 					Assert.Equal(today, PlayerPrefs.GetInt(DataManager.LastQuitDay));
 					Assert.Equal(newDay ? 0 : 3, PlayerPrefs.GetInt("EnergyVideoAdPlay"));
 					Assert.Equal(newDay ? 0 : 2, PlayerPrefs.GetInt("CoinVideoAdPlay"));
 					Assert.Equal(newDay ? 0 : 4, DataManager.Instance.userData.GetInt("todayHardCoinRewardTimes"));
+					Assert.Equal(newDay ? 0 : 5, DataManager.Instance.userData.GetInt("weekHardCoinRewardTimes"));
+					Assert.Equal(sunday.ToString("yyyy-MM-dd"), PlayerPrefs.GetString("LastSunDay"));
 				}
 			}
 		} finally {

@@ -144,6 +144,8 @@ public class ShopTests
 			game.RunUntil(() => false, 200);
 			Assert.Equal(9 + 60 - 10, data.hardCoin);
 			Assert.Equal(shields + 1, data.GetInGameItem("Shield").count);
+			Assert.Null(GameHarness.FindPopup("Hard Coin Buy"));
+			Assert.DoesNotContain("Exception", game.log.ToString());
 		}
 	}
 
@@ -158,13 +160,18 @@ public class ShopTests
 		return popup;
 	}
 
-	// Job 14: infinite energy bought with hard coins: coins down by oneHourInfiniteEnergyCost, energy
-	// full, the buff on with its timer running, and the energy cell then opens nothing.
+	// Job 14: infinite energy bought with hard coins after a relaunch (the timer rebuilt from no saved
+	// start is spent): coins down by oneHourInfiniteEnergyCost, energy full, the buff on with its
+	// timer running, and the energy cell then opens nothing.
 	[Fact]
 	public void InfiniteEnergyWithHardCoinsStartsTheBuffAndItsTimer()
 	{
 		using (GameHarness game = new GameHarness()) {
 			OpenMap(game);
+			game.Restart();
+			Assert.True(game.RunUntil(() => Object.FindObjectOfType<CNMainMenu>() != null), game.log.ToString());
+			game.RunUntil(() => false, 30);
+			game.OpenMap();
 			DataManager data = DataManager.Instance;
 			data.hardCoin = 100;
 			Popup popup = OpenEnergyBuy(game, 1);
@@ -265,6 +272,14 @@ public class ShopTests
 			Assert.NotNull(GameHarness.FindPopup("Hard Coin Buy"));
 			Assert.Equal(data.GetRoadblockSettings("R1").cost - 1, data.hardCoin);
 			Assert.False(data.IsRoadblockUnlocked("R1", LevelMode.Casual));
+			// A paid top-up there goes on with the unlock.
+			Yodo1SDK.testPayAnswer = Yodo1U3dConstants.PayStatus.PaySuccess;
+			GameHarness.Press(GameHarness.FindPopup("Hard Coin Buy"), "HardCoin60");
+			game.RunUntil(() => false, 200);
+			Assert.Equal(60 - 1, data.hardCoin);
+			Assert.True(data.IsRoadblockUnlocked("R1", LevelMode.Casual));
+			Assert.Null(GameHarness.FindPopup("Hard Coin Buy"));
+			Assert.Contains("R1", game.SavedUserData().Substring(game.SavedUserData().IndexOf("<roadblocks")));
 			Assert.DoesNotContain("Exception", game.log.ToString());
 		}
 		using (GameHarness game = new GameHarness()) {

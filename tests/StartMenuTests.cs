@@ -60,7 +60,8 @@ public class StartMenuTests
 
 	// Job 3: on the WeiXin channel the launch's auto-login and a refused "WeiXin Login" leave the
 	// offline login panel (no Play, the guest's save); an accepted one switches to the user's own save
-	// and shows Play; Settings "Exit" logs out back to the panel.
+	// and shows Play; Settings "Exit" logs out back to the panel. At the next launch the auto-login
+	// over the stored Offline signs in as a guest: accepted, it is kept and Play shows.
 	[Fact]
 	public void WeiXinLoginFailsToTheOfflinePanelSucceedsToTheUsersSaveAndExitLogsOut()
 	{
@@ -92,6 +93,16 @@ public class StartMenuTests
 			Assert.Equal((int)AndroidLogStates.LoginType.Offline, PlayerPrefs.GetInt(CNAccountManager.loginTypeKey));
 			Assert.True(menu.weiXinUIComponent.activeSelf);
 			Assert.False(menu.btnPlay.gameObject.activeSelf);
+
+			game.Restart();
+			Yodo1SDK.channelCode = "TXWX";
+			Yodo1SDK.testLoginUser = new GameUserVO { playedId = "guest-1" };
+			Assert.True(game.RunUntil(() => Object.FindObjectOfType<CNMainMenu>() != null && DataManager.Instance.currentPlayerId == "guest-1", 900), game.log.ToString());
+			game.RunUntil(() => false, 30);
+			menu = Object.FindObjectOfType<CNMainMenu>();
+			Assert.Equal((int)AndroidLogStates.LoginType.Guest, PlayerPrefs.GetInt(CNAccountManager.loginTypeKey));
+			Assert.True(menu.btnPlay.gameObject.activeSelf);
+			Assert.False(menu.weiXinUIComponent.activeSelf);
 			Assert.DoesNotContain("Exception", game.log.ToString());
 		}
 	}
@@ -182,10 +193,13 @@ public class StartMenuTests
 	// Job 5: from level 5 (energyUnlockedLevel) a start costs levelStartEnergyCost (1) energy: without
 	// it "PlayCostEnergy" opens "Energy Buy Big Android" and no game; a pre-booster beyond the soft
 	// coins opens "CN Soft Coin Buy Content" and stays unselected; one within them is paid on entry.
+	// Level 5 made to leave 60%: its popup asks to cut 40%.
 	[Fact]
 	public void FromLevelFiveAStartCostsEnergyAndPreBoostersCostSoftCoins()
 	{
 		using (GameHarness game = new GameHarness()) {
+			string levels = System.IO.Path.Combine(game.resourcesFolder, "Data", "LevelData.xml");
+			System.IO.File.WriteAllText(levels, System.IO.File.ReadAllText(levels).Replace("<p>0.4</p><sc_n>5</sc_n></settings><shape>", "<p>0.6</p><sc_n>5</sc_n></settings><shape>"));
 			game.StartAtMenu();
 			DataManager data = DataManager.Instance;
 			data.userData.SetLastFinishedLevel(Level.mainLevelSetName, LevelMode.Casual, 4, false);
@@ -194,6 +208,7 @@ public class StartMenuTests
 			game.OpenMap();
 
 			Popup levelStart = game.OpenLevelStart(5);
+			Assert.Equal("切掉40%的竹子", levelStart.GetComponentsInChildren<LevelStartReqItem>().Single().label.text);
 			GameHarness.Press(levelStart, "PlayCostEnergy");
 			Assert.True(game.RunUntil(() => GameHarness.FindPopup("Energy Buy Big Android") != null, 60));
 			game.RunUntil(() => false, 120);
