@@ -3069,13 +3069,14 @@ public class DataManager
     }
 
     /// <summary>
-    /// Counts whole days from lastday to today's midnight and treats 7 or more as a new week.
+    /// Counts whole days from lastday to today's midnight and treats only more than 7 as a new
+    /// week.
     /// </summary>
     bool IfNewWeek(DateTime lastday)
     {
         TimeSpan ts = DateTime.Today - lastday;
         Debug.LogWarning(ts.Days);
-        if (ts.Days>=7)
+        if (ts.Days>7)
         {
             return true;
             

@@ -43,8 +43,8 @@ public class ServicesTests
 
 	// Job 18: the player quits, then launches again on another day: the day's video-ad counters and
 	// the saved daily hard-coin reward count reset and the new day is stored; on the same day they stay.
-	// So with the week: a launch a week (to the day) after the stored Sunday resets the weekly count
-	// and stores this week's Sunday; within the week it stays.
+	// So with the week: a launch more than a week after the stored Sunday resets the weekly count and
+	// stores this week's Sunday; within the week it stays.
 	[Fact]
 	public void ALaunchOnANewDayOrWeekResetsItsCountersAndTheSameDayKeepsThem()
 	{
@@ -67,7 +67,7 @@ public class ServicesTests
 				using (GameHarness game = new GameHarness()) {
 					GameHarness.CopyFolder(saved, game.dataFolder);
 					PlayerPrefs.SetInt(DataManager.LastQuitDay, newDay ? today - 1 : today);
-					PlayerPrefs.SetString("LastSunDay", (newDay ? System.DateTime.Today.AddDays(-7) : sunday).ToString("yyyy-MM-dd"));
+					PlayerPrefs.SetString("LastSunDay", (newDay ? System.DateTime.Today.AddDays(-8) : sunday).ToString("yyyy-MM-dd"));
 					game.Start();
 					Assert.True(game.RunUntil(() => MainController.Instance != null, 10), game.log.ToString());
 					Assert.Equal(today, PlayerPrefs.GetInt(DataManager.LastQuitDay));
