@@ -281,21 +281,27 @@ public static class Scenes
 		mapMenu.dashboard = Root("Dashboard", typeof(Dashboard)).GetComponent<Dashboard>();
 		mapMenu.mainMap = Child(mapMenu.gameObject, "Map", typeof(Map)).GetComponent<Map>();
 		Map map = mapMenu.mainMap;
-		map.pointContainer = Child(map.gameObject, "Points").transform;
+		// What the map shows scrolls with its main container: the points ten a piece up the pieces (blank
+		// art; one piece more, as the dashboard covers the top), a roadblock after its level's point.
+		map.mainContainer = Child(map.gameObject, "Main Container").transform;
+		map.mapPieceItems = Enumerable.Repeat(new MapPieceItem(Prefab(map.gameObject, "Piece Art"), null), iSlash.Config.TotalLevel / 10 + 1).ToList();
+		map.pointContainer = Child(map.mainContainer.gameObject, "Points").transform;
 		map.points = new List<MapPoint>();
 		for (int level = 1; level <= iSlash.Config.TotalLevel; level++) {
 			MapPoint point = Child(map.pointContainer.gameObject, "Level - " + level, typeof(SpriteRenderer), typeof(MapPoint)).GetComponent<MapPoint>();
+			point.transform.localPosition = new Vector3(0f, (level - 5.5f) * map.pieceHeight / 10f, 0f);
 			point.SetLevel(level);
 			map.points.Add(point);
 		}
 		// The map's roadblocks (one per Roadblock.unlockLevels entry) and its chests (the levels the
 		// data's level chests name; id format "LevelChest_<mode>_<level>").
-		map.roadblockContainer = Child(map.gameObject, "Roadblocks").transform;
+		map.roadblockContainer = Child(map.mainContainer.gameObject, "Roadblocks").transform;
 		map.roadblocks = new List<MapRoadblock>();
 		foreach (KeyValuePair<string, int> r in Roadblock.unlockLevels) {
 			MapRoadblock roadblock = Child(map.roadblockContainer.gameObject, "Roadblock - " + r.Key, typeof(SpriteRenderer), typeof(MapRoadblock)).GetComponent<MapRoadblock>();
 			typeof(MapRoadblock).GetField("_roadblockId", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(roadblock, r.Key);
 			roadblock.receiverGameObject = map.gameObject;
+			roadblock.transform.localPosition = new Vector3(0f, (r.Value - 5f) * map.pieceHeight / 10f, 0f);
 			map.roadblocks.Add(roadblock);
 		}
 		map.chestContainer = Child(map.gameObject, "Chests").transform;
@@ -482,6 +488,9 @@ public static class Scenes
 	{
 		GameObject go = Root("Main Camera", typeof(Camera));
 		go.tag = "MainCamera";
+		// The 2D camera: orthographic, looking at the plane z = 0 from in front.
+		go.GetComponent<Camera>().orthographic = true;
+		go.transform.position = new Vector3(0f, 0f, -10f);
 		return go;
 	}
 

@@ -228,7 +228,8 @@ public class ShopTests
 		return popup;
 	}
 
-	// Job 15: roadblock R1 without the stars, passed with hard coins ("Purchase").
+	// Job 15: roadblock R1 without the stars, passed with hard coins ("Purchase"); the level behind it
+	// then opens from its point.
 	[Fact]
 	public void RoadblockPurchaseWithHardCoinsUnlocksIt()
 	{
@@ -245,6 +246,7 @@ public class ShopTests
 			Assert.True(data.IsRoadblockUnlocked("R1", LevelMode.Casual));
 			Assert.Null(GameHarness.FindPopup("Roadblock"));
 			Assert.Contains("R1", game.SavedUserData().Substring(game.SavedUserData().IndexOf("<roadblocks")));
+			game.OpenLevelStart(26);
 			Assert.DoesNotContain("Exception", game.log.ToString());
 		}
 	}

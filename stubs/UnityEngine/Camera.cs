@@ -91,6 +91,24 @@ namespace UnityEngine
 			return new Vector3(local.x / (halfHeight * aspect) * 0.5f + 0.5f, local.y / halfHeight * 0.5f + 0.5f, local.z);
 		}
 
+		// A world box is in view when a corner lies beyond the near plane and the corners there overlap
+		// the viewport.
+		internal bool Sees(Bounds box)
+		{
+			Vector3 c = box.center;
+			Vector3 e = box.extents;
+			Vector2 min = new Vector2(float.MaxValue, float.MaxValue);
+			Vector2 max = new Vector2(float.MinValue, float.MinValue);
+			for (int i = 0; i < 8; i++) {
+				Vector3 p = WorldToViewportPoint(c + new Vector3((i & 1) != 0 ? e.x : -e.x, (i & 2) != 0 ? e.y : -e.y, (i & 4) != 0 ? e.z : -e.z));
+				if (p.z < nearClipPlane)
+					continue;
+				min = Vector2.Min(min, p);
+				max = Vector2.Max(max, p);
+			}
+			return min.x <= 1f && max.x >= 0f && min.y <= 1f && max.y >= 0f;
+		}
+
 		public Vector3 ScreenToViewportPoint(Vector3 position)
 		{
 			return new Vector3(position.x / pixelWidth, position.y / pixelHeight, position.z);

@@ -81,8 +81,8 @@ namespace UnityEngine
 			Run((int)Math.Ceiling(seconds / frameDelta - 1e-4));
 		}
 
-		// One frame: scene load, Start, FixedUpdate, Update, coroutines, Invoke, LateUpdate, OnGUI,
-		// end-of-frame coroutines, destruction.
+		// One frame: the last frame's OnBecameVisible/Invisible, scene load, Start, FixedUpdate, Update,
+		// coroutines, Invoke, LateUpdate, OnGUI, end-of-frame coroutines, destruction.
 		public static void Step()
 		{
 			if (!hasQuit)

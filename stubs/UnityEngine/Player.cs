@@ -14,6 +14,7 @@ namespace UnityEngine
 		internal static readonly List<GameObject> gameObjects = new List<GameObject>();
 		internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
 		internal static readonly List<Animator> animators = new List<Animator>();
+		internal static readonly List<Renderer> renderers = new List<Renderer>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		internal static readonly List<Invocation> invokes = new List<Invocation>();
 		internal static readonly List<KeyValuePair<string, Action>> scenes = new List<KeyValuePair<string, Action>>();
@@ -41,6 +42,7 @@ namespace UnityEngine
 
 		internal static void Step()
 		{
+			SendVisibility();
 			Time._frameCount++;
 			Time._unscaledDeltaTime = Engine.frameDelta;
 			Time._deltaTime = Engine.frameDelta * Time.timeScale;
@@ -76,6 +78,7 @@ namespace UnityEngine
 				DestroyNow(d.Key);
 			behaviours.RemoveAll(b => b._dead);
 			animators.RemoveAll(a => a._dead);
+			renderers.RemoveAll(r => r._dead);
 			gameObjects.RemoveAll(g => g._dead);
 			coroutines.RemoveAll(c => c._done);
 			if (_quitRequested)
@@ -88,6 +91,7 @@ namespace UnityEngine
 			gameObjects.Clear();
 			behaviours.Clear();
 			animators.Clear();
+			renderers.Clear();
 			coroutines.Clear();
 			invokes.Clear();
 			_destroyQueue.Clear();
@@ -119,6 +123,8 @@ namespace UnityEngine
 				behaviours.Add(mb);
 			if (c is Animator)
 				animators.Add((Animator)c);
+			if (c is Renderer)
+				renderers.Add((Renderer)c);
 		}
 
 		internal static bool IsLive(GameObject go)
@@ -395,6 +401,34 @@ namespace UnityEngine
 			foreach (MonoBehaviour mb in behaviours.ToArray())
 				if (!mb._dead && mb._on && mb._started)
 					Send(mb, name);
+		}
+
+		// The last frame's rendering, done as a frame begins so that it follows what the host did between
+		// frames (input that Unity handles within a frame, before it renders): OnBecameVisible to the
+		// scripts of a renderer's object as it comes into an enabled camera's view, OnBecameInvisible as it
+		// leaves it or its object turns off.
+		static void SendVisibility()
+		{
+			Camera[] cameras = null;
+			foreach (Renderer r in renderers.ToArray()) {
+				// Worked out only where a script hears it.
+				if (r._dead || !r._gameObject._components.Exists(HearsVisibility))
+					continue;
+				if (cameras == null)
+					cameras = Camera.allCameras;
+				bool visible = IsLive(r._gameObject) && r.IsSeen(cameras);
+				if (visible == (r._visibleId == r.GetInstanceID()))
+					continue;
+				r._visibleId = visible ? r.GetInstanceID() : 0;
+				foreach (Component c in r._gameObject._components.ToArray())
+					if (!c._dead)
+						Send(c as MonoBehaviour, visible ? "OnBecameVisible" : "OnBecameInvisible");
+			}
+		}
+
+		static bool HearsVisibility(Component c)
+		{
+			return c is MonoBehaviour && (FindMethod(c.GetType(), "OnBecameVisible", 0) ?? FindMethod(c.GetType(), "OnBecameInvisible", 0)) != null;
 		}
 
 		internal static void SendToLive(string name, params object[] args)

@@ -14,6 +14,9 @@ namespace UnityEngine
 		private int _instanceOwner;
 		private int _sortingLayerID;
 		private int _sortingOrder;
+		// Instance id of the renderer while OnBecameVisible is the last of the two messages sent for it; a
+		// copy (Instantiate) has another id and is not seen yet.
+		internal int _visibleId;
 
 		public Bounds bounds
 		{
@@ -29,6 +32,19 @@ namespace UnityEngine
 					world.Encapsulate(transform.TransformPoint(c + new Vector3((i & 1) != 0 ? e.x : -e.x, (i & 2) != 0 ? e.y : -e.y, (i & 4) != 0 ? e.z : -e.z)));
 				return world;
 			}
+		}
+
+		// Something to show (a sprite or a mesh) whose bounds one of the cameras sees.
+		internal bool IsSeen(Camera[] cameras)
+		{
+			Bounds local;
+			if (!GetLocalBounds(out local))
+				return false;
+			Bounds world = bounds;
+			foreach (Camera camera in cameras)
+				if (camera.Sees(world))
+					return true;
+			return false;
 		}
 
 		internal virtual bool GetLocalBounds(out Bounds local)
