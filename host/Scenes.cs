@@ -60,7 +60,7 @@ public static class Scenes
 		{ "Level Start", new[] { "PlayCostEnergy" } },
 		{ "Level Mode Unlocked", new[] { "Ok" } },
 		{ "Energy Buy Big Android", new[] { "EnergyPurchase", "InfiniteEnergyHardCoin" } },
-		{ "Shop Gift Pack", new[] { "Carriers Button", "Channel Button" } }
+		{ "WeiXin Notice", new[] { "Confirn Button" } }
 	};
 
 	// Button fields of the popups' contents (owner type, field) -> buttonName (sent to the popup).
@@ -110,7 +110,10 @@ public static class Scenes
 		{ (typeof(CNBoosterBuyPopupContent), "continueButton"), "Purchase_Complete" },
 		{ (typeof(CNErrorPopupContent), "button"), "Ok" },
 		{ (typeof(ExtraSlashBuyContent), "purchaseButton"), "Purchase" },
-		{ (typeof(ExtraSlashBuyContent), "skipButton"), "Skip" }
+		{ (typeof(ExtraSlashBuyContent), "skipButton"), "Skip" },
+		{ (typeof(CDKeyRewardContent), "btnOK"), "Ok" },
+		{ (typeof(CNShopPropPopupContent), "addBtn"), "Add" },
+		{ (typeof(CNShopPropPopupContent), "minusBtn"), "Minus" }
 	};
 
 	// Layout objects of a popup's content (owner type, GameObject field) -> the buttons no field names
@@ -118,7 +121,10 @@ public static class Scenes
 	static readonly Dictionary<(Type, string), string[]> popupLayoutButtons = new Dictionary<(Type, string), string[]> {
 		{ (typeof(CNBoosterBuyPopupContent), "componentCarriers"), new[] { "Carriers Button" } },
 		{ (typeof(CNBoosterBuyPopupContent), "componentChannel"), new[] { "Channel Button" } },
-		{ (typeof(CNBoosterBuyPopupContent), "componentCarriersAndChannel"), new[] { "Carriers Button", "Channel Button" } }
+		{ (typeof(CNBoosterBuyPopupContent), "componentCarriersAndChannel"), new[] { "Carriers Button", "Channel Button" } },
+		{ (typeof(CNShopPackagePopupContent), "componentCarriers"), new[] { "Carriers Button" } },
+		{ (typeof(CNShopPackagePopupContent), "componentChannel"), new[] { "Channel Button" } },
+		{ (typeof(CNShopPackagePopupContent), "componentCarriersAndChannel"), new[] { "Carriers Button", "Channel Button" } }
 	};
 
 	// CircleButton fields (owner type, field) -> the item names it cycles through, in order.
@@ -129,7 +135,7 @@ public static class Scenes
 	};
 
 	// Fields of a popup's content (owner type, field) -> the field holding the object they sit under
-	// (the settings' WeiXin and other layouts).
+	// (the parts the code shows and hides: the settings' rows and layouts, the pay parts).
 	static readonly Dictionary<(Type, string), string> popupFieldParents = new Dictionary<(Type, string), string> {
 		{ (typeof(SettingsPopupContent), "weiXinSettingsButtonAbout"), "weiXinSettings" },
 		{ (typeof(SettingsPopupContent), "weiXinSettingsButtonHelp"), "weiXinSettings" },
@@ -138,7 +144,18 @@ public static class Scenes
 		{ (typeof(SettingsPopupContent), "otherSettingsButtonAbout"), "otherSettings" },
 		{ (typeof(SettingsPopupContent), "otherSettingsButtonHelp"), "otherSettings" },
 		{ (typeof(SettingsPopupContent), "otherSettingsFAQButton"), "otherSettings" },
-		{ (typeof(CNEnergyBuyBigPopupContentAndroid), "watchButton"), "watch" }
+		{ (typeof(CNEnergyBuyBigPopupContentAndroid), "watchButton"), "watch" },
+		{ (typeof(SettingsPopupContent), "buttonSound"), "soundButtonContainer" },
+		{ (typeof(SettingsPopupContent), "buttonMusic"), "musicButtonContainer" },
+		{ (typeof(SettingsPopupContent), "buttonQuality"), "qualityButtonContainer" },
+		{ (typeof(SettingsPopupContent), "buttonBatterySaveMode"), "batterySaveButtonContainer" },
+		{ (typeof(CNShopPropPopupContent), "addBtn"), "addAndMinusComponent" },
+		{ (typeof(CNShopPropPopupContent), "minusBtn"), "addAndMinusComponent" },
+		{ (typeof(CNBoosterBuyPopupContent), "hardCoinPurchaseButton"), "HardCoinPurchaseComponent" },
+		{ (typeof(CNBoosterBuyPopupContent), "HardCoinPurchaseComponent"), "PurchaseComponent" },
+		{ (typeof(CNBoosterBuyPopupContent), "componentCarriers"), "PurchaseComponent" },
+		{ (typeof(CNBoosterBuyPopupContent), "componentChannel"), "PurchaseComponent" },
+		{ (typeof(CNBoosterBuyPopupContent), "componentCarriersAndChannel"), "PurchaseComponent" }
 	};
 
 	// Prefab fields (owner type, field) -> the components the code looks up on the prefab's copies;
@@ -426,24 +443,14 @@ public static class Scenes
 		return prefab;
 	}
 
-	// The content's button fields the table names: a button (under its layout's object, if listed) named
-	// for the popup, and a CircleButton's items.
+	// The content's button fields the table names: a button named for the popup, and a CircleButton's
+	// items; the buttons under its layout objects; then each listed field's object under its parent's.
 	static void FieldButtons(MonoBehaviour content)
 	{
 		foreach (KeyValuePair<(Type, string), string> b in popupFieldButtons) {
 			if (b.Key.Item1 != content.GetType())
 				continue;
-			GameObject parent = content.gameObject;
-			string parentField;
-			if (popupFieldParents.TryGetValue(b.Key, out parentField)) {
-				FieldInfo pf = b.Key.Item1.GetField(parentField);
-				if (pf.GetValue(content) == null)
-					pf.SetValue(content, Child(content.gameObject, parentField));
-				parent = (GameObject)pf.GetValue(content);
-			}
-			FieldInfo f = b.Key.Item1.GetField(b.Key.Item2);
-			Button button = (Button)Child(parent, f.Name, f.FieldType).GetComponent(f.FieldType);
-			f.SetValue(content, button);
+			Button button = FieldObject(content, b.Key.Item2).GetComponent<Button>();
 			SetButton(button, b.Value, content.gameObject);
 			string[] items;
 			if (circleButtonItems.TryGetValue(b.Key, out items))
@@ -452,12 +459,21 @@ public static class Scenes
 		foreach (KeyValuePair<(Type, string), string[]> b in popupLayoutButtons) {
 			if (b.Key.Item1 != content.GetType())
 				continue;
-			FieldInfo f = b.Key.Item1.GetField(b.Key.Item2);
-			if (f.GetValue(content) == null)
-				f.SetValue(content, Child(content.gameObject, f.Name));
 			foreach (string name in b.Value)
-				SetButton(Child((GameObject)f.GetValue(content), name, typeof(StandardButton)).GetComponent<Button>(), name, content.gameObject);
+				SetButton(Child(FieldObject(content, b.Key.Item2), name, typeof(StandardButton)).GetComponent<Button>(), name, content.gameObject);
 		}
+		foreach (KeyValuePair<(Type, string), string> p in popupFieldParents)
+			if (p.Key.Item1 == content.GetType())
+				FieldObject(content, p.Key.Item2).transform.SetParent(FieldObject(content, p.Value).transform, false);
+	}
+
+	// The object of a content's field (a GameObject or a component), made under the content when blank.
+	static GameObject FieldObject(MonoBehaviour content, string field)
+	{
+		FieldInfo f = content.GetType().GetField(field);
+		if (f.GetValue(content) == null)
+			f.SetValue(content, f.FieldType == typeof(GameObject) ? (object)Child(content.gameObject, field) : Child(content.gameObject, field, f.FieldType).GetComponent(f.FieldType));
+		return f.GetValue(content) as GameObject ?? ((Component)f.GetValue(content)).gameObject;
 	}
 
 	// The shop's and the start pack's side buttons, each pressed through its own button.

@@ -285,12 +285,13 @@ public class PlayRulesTests
 			GameHarness.Press(GameHarness.FindPopup("Error"), "Ok");
 			game.RunUntil(() => false, 120);
 
-			// Paid: the booster is added; the board's button then uses it.
+			// Paid: the booster is added, the pay part hidden; the board's button then uses it.
 			Yodo1SDK.testPayAnswer = Yodo1U3dConstants.PayStatus.PaySuccess;
 			GameHarness.Press(GameHarness.FindPopup("Booster Buy"), "Carriers Button");
 			game.RunUntil(() => false, 180);
 			int bought = DataManager.Instance.GetQuickItem(BoosterType.Bomb).settings.itemCount;
 			Assert.Equal(bought, Count("Bomb"));
+			Assert.DoesNotContain(GameHarness.FindPopup("Booster Buy").GetComponentsInChildren<Button>(), b => b.buttonName == "Carriers Button");
 			GameHarness.Press(GameHarness.FindPopup("Booster Buy"), "Purchase_Complete");
 			Assert.True(game.RunUntil(() => GameHarness.FindPopup("Booster Buy") == null, 120), game.log.ToString());
 			game.RunUntil(() => false, 60);

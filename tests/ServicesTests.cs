@@ -132,10 +132,12 @@ public class ServicesTests
 			Yodo1SDK.testCDKeyAnswer = "{\"code\":1,\"reward\":{\"Shield\":\"2\",\"HardCoin\":\"50\",\"SoftCoin\":\"300\"}}";
 			content.inputField.text = "GIFT2018";
 			GameHarness.Press(settings, "CDKey");
-			Assert.True(game.RunUntil(() => GameHarness.FindPopup("CN CDKey Reward") != null, 60), game.log.ToString());
+			Popup reward = game.WaitForPopup("CN CDKey Reward");
 			Assert.Equal(hard + 50, data.hardCoin);
 			Assert.Equal(soft + 300, data.softCoin);
 			Assert.Equal(shield + 2, data.GetInGameItem(BoosterType.Shield).count);
+			GameHarness.Press(reward, "Ok");
+			Assert.True(game.RunUntil(() => !reward, 120));
 			Assert.DoesNotContain("Exception", game.log.ToString());
 		}
 	}

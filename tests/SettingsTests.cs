@@ -64,7 +64,7 @@ public class SettingsTests
 	}
 
 	[Fact]
-	public void SettingsButtonsSwitchSoundMusicLanguageQualityAndBatterySave()
+	public void SettingsButtonsSwitchSoundMusicLanguageAndQuality()
 	{
 		using (GameHarness game = new GameHarness()) {
 			game.StartAtMenu();
@@ -98,12 +98,9 @@ public class SettingsTests
 			game.Close(reminder);
 			Assert.False(reminder);
 
-			GameHarness.Press(popup, "BatterySave");
-			Assert.Equal(1, PlayerPrefs.GetInt("BatterySaveMode", -1));
-			Assert.Equal(30, Application.targetFrameRate);
-
-			// Off this channel the WeiXin layout (and its Exit) is hidden; FAQ stands in for Help.
-			Assert.DoesNotContain(popup.GetComponentsInChildren<Button>(), b => b.buttonName == "Exit" || b.buttonName == "Help");
+			// The battery-save row is hidden; off this channel the WeiXin layout (and its Exit) too; FAQ
+			// stands in for Help.
+			Assert.DoesNotContain(popup.GetComponentsInChildren<Button>(), b => b.buttonName == "BatterySave" || b.buttonName == "Exit" || b.buttonName == "Help");
 			Assert.DoesNotContain("Exception", game.log.ToString());
 		}
 	}

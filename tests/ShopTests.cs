@@ -87,7 +87,8 @@ public class ShopTests
 		return popup;
 	}
 
-	// Job 12: "Prop Buy" "Purchase" with hard coins: a booster, and an energy pack.
+	// Job 12: "Prop Buy" "Purchase" with hard coins: a booster ("Add" and "Minus" set the count and the
+	// price), and an energy pack.
 	[Fact]
 	public void PropBuyPurchaseSpendsHardCoinsForTheProp()
 	{
@@ -97,10 +98,18 @@ public class ShopTests
 			data.hardCoin = 100;
 			int shields = data.GetInGameItem("Shield").count;
 
-			GameHarness.Press(OpenPropBuy(game, "Shield", true), "Purchase");
+			Popup popup = OpenPropBuy(game, "Shield", true);
+			CNShopPropPopupContent content = (CNShopPropPopupContent)popup.content;
+			foreach (string button in new[] { "Add", "Add", "Minus" }) {
+				GameHarness.Press(popup, button);
+				game.RunUntil(() => false, 1);
+			}
+			Assert.Equal("2", content.propItemCountLabel.text);
+			Assert.Equal("20", content.purchaseLabelComponent.labelText.text);
+			GameHarness.Press(popup, "Purchase");
 			game.RunUntil(() => false, 30);
-			Assert.Equal(100 - 10, data.hardCoin);
-			Assert.Equal(shields + 1, data.GetInGameItem("Shield").count);
+			Assert.Equal(100 - 20, data.hardCoin);
+			Assert.Equal(shields + 2, data.GetInGameItem("Shield").count);
 			Assert.Null(GameHarness.FindPopup("Error"));
 			Assert.DoesNotContain("Exception", game.log.ToString());
 		}

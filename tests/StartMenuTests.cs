@@ -58,16 +58,20 @@ public class StartMenuTests
 		}
 	}
 
-	// Job 3: on the WeiXin channel the launch's auto-login and a refused "WeiXin Login" leave the
-	// offline login panel (no Play, the guest's save); an accepted one switches to the user's own save
-	// and shows Play; Settings "Exit" logs out back to the panel.
+	// Job 3: on the WeiXin channel the first launch's notice closes by its confirm button; the launch's
+	// auto-login and a refused "WeiXin Login" leave the offline login panel (no Play, the guest's save);
+	// an accepted one switches to the user's own save and shows Play; Settings "Exit" logs out back to
+	// the panel.
 	[Fact]
 	public void WeiXinLoginFailsToTheOfflinePanelSucceedsToTheUsersSaveAndExitLogsOut()
 	{
 		using (GameHarness game = new GameHarness()) {
 			Yodo1SDK.channelCode = "TXWX";
-			PlayerPrefs.SetInt("key_weixin_notice_did_show", 1);
 			CNMainMenu menu = game.StartAtMenu();
+			Popup notice = game.WaitForPopup("WeiXin Notice");
+			GameHarness.Press(notice, "Confirn Button");
+			Assert.True(game.RunUntil(() => !notice, 120));
+			game.RunUntil(() => false, 60);
 			Assert.True(menu.weiXinUIComponent.activeSelf);
 			Assert.False(menu.btnPlay.gameObject.activeSelf);
 
