@@ -149,6 +149,7 @@ public static class Scenes
 		{ (typeof(SettingsPopupContent), "buttonMusic"), "musicButtonContainer" },
 		{ (typeof(SettingsPopupContent), "buttonQuality"), "qualityButtonContainer" },
 		{ (typeof(SettingsPopupContent), "buttonBatterySaveMode"), "batterySaveButtonContainer" },
+		{ (typeof(SettingsPopupContent), "CDKeyButton"), "CdkeyButtonObj" },
 		{ (typeof(CNShopPropPopupContent), "addBtn"), "addAndMinusComponent" },
 		{ (typeof(CNShopPropPopupContent), "minusBtn"), "addAndMinusComponent" },
 		{ (typeof(CNBoosterBuyPopupContent), "hardCoinPurchaseButton"), "HardCoinPurchaseComponent" },
