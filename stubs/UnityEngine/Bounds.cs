@@ -25,6 +25,12 @@ namespace UnityEngine
 			_center = min + _extents;
 		}
 
+		// Corner i (0 to 7) of the box: bits 0, 1 and 2 of i choose the max side in x, y and z.
+		internal Vector3 Corner(int i)
+		{
+			return _center + new Vector3((i & 1) != 0 ? _extents.x : -_extents.x, (i & 2) != 0 ? _extents.y : -_extents.y, (i & 4) != 0 ? _extents.z : -_extents.z);
+		}
+
 		public void Encapsulate(Vector3 point)
 		{
 			SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point));

@@ -95,12 +95,10 @@ namespace UnityEngine
 		// the viewport.
 		internal bool Sees(Bounds box)
 		{
-			Vector3 c = box.center;
-			Vector3 e = box.extents;
 			Vector2 min = new Vector2(float.MaxValue, float.MaxValue);
 			Vector2 max = new Vector2(float.MinValue, float.MinValue);
 			for (int i = 0; i < 8; i++) {
-				Vector3 p = WorldToViewportPoint(c + new Vector3((i & 1) != 0 ? e.x : -e.x, (i & 2) != 0 ? e.y : -e.y, (i & 4) != 0 ? e.z : -e.z));
+				Vector3 p = WorldToViewportPoint(box.Corner(i));
 				if (p.z < nearClipPlane)
 					continue;
 				min = Vector2.Min(min, p);

@@ -25,11 +25,9 @@ namespace UnityEngine
 				Bounds local;
 				if (!GetLocalBounds(out local))
 					return new Bounds(transform.position, Vector3.zero);
-				Vector3 c = local.center;
-				Vector3 e = local.extents;
-				Bounds world = new Bounds(transform.TransformPoint(c - e), Vector3.zero);
+				Bounds world = new Bounds(transform.TransformPoint(local.Corner(0)), Vector3.zero);
 				for (int i = 1; i < 8; i++)
-					world.Encapsulate(transform.TransformPoint(c + new Vector3((i & 1) != 0 ? e.x : -e.x, (i & 2) != 0 ? e.y : -e.y, (i & 4) != 0 ? e.z : -e.z)));
+					world.Encapsulate(transform.TransformPoint(local.Corner(i)));
 				return world;
 			}
 		}
