@@ -12,22 +12,27 @@ public class PlayTests
 	public void SlicingLevelOneDownToItsTargetWinsTheLevel()
 	{
 		using (GameHarness game = new GameHarness()) {
+			// Level 1 made to keep 60%, so that its first cut wins it.
+			string levels = System.IO.Path.Combine(game.resourcesFolder, "Data", "LevelData.xml");
+			System.IO.File.WriteAllText(levels, System.IO.File.ReadAllText(levels).Replace("<p>0.5</p><sc_n>3</sc_n>", "<p>0.6</p><sc_n>3</sc_n>"));
 			GameController controller = game.EnterLevel(1);
+			DataManager data = DataManager.Instance;
 			Assert.Equal(1f, controller.shapePercent);
-			Assert.Equal(0.5f, controller.targetPercent);
+			Assert.Equal(0.6f, controller.targetPercent);
+			int softCoins = data.softCoin;
+			// Under the energy cap, so the level's energy reward shows.
+			data.ChangeInGameItemCount(data.energyItem, 1);
 
 			// The 4x4 square cut at x = 0.2: the smaller right side (1.8 x 4) goes, the left stays.
 			game.Swipe(new Vector2(0.2f, -3f), new Vector2(0.2f, 3f));
 			Assert.Equal(1f - 7.2f / 16f, controller.shapePercent, tolerance);
 			Assert.All(controller.boundaryShape.shapePoints, p => Assert.True(p.x <= 0.2f + tolerance));
-			Assert.Equal(GameStatus.Playing, controller.status);
-
-			// Then at y = 0.3: the lower 2.2 x 2.3 stays, 0.316 of the square, under the 0.5 target.
-			game.Swipe(new Vector2(-3f, 0.3f), new Vector2(3f, 0.3f));
-			Assert.Equal(2.2f * 2.3f / 16f, controller.shapePercent, tolerance);
 			Assert.Equal(GameStatus.LevelCompleted, controller.status);
 			Assert.True(game.RunUntil(() => GameHarness.FindPopup("Level Complete") != null, 900), game.log.ToString());
 			Assert.DoesNotContain("Exception", game.log.ToString());
+			// A finished level counts one star at least: its coins, and the one-star energy reward.
+			Assert.Equal(softCoins + data.basicSettings.levelCompleteReward * controller.scoreKeeper.numStars, data.softCoin);
+			Assert.Equal(1 + data.adSettings.rewardEnergySet[0], data.energyItem.count);
 			// The level's analytics events (job 28), as the SDK stand-in logs them.
 			Assert.Contains("Yodo1 analytics EventStartLevel: Panda_Level_1", game.log.ToString());
 			Assert.Contains("Yodo1 analytics EventFinishLevel: Panda_Level_1", game.log.ToString());

@@ -201,6 +201,14 @@ public class SettingsTests
 			// The save holds the console's values.
 			string save = game.SavedUserData();
 			Assert.Contains("<hardCoin>400</hardCoin><softCoin>4500</softCoin>", save);
+
+			// In a level, before any cut, "set win" wins it.
+			int logged = game.log.ToString().Length;
+			PlayLevel(game, 1);
+			Command(game, "set win");
+			Assert.True(game.RunUntil(() => GameHarness.FindPopup("Level Complete") != null, 600), game.log.ToString());
+			Assert.Equal(1, user.LastFinishedLevel(Level.mainLevelSetName, LevelMode.Casual));
+			Assert.DoesNotContain("Exception", game.log.ToString().Substring(logged));
 		}
 	}
 

@@ -302,7 +302,9 @@ namespace iSlash
 		}
 
 		/// <summary>
-		/// Stars (0 to 3) that score earns against the star scores of the level being played.
+		/// Stars (1 to 3) that score earns against the star scores of the level being played. Only a
+		/// finished level asks, and it counts one star at least (NewScoreKeeper's minStars), whatever
+		/// its stats hold yet.
 		/// </summary>
 		public static int CalculateLevelStar(int score)
 		{
@@ -311,7 +313,7 @@ namespace iSlash
 			{
 				return 0;
 			}
-			int stars = 0;
+			int stars = 1;
 			for (int i = 0; i < scoreKeeper.starScores.Length; i++)
 			{
 				if (scoreKeeper.starScores[i] <= score)
