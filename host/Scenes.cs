@@ -312,7 +312,7 @@ public static class Scenes
 			map.points.Add(point);
 		}
 		// The map's roadblocks (one per Roadblock.unlockLevels entry) and its chests (the levels the
-		// data's level chests name; id format "LevelChest_<mode>_<level>").
+		// data's level chests name; id format "LevelChest_<mode>_<level>"), beside their level's point.
 		map.roadblockContainer = Child(map.mainContainer.gameObject, "Roadblocks").transform;
 		map.roadblocks = new List<MapRoadblock>();
 		foreach (KeyValuePair<string, int> r in Roadblock.unlockLevels) {
@@ -322,10 +322,11 @@ public static class Scenes
 			roadblock.transform.localPosition = new Vector3(0f, (r.Value - 5f) * map.pieceHeight / 10f, 0f);
 			map.roadblocks.Add(roadblock);
 		}
-		map.chestContainer = Child(map.gameObject, "Chests").transform;
+		map.chestContainer = Child(map.mainContainer.gameObject, "Chests").transform;
 		map.chests = new List<MapChest>();
 		foreach (int level in new[] { 10, 20, 30 }) {
-			MapChest chest = Child(map.chestContainer.gameObject, "Chest", typeof(SpriteRenderer), typeof(Animation), typeof(MapChest)).GetComponent<MapChest>();
+			MapChest chest = Child(map.chestContainer.gameObject, "Chest", typeof(SpriteRenderer), typeof(RendererVisibilityNotifier), typeof(Animation), typeof(MapChest)).GetComponent<MapChest>();
+			chest.transform.localPosition = new Vector3(1.5f, (level - 5.5f) * map.pieceHeight / 10f, 0f);
 			chest.Init(map, "LevelChest_{1}_{0}", level);
 			chest.SetLevel(level);
 			map.chests.Add(chest);

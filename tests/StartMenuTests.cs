@@ -186,10 +186,15 @@ public class StartMenuTests
 			GameHarness.Press(unlocked, "Ok");
 			game.RunUntil(() => false, 120);
 			NinjaTab(mapMenu).button.Press();
-			game.RunUntil(() => false, 120);
+			// The map takes input again once it has scrolled and darkened.
+			Assert.True(game.RunUntil(() => mapMenu.btnHome.isActive, 300));
 			Assert.Null(GameHarness.FindPopup("Level Mode Req"));
 			Assert.Equal(LevelMode.Ninja, DataManager.Instance.currentLevelMode);
 			Assert.Equal(LevelMode.Ninja, DataManager.Instance.userData.currentLevelMode);
+			// The chest on screen, level 10's, takes the Ninja tab's tint as the points do.
+			Map map = mapMenu.mainMap;
+			Assert.NotEqual(Color.white, map.chests[0].color);
+			Assert.Equal(map.points[0].color, map.chests[0].color);
 
 			Engine.PressKey(KeyCode.Escape);
 			game.RunUntil(() => false, 10);

@@ -63,5 +63,10 @@ namespace UnityEngine
 		{
 			gameObject.SendMessage(methodName);
 		}
+
+		public void SendMessageUpwards(string methodName, SendMessageOptions options)
+		{
+			gameObject.SendMessageUpwards(methodName, options);
+		}
 	}
 }

@@ -201,6 +201,15 @@ namespace UnityEngine
 			Player.SendMessage(this, methodName, value, true, options);
 		}
 
+		public void SendMessageUpwards(string methodName, SendMessageOptions options)
+		{
+			bool received = false;
+			for (Transform t = _transform; t != null; t = t.parent)
+				received |= Player.SendMessage(t.gameObject, methodName, null, false, SendMessageOptions.DontRequireReceiver);
+			if (!received && options == SendMessageOptions.RequireReceiver)
+				Debug.LogError("SendMessage " + methodName + " has no receiver!");
+		}
+
 		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
 		{
 			BroadcastMessage(methodName, parameter, true, options);
