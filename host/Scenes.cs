@@ -326,7 +326,7 @@ public static class Scenes
 		map.chests = new List<MapChest>();
 		foreach (int level in new[] { 10, 20, 30 }) {
 			MapChest chest = Child(map.chestContainer.gameObject, "Chest", typeof(SpriteRenderer), typeof(RendererVisibilityNotifier), typeof(Animation), typeof(MapChest)).GetComponent<MapChest>();
-			chest.transform.localPosition = new Vector3(1.5f, (level - 5.5f) * map.pieceHeight / 10f, 0f);
+			chest.transform.localPosition = map.points[level - 1].transform.localPosition + new Vector3(1.5f, 0f, 0f);
 			chest.Init(map, "LevelChest_{1}_{0}", level);
 			chest.SetLevel(level);
 			map.chests.Add(chest);
