@@ -144,9 +144,15 @@ public class ReviewForEditor : MonoBehaviour {
 
 	ReviewInfo _info;
 	float gap = 10f;
-	float btnW = Screen.width;
-	float startX = Screen.width * 0.25f;
-	float startY = Screen.height * 0.3f;
+	float btnW;
+	float startX;
+	float startY;
+
+	void Awake() {
+		btnW = Screen.width;
+		startX = Screen.width * 0.25f;
+		startY = Screen.height * 0.3f;
+	}
 
 	/// <summary>
 	/// Adds a component to host that draws the popup with OnGUI; the component removes itself after
