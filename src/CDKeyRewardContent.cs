@@ -27,11 +27,11 @@ public class CDKeyRewardContent : PopupContent
         dataManager = DataManager.Instance;
         rewardList = NewGetCDKeyRewardSettings(rewardDic);
 
-        int count = rewardList.Count;
+        int count = Mathf.Min(rewardList.Count, 6);
         float[] y = new float[2];
         float[] x = new float[6];
         // Up to three icons fit in one row and up to six in two; the x table has six slots, so
-        // more than six rewards index past it.
+        // only the first six rewards are shown, though all are granted.
         if (count <= 3)
         {
             y[0] = (rect.y - rect.height) / 2;

@@ -146,6 +146,16 @@ public class ServicesTests
 			Assert.Equal(2, data.energyPackMidCount);
 			GameHarness.Press(reward, "Ok");
 			Assert.True(game.RunUntil(() => !reward, 120));
+
+			// A code with more than six rewards shows six and grants all of them.
+			Yodo1SDK.testCDKeyAnswer = "{\"code\":1,\"reward\":{\"Shield\":\"1\",\"Bomb\":\"1\",\"Thunderbolt\":\"1\",\"PowerSlash\":\"1\",\"DragonBreath\":\"1\",\"SoftCoin\":\"1\",\"HardCoin\":\"1\"}}";
+			content.inputField.text = "GIFT2019";
+			GameHarness.Press(settings, "CDKey");
+			reward = game.WaitForPopup("CN CDKey Reward");
+			Assert.Equal(hard + 51, data.hardCoin);
+			Assert.Equal(shield + 3, data.GetInGameItem(BoosterType.Shield).count);
+			GameHarness.Press(reward, "Ok");
+			Assert.True(game.RunUntil(() => !reward, 120));
 			Assert.DoesNotContain("Exception", game.log.ToString());
 
 			// Kept across a relaunch, as is the one-yuan refill's count that the quit raises.
