@@ -6,6 +6,9 @@ public class CNAssetBundleManager
 		//key,bundle name, if we don't use bundle caching, this should be null
 		public static Dictionary<string,AssetBundle> bundleCache;
 
+		//bundle file name, loaded bundle; lets events that share a file reuse one bundle
+		private static Dictionary<string,AssetBundle> bundleFiles = new Dictionary<string, AssetBundle> ();
+
 
 		//Special Event Bundle
 		public static AssetBundle LoadLocalSpecialEventBundle (string bundleName)
@@ -45,7 +48,13 @@ public class CNAssetBundleManager
 		{
 				// settings.bundleName selects the file, but the cache key is settings.eventName,
 				// so two events may share one bundle file.
-				AssetBundle bundle = LoadLocalSpecialEventBundle (settings.bundleName);
+				AssetBundle bundle;
+				if (!bundleFiles.TryGetValue (settings.bundleName, out bundle) || bundle == null) {
+						bundle = LoadLocalSpecialEventBundle (settings.bundleName);
+						if (bundle != null) {
+								bundleFiles [settings.bundleName] = bundle;
+						}
+				}
 				if (bundle != null) {
 						AddLocalBundle (settings.eventName, bundle);
 						return true;
@@ -68,7 +77,7 @@ public class CNAssetBundleManager
 
 				// Replacing a key unloads the old bundle with Unload(false): assets already loaded
 				// from it stay alive, only the bundle itself is released.
-				if (bundleCache.ContainsKey (eventName)) {
+				if (bundleCache.ContainsKey (eventName) && bundleCache [eventName] != bundle) {
 						bundleCache [eventName].Unload (false);
 				}
 				
