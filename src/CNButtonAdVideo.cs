@@ -72,12 +72,6 @@ public class CNButtonAdVideo : CNMapSideButton
         }
         #endregion
 
-        if (adVideoArg)
-        {
-            // The counter grows on every Init where ads are eligible, not when a video is watched.
-            AdManager.Instance.coinVideoAdPlay++;
-        }
-
         adArg.Init(rewardCoinNum, adVideoArg);
 
         videoMiniLabel.SetRewardNum(rewardCoinNum);
@@ -298,6 +292,7 @@ public class CNButtonAdVideo : CNMapSideButton
             #endregion
             
             videoAdsMsg = "视频广告播放成功, 发放奖励!!!";
+            AdManager.Instance.coinVideoAdPlay++;
             ToObtainReward(); 
 
         }
