@@ -129,10 +129,12 @@ public class CNEnergyBuyBigPopupContent : EnergyBuyBasePopupContent
     {
         Popup nextPopup = null;
 
-        nextPopup.SetNextPopup(popup as Popup);
-        popup.SetNextPopup(nextPopup as Popup);
-
-        popup.Close();
+        if (nextPopup != null)
+        {
+            nextPopup.SetNextPopup(popup as Popup);
+            popup.SetNextPopup(nextPopup as Popup);
+            popup.Close();
+        }
     }
 
     private void SetFriendButtonEnabled(bool enabled, string offButtonText = null)
