@@ -197,6 +197,11 @@ public class CNEnergyBuyBigPopupContentAndroid : EnergyBuyBasePopupContent
     {
         Popup nextPopup = null;
 
+        if (nextPopup == null)
+        {
+            return;
+        }
+
         nextPopup.SetNextPopup(popup as Popup);
         popup.SetNextPopup(nextPopup as Popup);
 
