@@ -720,8 +720,6 @@ public class CNLevelCompletePopupContent : PopupContent
             LogEvent("Next");
             
             sharePicture.sprite = null;
-
-            PressedNextLevel(animationForceToFinish);
         }
         else if (name == "FirstPopupButton")
         {

@@ -90,6 +90,8 @@ public class PlayTests
 			GameController next = null;
 			Assert.True(game.RunUntil(() => (next = Object.FindObjectOfType<GameController>()) != null && next.status != GameStatus.Initializing, 600), game.log.ToString());
 			Assert.Equal(2, next.level);
+			// "Next" went on to the map once.
+			Assert.Single(System.Text.RegularExpressions.Regex.Matches(game.log.ToString(), "Clear_Click_Next"));
 			Assert.DoesNotContain("Exception", game.log.ToString());
 		}
 	}
