@@ -38,9 +38,6 @@ public class CNRealAndNewPriceTag : RealAndNewPriceTag
 	public void Init(RealAndNewPriceTagVO vo){
 		SetIconSpriteWithCurrencyIndex (vo.isCurrency);
 		tagVO = vo;
-		if (!tagVO.realPriceItemStringIndex) {
-			return;
-		}
 		string realPriceString = string.Empty;
 		// An empty old price still gets a strike line, over the text "N/A".
 		if (tagVO.realPriceItemLabelString == string.Empty) {
@@ -48,7 +45,11 @@ public class CNRealAndNewPriceTag : RealAndNewPriceTag
 		} else
 			realPriceString = tagVO.realPriceItemLabelString;
 		
-		realPriceLabel.text = realPriceString;
+		if (tagVO.realPriceItemStringIndex || tagVO.realPriceItemLabelString == string.Empty) {
+			realPriceLabel.text = realPriceString;
+		} else {
+			Ixtefen.Utils.SetPriceString (realPriceString, realPriceLabel);
+		}
 		float realPriceWidth = Ixtefen.Utils.GetTextWidth (this.realPriceLabel, true);
 	
 		float realPriceHeight = realPriceLabel.textContainer.size.y;
