@@ -298,8 +298,10 @@ public class CloudDataManager: MonoBehaviour
 	}
 
 	private IEnumerator OnAutoSave(float saveInterval) {
-		Save(false);
-		yield return new WaitForSeconds(saveInterval);
+		while (isAutoSaving) {
+			Save(false);
+			yield return new WaitForSeconds(saveInterval);
+		}
 	}
 
 	#endregion
