@@ -149,6 +149,7 @@ public class Dashboard : MonoBehaviour {
 		if( _status == DashboardStatus.WillVisible || _status == DashboardStatus.Visible ){
 			return;
 		}
+		HOTween.Kill( transform );
 		OnWillVisible();
 		if( withAnimation ){
 			HOTween.To (transform, 0.25f, new TweenParms ().Prop ("position", visiblePos).Ease (EaseType.EaseOutSine).OnComplete (OnVisible));
@@ -165,6 +166,7 @@ public class Dashboard : MonoBehaviour {
 		if( _status == DashboardStatus.WillInvisible || _status == DashboardStatus.Invisible ){
 			return;
 		}
+		HOTween.Kill( transform );
 		OnWillInvisible();
 		if( withAnimation ){
 			HOTween.To (transform, 0.2f, new TweenParms ().Prop ("position", invisiblePos).Ease (EaseType.EaseInSine).OnComplete (OnInvisible));
