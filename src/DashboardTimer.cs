@@ -153,6 +153,9 @@ public class DashboardTimer : MonoBehaviour {
 	/// Disabling the component after the fade fires OnDisable, which stops polling while hidden.
 	/// </summary>
 	void OnHideAnimationDidFinish() {
+		if( isVisible ){
+			return;
+		}
 		board.SetActive( false );
 		enabled = false;
 	}
