@@ -77,6 +77,7 @@ public class DownloadManager : MonoBehaviour
 	    	Texture2D texture = new Texture2D(1, 1);
 	    	// The decoded texture is not kept; only the raw bytes are saved to disk.
 	    	www.LoadImageIntoTexture(texture);
+	    	Destroy(texture);
 	    	// A write failure reports failure and stops, so OnSuccess never follows an OnFail for
 	    	// the same download.
 	    	try
@@ -151,11 +152,10 @@ public class DownloadManager : MonoBehaviour
 		// Save the file...
 		try
 		{
-        	// Only FieldAccessException is caught here; other IO exceptions from this write escape
-        	// to the caller's coroutine and no callback fires.
+        	// Any exception from this write is caught and reported as a failed write.
         	File.WriteAllBytes(Ixtefen.FileUtils.GetFullPath(path), bytes);
         }
-        catch(FieldAccessException)
+        catch(Exception)
         {
 			return false;
 		}
