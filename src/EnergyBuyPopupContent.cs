@@ -324,14 +324,20 @@ public class EnergyBuyPopupContent : EnergyBuyBasePopupContent
         // price is hard coins per missing point, e.g. cap 5, count 2, unit cost 10 gives 30.
         if (dataManager.IsOneYuanBuyEnergy)
         {
-            descLabel.text = I2.Loc.LocalizationManager.GetTermTranslation("ENERGY/ENERGY_ONE");
+            if (!hasInfiniteEnergy && energyCount == 0)
+            {
+                descLabel.text = I2.Loc.LocalizationManager.GetTermTranslation("ENERGY/ENERGY_ONE");
+            }
             iconCoin.sprite = iconRMBCoin;
             float num = IAPSettings.GetSettings("RefillEnergyFirst").GetSKUSettings(false).price;
             RefillButtonSetPriceWithPriceNumAndCoinType(num,CoinType.Currency);
         }
         else
         {
-            descLabel.text = I2.Loc.LocalizationManager.GetTermTranslation("ENERGY/REFILL_ENERGY_NOW");
+            if (!hasInfiniteEnergy && energyCount == 0)
+            {
+                descLabel.text = I2.Loc.LocalizationManager.GetTermTranslation("ENERGY/REFILL_ENERGY_NOW");
+            }
             iconCoin.sprite = iconHardCoin;
             int refillEnergyCount = maxAutoFillEnergyCount - energyCount;
             RefillButtonSetPriceWithPriceNumAndCoinType(refillEnergyCount * dataManager.unitEnergyRefillCost,CoinType.Hard);
@@ -455,7 +461,6 @@ public class EnergyBuyPopupContent : EnergyBuyBasePopupContent
             StartVideoADEngeryTimer(Utils.GetGMTInSeconds());
 
             UpdateAll(true);
-            ShowEnergyRefillVideo();
         }
         else if (name == "EnergyPurchase")
         {
