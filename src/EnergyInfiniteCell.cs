@@ -36,7 +36,7 @@ public class EnergyInfiniteCell : MonoBehaviour {
 
   void Awake () {
     dataManager = DataManager.Instance;
-    // Filled as minutes and seconds, both two digits, for example "04 : 07".
+    // Filled as total minutes and seconds, each at least two digits, for example "04 : 07".
     timerText = "{0} : {1}";
   }
 
@@ -126,9 +126,9 @@ public class EnergyInfiniteCell : MonoBehaviour {
       int hours = 0;
       int min = 0;
       int sec = 0;
-      // Hours are discarded, so a remaining time of one hour or more shows only its minutes part.
+      // Hours are folded into the minutes, so a remaining time of one hour or more shows in full.
       energyInfiniteTimer.GetTime (out hours, out min, out sec);
-      SetTimerLabel (min, sec);
+      SetTimerLabel (hours * 60 + min, sec);
 			// Hourglass spin begins once 600 seconds or less remain; the flag keeps it from
 			// starting twice.
 			if (energyInfiniteRemainTime <= 600 && !isRoteTheHourglassRunning) {
