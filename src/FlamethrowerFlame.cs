@@ -222,9 +222,9 @@ public class FlamethrowerFlame : MonoBehaviour {
 				float specificRadius;
 				foreach (ParticleSystem.Particle particle in particles) {
 					// alpha goes from 0 at birth to 1 at death. The hit radius grows to full at
-					// 0.3, then restarts from 0 and grows again. Particles past 0.9 never hit.
+					// 0.3, then stays full. Particles past 0.9 never hit.
 					alpha = 1 - (particle.lifetime / particle.startLifetime);
-					specificRadius = particle.size * (alpha < 0.3f ? alpha / 0.3f : (alpha - 0.3f) / 0.7f) * particleImageSizeHitRatio;
+					specificRadius = particle.size * (alpha < 0.3f ? alpha / 0.3f : 1f) * particleImageSizeHitRatio;
 					if (alpha < 0.9f && iSlash.Math.CircleCollidesSegment(particle.position, specificRadius, point1, point2)) {
 						intersection = particle.position;
 						return true;
