@@ -143,6 +143,7 @@ public class GameBoard : MonoBehaviour {
 		pos.y += posY;
 		pauseButton.SetPostionAndScale(pos,buttonScaleRatio);
 
+		float energyButtonY = energyButton.transform.position.y + posY;
 		if (isShowEnergyButton) {
 
 			posX += pauseWidth * 0.5f + buttonWidth * 0.5f + distance;
@@ -192,7 +193,7 @@ public class GameBoard : MonoBehaviour {
         _size.x = buttonTotalWidth + distance * buttonCount ;
 		// Height measured from the screen bottom to the energy button's top edge, whether or not
 		// it is shown.
-		_size.y = screenHeight * 0.5f + energyButton.transform.position.y + buttonOriginWidth / 200.0f;
+		_size.y = screenHeight * 0.5f + (isShowEnergyButton ? energyButton.transform.position.y : energyButtonY) + buttonOriginWidth / 200.0f;
 
         if (UReplayKit.IsRecording)
         {
