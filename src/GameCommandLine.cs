@@ -275,8 +275,8 @@ VersionCode: {3}
 						return ERROR_COMMAND;
 		
 				string tag = strSet [1];
-				// Values that fail to parse stay 0. With no value the array is empty and reading
-				// valueSet[0] throws.
+				// Values that fail to parse stay 0. With no value the array is empty and tags that
+				// need a value return the error text.
 				int[] valueSet = new int[strSet.Length - 2];
 				for (int i = 2; i < strSet.Length; i ++) {
 						// A double space yields an empty token, which parses to 0 and shifts later
@@ -285,6 +285,8 @@ VersionCode: {3}
 				}
 		
 				inputStr = string.Empty;
+				if (valueSet.Length == 0 && (tag == TAG_HC || tag == TAG_SC || tag == TAG_EN || tag == TAG_LV))
+						return ERROR_COMMAND;
 				switch (tag) {
 				case TAG_HC: 
 						dataManager.SetHardCoin (valueSet [0], true);

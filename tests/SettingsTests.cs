@@ -193,9 +193,8 @@ public class SettingsTests
 			Assert.Equal("#指令不存在!", Command(game, "set"));
 			Assert.Equal("#请输入指令", Command(game, "hello"));
 			Assert.Equal("#请进入战斗后再执行该命令.", Command(game, "set win"));
-			// A set command without its value: reading the missing value throws; nothing changes.
-			Command(game, "set hc");
-			Assert.Contains("IndexOutOfRangeException", game.log.ToString());
+			// A set command without its value is refused; nothing changes.
+			Assert.Equal("#指令不存在!", Command(game, "set hc"));
 			Assert.Equal(400, user.hardCoin);
 			Assert.Equal(4500, user.softCoin);
 			// The save holds the console's values.
