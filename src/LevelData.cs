@@ -152,7 +152,7 @@ public class LevelData
 					{
 						bonuses.Add(new LevelBonusData(
 							(BonusType)int.Parse(bonusParams[i0]),
-							float.Parse(bonusParams[i0 + 1]),
+							float.Parse(bonusParams[i0 + 1], System.Globalization.CultureInfo.InvariantCulture),
 							true
 						));
 					}
