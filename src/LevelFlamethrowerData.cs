@@ -80,7 +80,7 @@ public class LevelFlamethrowerData: LevelObjectData
 		string result = "<ft>";
 		result += GetXMLString(false);
 		result += "<s>" + size + "</s>";
-		if (angle > 0)
+		if (angle != 0)
 		{
 			result += "<a>" + angle + "</a>";
 		}
