@@ -201,6 +201,17 @@ public class LevelSettings
 			gameMode = gameMode,
 			targetPercents = (float[])targetPercents.Clone(),
 			targetSlashCount = targetSlashCount,
+			ironObstacleSpeed = ironObstacleSpeed,
+			ironObstacleRotationSpeed = ironObstacleRotationSpeed,
+			flatIronObstacleSpeed = flatIronObstacleSpeed,
+			flatIronObstacleRotationSpeed = flatIronObstacleRotationSpeed,
+			woodObstacleSpeed = woodObstacleSpeed,
+			woodObstacleRotationSpeed = woodObstacleRotationSpeed,
+			levelStartEnergy = levelStartEnergy,
+			levelCompleteEnergies = levelCompleteEnergies != null ? (int[])levelCompleteEnergies.Clone() : null,
+			scoreDifficultyModifier = scoreDifficultyModifier,
+			threeStarScore = threeStarScore,
+			minScoreStar = minScoreStar,
 			cloudEnabled = cloudEnabled
 		};
 	}
