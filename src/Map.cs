@@ -695,9 +695,9 @@ public class Map : MonoBehaviour
     {
         mapTweener = null;
 
-        // When the animated locate finishes it rebuilds the map through the public SetMap, which
-        // recomputes every pending _will* flag, instead of calling onLocateDidFinish.
-        SetMap(_levelMode, _levelToShow, _allowPopupAtStart);
+        // When the animated locate finishes it ends the map action and calls onLocateDidFinish.
+        MapActionDidFinish();
+        OnMapLocated();
     }
 
     private void OnMapLocated()
@@ -1162,6 +1162,12 @@ public class Map : MonoBehaviour
         if (_willUnlockedTimedRewardId != null)
         {
             MapGift gift = FindGift(_willUnlockedTimedRewardId);
+            if (gift == null)
+            {
+                _willUnlockedTimedRewardId = null;
+                DoLevelAction();
+                return;
+            }
             gift.SetStatus(MapGift.GiftStatus.OpenFull, true, OnNewGiftOpenAnimDidFinish);
             _willUnlockedTimedRewardId = null;
         }
@@ -1188,8 +1194,8 @@ public class Map : MonoBehaviour
         }
         else
         {
-            // Uses the world position here, while the other locate calls use localPosition.
-            Locate(point.transform.position.y, OnMapGiftLocated, true, 0f, 3f);
+            // Uses localPosition, like the other locate calls.
+            Locate(point.transform.localPosition.y, OnMapGiftLocated, true, 0f, 3f);
         }
     }
 
@@ -1223,6 +1229,12 @@ public class Map : MonoBehaviour
             }
 
             MapGift gift = AddMapGift(_willAddedTimedRewardId);
+            if (gift == null)
+            {
+                _willAddedTimedRewardId = null;
+                DoLevelAction();
+                return;
+            }
 
             TimedRewardData trd = rewardManager.FindRawTimedLevelRewardData(_levelSetName, _willAddedTimedRewardId);
             // The timer end time is the current GMT seconds plus the reward duration, and the same
@@ -1801,9 +1813,9 @@ public class Map : MonoBehaviour
 
         Debug.Log("----- OnRoadblockUnlocked: " + levelMode + " id: " + aRoadblockId);
 
-        // points[currentLevel] is the point after the current level, while the animation below
-        // uses currentLevel - 1; at the last point this index is past the end of the list.
-        if (!points[currentLevel].isActive && !IsLevelBlockedByRoadblock(currentLevel))
+        // points[currentLevel - 1] is the current level's point, the same one the animation below
+        // uses.
+        if (!points[currentLevel - 1].isActive && !IsLevelBlockedByRoadblock(currentLevel))
         {
             if (isPopupLayerVisible)
                 willShowNewLevelUnlockAnim = true;
@@ -1849,7 +1861,7 @@ public class Map : MonoBehaviour
 
         if (willShowNewLevelUnlockAnim)
         {
-            if (points[currentLevel].isActive || IsLevelBlockedByRoadblock(currentLevel))
+            if (points[currentLevel - 1].isActive || IsLevelBlockedByRoadblock(currentLevel))
             {
                 willShowNewLevelUnlockAnim = false;
             }
