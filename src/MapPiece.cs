@@ -132,7 +132,7 @@ public class MapPiece : MonoBehaviour {
 		
 		string spriteName = spritesToLoad[index];
 		
-		ResourceRequest request = Resources.LoadAsync("Map/" + spriteName);
+		ResourceRequest request = Resources.LoadAsync("Map/" + spriteName, typeof(Sprite));
 		yield return request;
 		
 		// The result is stored even when an unload is pending, so that forced unload can release
