@@ -89,6 +89,7 @@ public class MusicManager : MonoBehaviour
         if(audioClip == null)
             return;
 
+        HOTween.Kill(this);
         // Set the current music...
         source.clip = audioClip;
 
@@ -112,6 +113,7 @@ public class MusicManager : MonoBehaviour
             // Fade-in tweens the _volume field by name, and UpdateVolume pushes each step to the
             // source.
             SetVolume(0f);	
+            source.Play();
             HOTween.To(this, fadeInDuration, new TweenParms().Prop("_volume", to).OnUpdate(new TweenDelegate.TweenCallback(UpdateVolume)));
         }
     }
@@ -256,7 +258,8 @@ public class MusicManager : MonoBehaviour
     
     void Dispose()
     {
-        // Clears the singleton even if this object is not the registered instance.
-        _instance = null;
+        // Clears the singleton only if this object is the registered instance.
+        if(_instance == this)
+            _instance = null;
     }
 }
