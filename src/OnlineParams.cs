@@ -145,9 +145,9 @@ public class OnlineParams {
 			return num.ToString();
 		}
 		string str = Yodo1SDK.publishChannelCode.ToString().ToLower();
-		// Unlike GetChannelSettingsIDByCode, the set is not lowercased here, so an upper-case
-		// channel entry never matches.
-		string[] array = @string.Split(new char[] {
+		// As in GetChannelSettingsIDByCode, the set is lowercased here, so an upper-case
+		// channel entry also matches.
+		string[] array = @string.ToLower().Split(new char[] {
 			','
 		});
 		if (array != null && array.Length > 0) {
@@ -193,7 +193,7 @@ public class OnlineParams {
 	}
 
 	public static bool GetBool(OnlineKeys keyName) {
-		string str = OnlineParams.GetString(keyName).ToLower();
+		string str = (OnlineParams.GetString(keyName) ?? string.Empty).ToLower();
 		if (!string.IsNullOrEmpty(str)) {
 			switch (str) {
 			case "1":
