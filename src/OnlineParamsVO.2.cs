@@ -421,9 +421,8 @@ public class OnlineParamsVO
         {
             if(nodeList == null) return;
 
-            // Loops over every node with no clamp to settings.Length, so more nodes than parsed
-            // entries throws IndexOutOfRange.
-            int total = nodeList.Count;
+            // Only the shorter of the node list and the parsed entries is updated.
+            int total = Mathf.Min(settings.Length, nodeList.Count);
 
             for(int i = 0; i < total; ++i)
             {
@@ -440,7 +439,7 @@ public class OnlineParamsVO
 			if(this.keyNode == null) return;
 
 			XmlNodeList nodeList = node.ChildNodes;
-            int total = nodeList.Count;
+            int total = Mathf.Min(settings.Length, nodeList.Count);
             for(int i = 0; i < total; ++i)
             {
 				// The chance value is written to the node's "discount" field.
@@ -496,8 +495,8 @@ public class OnlineParamsVO
 			if(this.keyNode == null) return;
 
 			XmlNodeList nodeList = node.ChildNodes;
-            // Same as above: node count must not exceed the number of parsed entries.
-            int total = nodeList.Count;
+            // Only the shorter of the node list and the parsed entries is updated.
+            int total = Mathf.Min(settings.Length, nodeList.Count);
             for(int i = 0; i < total; ++i)
             {
 				SetNodeValue(nodeList[i], "discount", settings[i].discount);
