@@ -157,8 +157,8 @@ public class OnlineEventsVO {
 		string[] array = raw.Split(new char[] {
 			BaseOnlineParams.RootSpliter
 		});
-		// Only the text before the first ',' is used; the rest is ignored.
-		this.specialEventParams = new OnlineEventsVO.SpecialEventParams(array[0]);
+		// The whole text is passed on; SpecialEventParams splits it into events on ','.
+		this.specialEventParams = new OnlineEventsVO.SpecialEventParams(raw);
 		// Saves before isReady is set, so the local copy always matches the last parsed source.
 		this.Save();
 		this.isReady = true;
