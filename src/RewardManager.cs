@@ -207,9 +207,9 @@ public class RewardManager
                             status = TimedRewardStatusData.TimedRewardStatus.Expired;
                             changed = true;
                         }
-                        // changed is never reset inside the loop, so once any reward changes,
-                        // later below-level rewards are also written, possibly with NotSetted.
-                        if (changed)
+                        // changed is never reset inside the loop, so only rewards whose status
+                        // was actually set here are written.
+                        if (changed && status != TimedRewardStatusData.TimedRewardStatus.NotSetted)
                             ChangeTimedRewardStatus(id, status, false);
                     }
                     else if (level <= totalLevelCount && level > unlockedLevel && triggerLevel <= lastFinishedLevel && GetTimedRewardStatus(id) == null)
