@@ -45,7 +45,7 @@ public class SaveMeContent : GameHelperContent {
             descTerm = LocalizationManager.GetTermTranslation("GAME_HELPER/SAVE_ME/SO_CLOSE");
         } else if (offerReason == SaveMe.SaveMeOfferReason.BoosterUsed){
             descTerm = LocalizationManager.GetTermTranslation("GAME_HELPER/SAVE_ME/TITLE_BOOSTER_USED");
-        } else if (offerReason == SaveMe.SaveMeOfferReason.BoosterUsed) {
+        } else {
             descTerm = LocalizationManager.GetTermTranslation("GAME_HELPER/SAVE_ME/TITLE_LEVEL_TIME");
         }
 
