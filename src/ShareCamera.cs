@@ -27,8 +27,8 @@ public class ShareCamera : MonoBehaviour
     {
 		    float w = 760f;
 		    float h = 760f;
-		    int x = (int) ((camera.pixelWidth - w) / 2);
-        int y = (int) ((camera.pixelHeight - h) / 2);
+		    int x = camera != null ? (int) ((camera.pixelWidth - w) / 2) : 0;
+        int y = camera != null ? (int) ((camera.pixelHeight - h) / 2) : 0;
 			
 				if(camera != null) {
 					CaptureCamera(camera,new Rect(0,0,w, h));
