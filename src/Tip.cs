@@ -130,6 +130,12 @@ public class Tip : MonoBehaviour {
     public GameObject TipCreate(string tipString)
     {
         this.tipString = tipString;
+        tipList.Clear();
+        if (tipObj != null)
+        {
+            Destroy(tipObj);
+        }
+        CancelInvoke("HideTip");
         tipObj = new GameObject("TipCreate");
         tipObj.transform.parent = label.transform;
         tipObj.transform.localPosition = Vector3.zero;
