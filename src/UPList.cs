@@ -140,6 +140,7 @@ public class UPlist
 				if (keyNode != null && valueNode != null)
 				{
 					PlistDictChild child = new PlistDictChild(keyNode, valueNode);
+					dict[child.Key] = child;
 				}
 			}
 		}
