@@ -249,9 +249,9 @@ public class WindBlade : MoveableObject
         {
             for (int j = 0; j < oBladePoints[i].Length; j++)
             {
-                // The box is rotated by the whole object's angle rather than each blade's own
-                // angle, then moved to the blade's place in world terms.
-                bladePoints[i][j] = ShapePoint.Rotate(oBladePoints[i][j], _rotationAngle) + (Vector2)_position + (Vector2)blades[i].localPosition;
+                // The box is rotated by each blade's own angle, then moved to the blade's place in
+                // world terms.
+                bladePoints[i][j] = ShapePoint.Rotate(oBladePoints[i][j], blades[i].localEulerAngles.z) + (Vector2)_position + (Vector2)blades[i].localPosition;
             }
         }
     }

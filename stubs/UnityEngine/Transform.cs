@@ -57,6 +57,11 @@ namespace UnityEngine
 			set { rotation = Quaternion.Euler(value); }
 		}
 
+		public Vector3 localEulerAngles
+		{
+			get { return _localRotation.eulerAngles; }
+		}
+
 		public Matrix4x4 localToWorldMatrix
 		{
 			get {
