@@ -1,5 +1,6 @@
 using System;
 using System.Xml;
+using System.Globalization;
 public class XmlDataHelper
 {
 	public static XmlNode GetChildNode(XmlNode root, string key)
@@ -48,8 +49,8 @@ public class XmlDataHelper
         if (String.IsNullOrEmpty(refreshTime)) return 0;
 
 
-	    // int.Parse throws on non-numeric text and parses with the current culture. The same
-	    // applies to the double and float getters below.
+	    // int.Parse throws on non-numeric text and parses with the current culture. The double
+	    // and float getters below also throw on non-numeric text but parse with the invariant culture.
 	    return int.Parse(refreshTime);
 	}
 
@@ -59,7 +60,7 @@ public class XmlDataHelper
         if (String.IsNullOrEmpty(refreshTime)) return 0;
 
 
-        return double.Parse(refreshTime);
+        return double.Parse(refreshTime, CultureInfo.InvariantCulture);
     }
 
     public static float GetFloatFromChild(XmlNode node, string key)
@@ -68,7 +69,7 @@ public class XmlDataHelper
         if (String.IsNullOrEmpty(refreshTime)) return 0f;
 
 
-        return float.Parse(refreshTime);
+        return float.Parse(refreshTime, CultureInfo.InvariantCulture);
     }
 
 	public static bool GetBoolFromChild(XmlNode node, string key)
