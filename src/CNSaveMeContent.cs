@@ -91,7 +91,7 @@ public class CNSaveMeContent : GameHelperContent
         {
             titleText = I2.Loc.LocalizationManager.GetTermTranslation("GAME_HELPER/SAVE_ME/NAME");
         }
-        else if (offerReason == SaveMe.SaveMeOfferReason.BoosterUsed)
+        else
         {
             titleText = I2.Loc.LocalizationManager.GetTermTranslation("GAME_HELPER/SAVE_ME/NAME");
         }
