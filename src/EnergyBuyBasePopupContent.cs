@@ -530,6 +530,7 @@ public class EnergyBuyBasePopupContent : PopupContent
         popup.ChangeButtonStatus(true);
         if (isSuccess)
         {
+            adManager.energyVideoAdPlay++;//这个会被保存
             EnergyRefillVideoWatched();
             DPlusEventManager.Instance.AddApplicationEnergyAdSucceed();
         }
@@ -553,9 +554,6 @@ public class EnergyBuyBasePopupContent : PopupContent
 
         if (Yodo1SDK.HasVideoAds)
         {
-            // Checking availability also counts a play. Calling this method only to query state
-            // uses up an allowance.
-            adManager.energyVideoAdPlay++;//这个会被保存
             return true;
         }
 
