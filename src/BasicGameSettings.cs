@@ -62,22 +62,22 @@ public class BasicGameSettings
 					forceUserToPurchase = XmlDataHelper.ParseBool(xmlNode.InnerText);
 					break;
 				case "ironObstacleSpeed":
-					_ironObstacleSpeed = float.Parse(xmlNode.InnerText);
+					_ironObstacleSpeed = float.Parse(xmlNode.InnerText, System.Globalization.CultureInfo.InvariantCulture);
 					break;
 				case "ironObstacleRotationSpeed":
-					_ironObstacleRotationSpeed = float.Parse(xmlNode.InnerText);
+					_ironObstacleRotationSpeed = float.Parse(xmlNode.InnerText, System.Globalization.CultureInfo.InvariantCulture);
 					break;
 				case "flatIronObstacleSpeed":
-					_flatIronObstacleSpeed = float.Parse(xmlNode.InnerText);
+					_flatIronObstacleSpeed = float.Parse(xmlNode.InnerText, System.Globalization.CultureInfo.InvariantCulture);
 					break;
 				case "flatIronObstacleRotationSpeed":
-					_flatIronObstacleRotationSpeed = float.Parse(xmlNode.InnerText);
+					_flatIronObstacleRotationSpeed = float.Parse(xmlNode.InnerText, System.Globalization.CultureInfo.InvariantCulture);
 					break;
 				case "woodObstacleSpeed":
-					_woodObstacleSpeed = float.Parse(xmlNode.InnerText);
+					_woodObstacleSpeed = float.Parse(xmlNode.InnerText, System.Globalization.CultureInfo.InvariantCulture);
 					break;
 				case "woodObstacleRotationSpeed":
-					_woodObstacleRotationSpeed = float.Parse(xmlNode.InnerText);
+					_woodObstacleRotationSpeed = float.Parse(xmlNode.InnerText, System.Globalization.CultureInfo.InvariantCulture);
 					break;
 			}
 		}

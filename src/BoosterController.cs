@@ -80,7 +80,7 @@ public class BoosterController : MonoBehaviour
             {
                 if (node.Name == "obstacleFireBreakTime")
                 {
-                    dragonBreathObstacleFireBreakTime = float.Parse(node.InnerText);
+                    dragonBreathObstacleFireBreakTime = float.Parse(node.InnerText, System.Globalization.CultureInfo.InvariantCulture);
                 }
             }
         }
@@ -106,7 +106,7 @@ public class BoosterController : MonoBehaviour
             {
                 if (node.Name == "extraBambooPercent")
                 {
-                    extraBambooPercent = float.Parse(node.InnerText);
+                    extraBambooPercent = float.Parse(node.InnerText, System.Globalization.CultureInfo.InvariantCulture);
                 }
             }
         }

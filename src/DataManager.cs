@@ -2453,28 +2453,28 @@ public class DataManager
             string nodeName = node.Name;
             if(nodeName == "speed")
             {
-                _cloudSettings.speed = float.Parse(node.InnerText);
+                _cloudSettings.speed = float.Parse(node.InnerText, System.Globalization.CultureInfo.InvariantCulture);
             }else if(nodeName == "slowDownSpeed")
             {
-                _cloudSettings.slowDownSpeed = float.Parse(node.InnerText);
+                _cloudSettings.slowDownSpeed = float.Parse(node.InnerText, System.Globalization.CultureInfo.InvariantCulture);
             }else if(nodeName == "cloudsBaseScale")
             {
-                _cloudSettings.cloudsBaseScale = float.Parse(node.InnerText);
+                _cloudSettings.cloudsBaseScale = float.Parse(node.InnerText, System.Globalization.CultureInfo.InvariantCulture);
             }else if(nodeName == "maxCloudScale")
             {
-                _cloudSettings.maxCloudScale = float.Parse(node.InnerText);
+                _cloudSettings.maxCloudScale = float.Parse(node.InnerText, System.Globalization.CultureInfo.InvariantCulture);
             }else if(nodeName == "minCloudScale")
             {
-                _cloudSettings.minCloudScale = float.Parse(node.InnerText);
+                _cloudSettings.minCloudScale = float.Parse(node.InnerText, System.Globalization.CultureInfo.InvariantCulture);
             }else if(nodeName == "motherCloudAlpha")
             {
-                _cloudSettings.motherCloudAlpha = float.Parse(node.InnerText);
+                _cloudSettings.motherCloudAlpha = float.Parse(node.InnerText, System.Globalization.CultureInfo.InvariantCulture);
             }else if(nodeName == "minChildCloudAlpha")
             {
-                _cloudSettings.minChildCloudAlpha = float.Parse(node.InnerText);
+                _cloudSettings.minChildCloudAlpha = float.Parse(node.InnerText, System.Globalization.CultureInfo.InvariantCulture);
             }else if(nodeName == "maxChildCloudAlpha")
             {
-                _cloudSettings.maxChildCloudAlpha = float.Parse(node.InnerText);
+                _cloudSettings.maxChildCloudAlpha = float.Parse(node.InnerText, System.Globalization.CultureInfo.InvariantCulture);
             }else if(nodeName == "removeEndOfLevel")
             {
                 removeNode = node;
@@ -2499,22 +2499,22 @@ public class DataManager
             string nodeName = node.Name;
             if(nodeName == "minAppearTime")
             {
-                settings.minAppearTime = float.Parse(node.InnerText);
+                settings.minAppearTime = float.Parse(node.InnerText, System.Globalization.CultureInfo.InvariantCulture);
             }else if(nodeName == "maxAppearTime")
             {
-                settings.maxAppearTime = float.Parse(node.InnerText);
+                settings.maxAppearTime = float.Parse(node.InnerText, System.Globalization.CultureInfo.InvariantCulture);
             }else if(nodeName == "minReappearTime")
             {
-                settings.minReappearTime = float.Parse(node.InnerText);
+                settings.minReappearTime = float.Parse(node.InnerText, System.Globalization.CultureInfo.InvariantCulture);
             }else if(nodeName == "maxReappearTime")
             {
-                settings.maxReappearTime = float.Parse(node.InnerText);
+                settings.maxReappearTime = float.Parse(node.InnerText, System.Globalization.CultureInfo.InvariantCulture);
             }else if(nodeName == "minAfterWindAppearTime")
             {
-                settings.minAfterWindAppearTime = float.Parse(node.InnerText);
+                settings.minAfterWindAppearTime = float.Parse(node.InnerText, System.Globalization.CultureInfo.InvariantCulture);
             }else if(nodeName == "maxAfterWindAppearTime")
             {
-                settings.maxAfterWindAppearTime = float.Parse(node.InnerText);
+                settings.maxAfterWindAppearTime = float.Parse(node.InnerText, System.Globalization.CultureInfo.InvariantCulture);
             }
         }
     }

@@ -25,10 +25,10 @@ public class LevelBossData
 					type = (BossType)int.Parse(xmlNode.InnerText);
 					break;
 				case "hp":
-					hitPoints[0] = float.Parse(xmlNode.InnerText);
+					hitPoints[0] = float.Parse(xmlNode.InnerText, System.Globalization.CultureInfo.InvariantCulture);
 					break;
 				case "hp_n":
-					hitPoints[1] = float.Parse(xmlNode.InnerText);
+					hitPoints[1] = float.Parse(xmlNode.InnerText, System.Globalization.CultureInfo.InvariantCulture);
 					break;
 			}
 		}

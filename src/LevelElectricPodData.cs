@@ -64,13 +64,13 @@ public class LevelElectricPodData: LevelObjectData
 					electricityOn = xmlNode.InnerText == "1";
 					break;
 				case "ed":
-					electricityDelay = float.Parse(xmlNode.InnerText);
+					electricityDelay = float.Parse(xmlNode.InnerText, System.Globalization.CultureInfo.InvariantCulture);
 					break;
 				case "edon":
-					electricityDurationOn = float.Parse(xmlNode.InnerText);
+					electricityDurationOn = float.Parse(xmlNode.InnerText, System.Globalization.CultureInfo.InvariantCulture);
 					break;
 				case "edoff":
-					electricityDurationOff = float.Parse(xmlNode.InnerText);
+					electricityDurationOff = float.Parse(xmlNode.InnerText, System.Globalization.CultureInfo.InvariantCulture);
 					break;
 			}
 		}

@@ -51,10 +51,10 @@ public class LevelFlamethrowerData: LevelObjectData
 			switch(xmlNode.Name)
 			{
 				case "s":
-					size = float.Parse(xmlNode.InnerText);
+					size = float.Parse(xmlNode.InnerText, System.Globalization.CultureInfo.InvariantCulture);
 					break;
 				case "a":
-					angle = float.Parse(xmlNode.InnerText);
+					angle = float.Parse(xmlNode.InnerText, System.Globalization.CultureInfo.InvariantCulture);
 					break;
 				case "rt":
 					rotateType = (MoveableRotateType)int.Parse(xmlNode.InnerText);
@@ -63,13 +63,13 @@ public class LevelFlamethrowerData: LevelObjectData
 					flameOn = xmlNode.InnerText == "1";
 					break;
 				case "fd":
-					flameDelay = float.Parse(xmlNode.InnerText);
+					flameDelay = float.Parse(xmlNode.InnerText, System.Globalization.CultureInfo.InvariantCulture);
 					break;
 				case "fdon":
-					flameDurationOn = float.Parse(xmlNode.InnerText);
+					flameDurationOn = float.Parse(xmlNode.InnerText, System.Globalization.CultureInfo.InvariantCulture);
 					break;
 				case "fdoff":
-					flameDurationOff = float.Parse(xmlNode.InnerText);
+					flameDurationOff = float.Parse(xmlNode.InnerText, System.Globalization.CultureInfo.InvariantCulture);
 					break;
 			}
 		}

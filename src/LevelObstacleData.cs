@@ -34,11 +34,11 @@ public class LevelObstacleData: LevelObjectData
 					string[] values = xmlNode.InnerText.Split(',');
 					for (int i = 0; i + 1 < values.Length; i += 2)
 					{
-						points.Add(new Vector3(float.Parse(values[i]), float.Parse(values[i + 1]), 0));
+						points.Add(new Vector3(float.Parse(values[i], System.Globalization.CultureInfo.InvariantCulture), float.Parse(values[i + 1], System.Globalization.CultureInfo.InvariantCulture), 0));
 					}
 					break;
 				case "a":
-					angle = float.Parse(xmlNode.InnerText);
+					angle = float.Parse(xmlNode.InnerText, System.Globalization.CultureInfo.InvariantCulture);
 					break;
 				case "rt":
 					rotateType = (MoveableRotateType)int.Parse(xmlNode.InnerText);

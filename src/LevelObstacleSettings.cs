@@ -26,10 +26,10 @@ public class LevelObstacleSettings
 					fireModeEnabled = xmlNode.InnerText == "1";
 					break;
 				case "fi":
-					fireModeInterval = float.Parse(xmlNode.InnerText);
+					fireModeInterval = float.Parse(xmlNode.InnerText, System.Globalization.CultureInfo.InvariantCulture);
 					break;
 				case "fd":
-					fireModeDelay = float.Parse(xmlNode.InnerText);
+					fireModeDelay = float.Parse(xmlNode.InnerText, System.Globalization.CultureInfo.InvariantCulture);
 					break;
 				case "fon":
 					fireModeOn = xmlNode.InnerText == "1";

@@ -49,35 +49,35 @@ public class LevelSettings
 				case "p":
 					if (gameMode == GameMode.Standard)
 					{
-						targetPercents[0] = float.Parse(xmlNode.InnerText);
+						targetPercents[0] = float.Parse(xmlNode.InnerText, System.Globalization.CultureInfo.InvariantCulture);
 					}
 					break;
 				case "p_n":
 					if (gameMode == GameMode.Standard)
 					{
-						targetPercents[1] = float.Parse(xmlNode.InnerText);
+						targetPercents[1] = float.Parse(xmlNode.InnerText, System.Globalization.CultureInfo.InvariantCulture);
 					}
 					break;
 				case "sc_n":
 					targetSlashCount = int.Parse(xmlNode.InnerText);
 					break;
 				case "os_i":
-					ironObstacleSpeed = float.Parse(xmlNode.InnerText);
+					ironObstacleSpeed = float.Parse(xmlNode.InnerText, System.Globalization.CultureInfo.InvariantCulture);
 					break;
 				case "ors_i":
-					ironObstacleRotationSpeed = float.Parse(xmlNode.InnerText);
+					ironObstacleRotationSpeed = float.Parse(xmlNode.InnerText, System.Globalization.CultureInfo.InvariantCulture);
 					break;
 				case "os_f":
-					flatIronObstacleSpeed = float.Parse(xmlNode.InnerText);
+					flatIronObstacleSpeed = float.Parse(xmlNode.InnerText, System.Globalization.CultureInfo.InvariantCulture);
 					break;
 				case "ors_f":
-					flatIronObstacleRotationSpeed = float.Parse(xmlNode.InnerText);
+					flatIronObstacleRotationSpeed = float.Parse(xmlNode.InnerText, System.Globalization.CultureInfo.InvariantCulture);
 					break;
 				case "os_w":
-					woodObstacleSpeed = float.Parse(xmlNode.InnerText);
+					woodObstacleSpeed = float.Parse(xmlNode.InnerText, System.Globalization.CultureInfo.InvariantCulture);
 					break;
 				case "ors_w":
-					woodObstacleRotationSpeed = float.Parse(xmlNode.InnerText);
+					woodObstacleRotationSpeed = float.Parse(xmlNode.InnerText, System.Globalization.CultureInfo.InvariantCulture);
 					break;
 				case "lse":
 					levelStartEnergy = int.Parse(xmlNode.InnerText);
@@ -86,7 +86,7 @@ public class LevelSettings
 					levelCompleteEnergies = Ixtefen.Utils.ConvertToIntArray(xmlNode.InnerText);
 					break;
 				case "s_dm":
-					scoreDifficultyModifier = float.Parse(xmlNode.InnerText);
+					scoreDifficultyModifier = float.Parse(xmlNode.InnerText, System.Globalization.CultureInfo.InvariantCulture);
 					break;
 				case "s_ts":
 					threeStarScore = int.Parse(xmlNode.InnerText);

@@ -44,8 +44,8 @@ public class LevelShapeData
 						for (int i1 = 0; i1 < pointsStrings.Length; i1 += 3)
 						{
 							Vector2 point = new Vector2(
-								float.Parse(pointsStrings[i1]),
-								float.Parse(pointsStrings[i1 + 1])
+								float.Parse(pointsStrings[i1], System.Globalization.CultureInfo.InvariantCulture),
+								float.Parse(pointsStrings[i1 + 1], System.Globalization.CultureInfo.InvariantCulture)
 							);
 							iSlash.ShapePointType type = int.Parse(pointsStrings[i1 + 2]) == 0 ? iSlash.ShapePointType.Normal : iSlash.ShapePointType.Curve;
 							points.Add(new LevelShapePointData(point, type));

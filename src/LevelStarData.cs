@@ -29,10 +29,10 @@ public class LevelStarData: LevelObjectData
 					angleType = (StarAngleType)int.Parse(xmlNode.InnerText);
 					break;
 				case "a":
-					angle = float.Parse(xmlNode.InnerText);
+					angle = float.Parse(xmlNode.InnerText, System.Globalization.CultureInfo.InvariantCulture);
 					break;
 				case "as":
-					angleStart = float.Parse(xmlNode.InnerText);
+					angleStart = float.Parse(xmlNode.InnerText, System.Globalization.CultureInfo.InvariantCulture);
 					break;
 			}
 		}

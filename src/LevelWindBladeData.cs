@@ -23,10 +23,10 @@ public class LevelWindBladeData: LevelObjectData
 			switch (xmlNode.Name)
 			{
 				case "s":
-					size = float.Parse(xmlNode.InnerText);
+					size = float.Parse(xmlNode.InnerText, System.Globalization.CultureInfo.InvariantCulture);
 					break;
 				case "a":
-					angle = float.Parse(xmlNode.InnerText);
+					angle = float.Parse(xmlNode.InnerText, System.Globalization.CultureInfo.InvariantCulture);
 					break;
 				case "bc":
 					bladeCount = int.Parse(xmlNode.InnerText);

@@ -27,11 +27,11 @@ public class PathData
 					string[] values = xmlNode.InnerText.Split(',');
 					for (int i = 0; i + 1 < values.Length; i += 2)
 					{
-						points.Add(new Vector3(float.Parse(values[i]), float.Parse(values[i + 1]), 0));
+						points.Add(new Vector3(float.Parse(values[i], System.Globalization.CultureInfo.InvariantCulture), float.Parse(values[i + 1], System.Globalization.CultureInfo.InvariantCulture), 0));
 					}
 					break;
 				case "pos":
-					positionOnPath = float.Parse(xmlNode.InnerText);
+					positionOnPath = float.Parse(xmlNode.InnerText, System.Globalization.CultureInfo.InvariantCulture);
 					break;
 			}
 		}

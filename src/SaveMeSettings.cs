@@ -16,13 +16,13 @@ public class SaveMeSettings
 			switch (xmlNode.Name)
 			{
 				case "rewardedVideoMinNeededPercentageToShow":
-					rewardedVideoMinNeededPercentageToShow = float.Parse(xmlNode.InnerText);
+					rewardedVideoMinNeededPercentageToShow = float.Parse(xmlNode.InnerText, System.Globalization.CultureInfo.InvariantCulture);
 					break;
 				case "rewardedVideoDailyCap":
 					rewardedVideoDailyCap = int.Parse(xmlNode.InnerText);
 					break;
 				case "rewardedVideoOfferAppearChance":
-					rewardedVideoOfferAppearChance = float.Parse(xmlNode.InnerText);
+					rewardedVideoOfferAppearChance = float.Parse(xmlNode.InnerText, System.Globalization.CultureInfo.InvariantCulture);
 					break;
 			}
 		}

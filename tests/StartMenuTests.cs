@@ -207,10 +207,13 @@ public class StartMenuTests
 	// Job 5: from level 5 (energyUnlockedLevel) a start costs levelStartEnergyCost (1) energy: without
 	// it "PlayCostEnergy" opens "Energy Buy Big Android" and no game; a pre-booster beyond the soft
 	// coins opens "CN Soft Coin Buy Content" and stays unselected; one within them is paid on entry.
-	// Level 5 made to leave 60%: its popup asks to cut 40%.
+	// Level 5 made to leave 60%: its popup asks to cut 40%, also where the locale writes decimals with
+	// a comma.
 	[Fact]
 	public void FromLevelFiveAStartCostsEnergyAndPreBoostersCostSoftCoins()
 	{
+		System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
 		using (GameHarness game = new GameHarness()) {
 			string levels = System.IO.Path.Combine(game.resourcesFolder, "Data", "LevelData.xml");
 			System.IO.File.WriteAllText(levels, System.IO.File.ReadAllText(levels).Replace("<p>0.4</p><sc_n>5</sc_n></settings><shape>", "<p>0.6</p><sc_n>5</sc_n></settings><shape>"));
@@ -253,6 +256,7 @@ public class StartMenuTests
 			Assert.Equal(500, data.softCoin);
 			Assert.DoesNotContain("Exception", game.log.ToString());
 		}
+		System.Globalization.CultureInfo.CurrentCulture = culture;
 	}
 
 	static void CloseTopPopup(GameHarness game, string name)

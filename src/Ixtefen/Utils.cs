@@ -136,7 +136,7 @@ namespace Ixtefen
 		public static Vector2 ParseVector2(string value)
 		{
 			string[] parts = value.Split(',');
-			return new Vector2(float.Parse(parts[0]), float.Parse(parts[1]));
+			return new Vector2(float.Parse(parts[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture));
 		}
 
 		public static void Swap<T>(ref T a, ref T b)
