@@ -1,296 +1,577 @@
-public class BaseOnlineParams {
-	public const char RootSpliter = ',';
+using UnityEngine;
+using System.Xml;
 
-	public const char SubSpliter_1 = '|';
-
-	public const char SubSpliter_2 = '_';
-
-	public string source;
-
-	protected System.Xml.XmlNode keyNode;
-
-	protected string[] raws;
-
-	public BaseOnlineParams(string raw) {
-		this.Parse(raw, 1);
-	}
-
-	/// <summary>
-	/// Level picks the separator: 0 ',', 1 '|', 2 '_'. Subclasses override the default level.
-	/// </summary>
-	protected virtual void Parse(string raw, int level = 1) {
-		this.raws = BaseOnlineParams.SplitString(raw, level);
-	}
-
-	public static char GetSpliter(int level) {
-		switch (level) {
-		case 0:
-			return BaseOnlineParams.RootSpliter;
-		case 1:
-			return '|';
-		case 2:
-			return BaseOnlineParams.SubSpliter_2;
-		default:
-			return BaseOnlineParams.RootSpliter;
-		}
-	}
-
-	public static string[] SplitString(string raw, int level = 1) {
-		return raw.Split(new char[] {
-			BaseOnlineParams.GetSpliter(level)
-		});
-	}
-
-	protected virtual string GetSubString(string[] raw, int index) {
-		string result = string.Empty;
-		// An index past the end yields an empty string, which the typed getters turn into 0 or
-		// false.
-		if (index < raw.Length) {
-			result = raw[index];
-		}
-		return result;
-	}
-
-	protected virtual int GetSubInt(string[] raw, int index) {
-		string str = this.GetSubString(raw, index);
-		return BaseOnlineParams.GetInt(str);
-	}
-
-	protected virtual bool GetSubBool(string[] raw, int index) {
-		string str = this.GetSubString(raw, index).ToLower();
-		return BaseOnlineParams.GetBool(str);
-	}
-
-	protected virtual int[] GetSubIntArray(string[] raw, int index, char spliter = '_') {
-		string str = this.GetSubString(raw, index);
-		return BaseOnlineParams.GetIntArray(str, spliter);
-	}
-
-	public static int GetInt(string str) {
-		int result = 0;
-		// Text that does not parse gives 0, not an exception.
-		int.TryParse(str, out result);
-		return result;
-	}
-
-	public static bool GetBool(string str) {
-		return System.String.Equals(str, "1") || System.String.Equals(str.ToLower(), "true");
-	}
-
-	/// <summary>
-	/// Returns null for empty input. Parts that do not parse become 0 in place, so the positions
-	/// stay the same.
-	/// </summary>
-	public static int[] GetIntArray(string str, char spliter = '_') {
-		int[] result = null;
-		if (!string.IsNullOrEmpty(str)) {
-			string[] array = str.Split(new char[] {
-				spliter
-			});
-			int i = 0;
-			int num = array.Length;
-			if (num > 0) {
-				result = new int[num];
-				while (i < num) {
-					result[i] = BaseOnlineParams.GetInt(array[i]);
-					i++;
-				}
-			}
-		}
-		return result;
-	}
-
-	public static int BoolToInt(bool value) {
-		if (value) {
-			return 1;
-		}
-		return 0;
-	}
-
-	public virtual void UpdateNode(System.Xml.XmlNode node) {
-		this.keyNode = node;
-	}
-
-	public bool SetNodeValue(string path, object value) {
-		return !(this.keyNode == null) && this.SetNodeValue(this.keyNode, path, value);
-	}
-
-	public bool SetNodeValue(System.Xml.XmlNode node, string path, object value) {
-		return XmlDataHelper.SetNodeValueByPath(node, path, value);
-	}
-}
 /// <summary>
-/// Special-event config as a raw string. Each successful parse is stored in PlayerPrefs so it can
-/// be used offline.
+/// Holds the remote settings string and the per-section objects parsed from it; each successful
+/// parse also writes the string to PlayerPrefs.
 /// </summary>
-public class OnlineEventsVO {
-	public const string KEY_LOCAL_DATA = "islash_cn_event_local";
+public class OnlineParamsVO 
+{
+	public const string KEY_LOCAL_DATA = "islash_cn_settings_local";
+	public const string KEY_DATA_VERSION = "islash_cn_settings_version";
+	public const string DEFAULT_DATA_PATH = "Data/DefaultParams";
+	public const string DEFAULT_DATA_ANDROID_PATH = "Data/DefaultParams_Android";
+	private const int DATA_LINES = 6;
 
 	private string source;
 
+	public int version;
+
 	public bool isReady;
 
-	public OnlineEventsVO.SpecialEventParams specialEventParams;
+	public SwitchParams switchParams;
+	public BasicParams basicParams;
+	public HardCoinParams hardCoinParams;
+	public ShopPropParams shopPropParams;
+	public QuickItemParams quickItemParams;
+	public PreBoosterParams preBoosterParams;
+	public RoadBlockStarsParams roadblockStarsParams;
+	public RoadBlockFriendPointsParams roadblockFriendPointsParams;
 
-	public OnlineEventsVO(string raw = "") {
-		if (!string.IsNullOrEmpty(raw)) {
-			this.Source = raw;
+
+	/// <summary>
+	/// An empty or null raw leaves every section null and isReady false, so callers must then use
+	/// Load or UseDefault.
+	/// </summary>
+	public OnlineParamsVO(string raw = "")
+	{
+		if(!string.IsNullOrEmpty(raw))
+		{
+			Source = raw;
 		}
 	}
 
 	public string Source {
 		get {
-			return this.source;
+			return source;
 		}
+		// Setting Source always re-parses and re-saves, so assigning a malformed string throws
+		// here before anything is stored.
 		set {
-			this.source = value;
-			this.Parse(this.source);
+			source = value;
+			Parse(source);
 		}
 	}
 
 	public void Parse(string raw) {
-		if (string.IsNullOrEmpty(raw)) {
-			UnityEngine.Debug.LogError(">>>OnlineEventsVO Raw data is NULL!!");
+		if(string.IsNullOrEmpty(raw)) 
+		{
+			Debug.LogError(">>> Raw data is NULL!!");
 			return;
 		}
-		this.source = raw;
-		string[] array = raw.Split(new char[] {
-			BaseOnlineParams.RootSpliter
-		});
-		// The whole text is passed on; SpecialEventParams splits it into events on ','.
-		this.specialEventParams = new OnlineEventsVO.SpecialEventParams(raw);
-		// Saves before isReady is set, so the local copy always matches the last parsed source.
-		this.Save();
-		this.isReady = true;
+
+		// Assigned here as well as in the setter so a direct Parse call still leaves Save with
+		// something to write.
+		source = raw;
+
+		// Top level is split on commas: index 0 is the version and 1 to 6 are the sections, so
+		// fewer than seven fields throws IndexOutOfRange. A non-integer version makes int.Parse
+		// throw before any section is built.
+		string[] spliter = raw.Split(new char[]{','});
+		version = int.Parse(spliter[0]);
+
+		switchParams = new SwitchParams(spliter[1]);
+
+		basicParams = new BasicParams(spliter[2]);
+
+		hardCoinParams = new HardCoinParams(spliter[3]);
+
+		shopPropParams = new ShopPropParams(spliter[4]);
+
+		quickItemParams = new QuickItemParams(spliter[5]);
+		preBoosterParams = new PreBoosterParams(spliter[6]);
+
+		// Roadblock sections are not separate fields; they come from the basic section's entries
+		// 12 and 13, so BasicParams must be parsed first.
+		roadblockStarsParams 		= new RoadBlockStarsParams(basicParams.roadBlockUnlockStars);
+		roadblockFriendPointsParams = new RoadBlockFriendPointsParams(basicParams.roadBlockUnlockFriendPoints);
+		// Saving before isReady is set means a string that parses is persisted even if a later
+		// step is added and fails.
+		Save();
+		isReady = true;
 	}
 
-	public bool Load() {
-		string @string = UnityEngine.PlayerPrefs.GetString(OnlineEventsVO.KEY_LOCAL_DATA);
-		if (string.IsNullOrEmpty(@string)) {
+	/// <summary>
+	/// Returns false only when nothing was saved; a saved string that no longer parses throws
+	/// rather than returning false.
+	/// </summary>
+	public bool Load()
+	{
+		string tmpStr = PlayerPrefs.GetString(KEY_LOCAL_DATA);
+		if(string.IsNullOrEmpty(tmpStr))
+		{
 			return false;
 		}
-		this.Source = @string;
+
+		// Re-saves the same string through Parse, which is harmless but writes PlayerPrefs again.
+		Source = tmpStr;
 		return true;
 	}
 
-	public bool Save() {
-		if (string.IsNullOrEmpty(this.source)) {
-			return false;
-		}
-		UnityEngine.PlayerPrefs.SetString(OnlineEventsVO.KEY_LOCAL_DATA, this.source);
-		UnityEngine.PlayerPrefs.Save();
+	public bool Save()
+	{
+		if(string.IsNullOrEmpty(source)) return false;
+
+		PlayerPrefs.SetString(KEY_LOCAL_DATA, source);
+		PlayerPrefs.Save();
 		return true;
 	}
 
-	public static void ClearLocalData() {
-		UnityEngine.PlayerPrefs.DeleteKey(OnlineEventsVO.KEY_LOCAL_DATA);
+	/// <summary>
+	/// Android reads its own bundled resource; every other platform shares the generic one. Returns
+	/// false when the asset is missing or empty.
+	/// </summary>
+	public bool UseDefault()
+	{
+		string path = DEFAULT_DATA_PATH;
+		if(Application.platform == RuntimePlatform.Android)
+		{
+			path = DEFAULT_DATA_ANDROID_PATH;
+		}
+		TextAsset defaultTxt = Resources.Load<TextAsset>(path);
+		if(defaultTxt != null && !string.IsNullOrEmpty(defaultTxt.text))
+		{
+			Source = defaultTxt.text;
+
+			return true;
+		}
+
+		return false;
 	}
 
-	public class SpecialEventParams : BaseOnlineParams {
-		private OnlineEventsVO.SpecialEventParams.SpecialEventSettings[] settings;
+	/// <summary>
+	/// Removes only the cached settings; KEY_DATA_VERSION is left untouched.
+	/// </summary>
+	public static void ClearLocalData()
+	{
+		PlayerPrefs.DeleteKey( KEY_LOCAL_DATA );
+	}
 
-		public SpecialEventParams(string raw) : base(raw) {
+
+	public class SwitchParams : BaseOnlineParams
+	{
+		public bool isShowKT;
+		public bool isShowGMG;
+		public bool isShowADMap;
+		public bool isShowADPause;
+		public bool isShowADInGame;
+
+		public SwitchParams (string raw) : base(raw)
+		{
 		}
 
 		/// <summary>
-		/// Forces level 0: events are separated by ',' whatever level the caller passes.
+		/// Sub-fields are read by position, so reordering the server string changes which switch
+		/// each value sets.
 		/// </summary>
-		protected override void Parse(string raw, int level = 0) {
-			level = 0;
-			base.Parse(raw, level);
-			int num = this.raws.Length;
-			this.settings = new OnlineEventsVO.SpecialEventParams.SpecialEventSettings[num];
-			for (int i = 0; i < num; i++) {
-				if (!string.IsNullOrEmpty(this.raws[i])) {
-					// An empty entry leaves a default struct with a null eventId and zero times,
-					// which is still written to XML below.
-					this.settings[i] = new OnlineEventsVO.SpecialEventParams.SpecialEventSettings(this.raws[i]);
-				}
-			}
+		protected override void Parse (string raw, int level = 1)
+		{
+			base.Parse (raw, level);
+
+			isShowKT 		= GetSubBool(raws, 0);
+			isShowGMG 		= GetSubBool(raws, 1);
+
+			isShowADMap 	= GetSubBool(raws, 2);
+			isShowADPause 	= GetSubBool(raws, 3);
+			isShowADInGame 	= GetSubBool(raws, 4);
 		}
 
-		public void UpdateNodeList(System.Xml.XmlNodeList nodeList) {
-			if (nodeList == null || this.settings == null) {
-				return;
-			}
-			// Settings and XML nodes are paired by position; extra entries on either side are
-			// skipped.
-			int num = UnityEngine.Mathf.Min(this.settings.Length, nodeList.Count);
-			for (int i = 0; i < num; i++) {
-				System.Xml.XmlNode xmlNode = nodeList[i];
-				System.Xml.XmlNode childNode = XmlDataHelper.GetChildNode(xmlNode, "data");
-				base.SetNodeValue(xmlNode, "id", this.settings[i].eventId);
-				base.SetNodeValue(xmlNode, "rewardCoin", this.settings[i].rewardCoin);
-				this.SetSpecialEventActive(xmlNode, this.settings[i]);
-				base.SetNodeValue(childNode, "st", this.settings[i].startTime);
-				base.SetNodeValue(childNode, "et", this.settings[i].endTime);
-			}
-		}
+		public override void UpdateNode (XmlNode node)
+		{
+			base.UpdateNode (node);
+			if(this.keyNode == null) return;
 
-		public void UpdateNodeReward(System.Xml.XmlNodeList nodeList, string rewardId) {
-			if (nodeList == null || this.settings == null) {
-				return;
-			}
-			int num = UnityEngine.Mathf.Min(this.settings.Length, nodeList.Count);
-			for (int i = 0; i < num; i++) {
-				System.Xml.XmlNode xmlNode = nodeList[i];
-				string innerText = xmlNode.SelectSingleNode("id").InnerText;
-				string rewardCoin = this.settings[i].rewardCoin;
-				if (innerText == rewardId) {
-					base.SetNodeValue(xmlNode, "rewards", rewardCoin);
-				}
-			}
-		}
+			// Booleans are written to XML as integers through BoolToInt.
+			SetNodeValue("KT", BoolToInt(isShowKT));
+			SetNodeValue("GMG", BoolToInt(isShowGMG));
 
-		private void SetSpecialEventActive(System.Xml.XmlNode node, OnlineEventsVO.SpecialEventParams.SpecialEventSettings setting) {
-			int value = this.SpecialEventActiveWithStartTime(setting.startTime, setting.endTime);
-			base.SetNodeValue(node, "active", value);
+			SetNodeValue("AD_MAP", BoolToInt(isShowADMap));
+			SetNodeValue("AD_PAUSE", BoolToInt(isShowADPause));
+			SetNodeValue("AD_INGAME", BoolToInt(isShowADInGame));
+		}
+	}
+
+	public class BasicParams : BaseOnlineParams
+	{
+		public int levelRetryCount;
+		public string activeLimitPackName;
+		public int energyGainTime;
+
+		public int adRewardCoinSet;
+		public int adRewardCoinCD;
+		public string adRewardEnergySet;
+		public int adRewardEnergyCD;
+		public int adRewardRevieveChance;
+		public int adRewardRevieveCD;
+		public int adVideoRewardMax;
+		public int adRewardRevieveMax;
+		public int adFullscreenActiveCount;
+
+		public string roadBlockUnlockStars;
+		public string roadBlockUnlockFriendPoints;
+
+		public BasicParams (string raw) : base(raw)
+		{
 		}
 
 		/// <summary>
-		/// Times are Unix-style seconds. Returns 1 until the end time has passed; a start time
-		/// still in the future does not make it inactive.
+		/// Index 9 is the fullscreen count and 10 and 11 the maximums, which differs from the field
+		/// declaration order; keep the indices matched to the server layout, not the field list.
 		/// </summary>
-		private int SpecialEventActiveWithStartTime(long st, long et) {
-			if (st >= et) {
-				return 0;
-			}
-			int year = global::System.DateTime.Now.Year;
-			int month = global::System.DateTime.Now.Month;
-			int day = global::System.DateTime.Now.Day;
-			int hour = global::System.DateTime.Now.Hour;
-			int minute = global::System.DateTime.Now.Minute;
-			int second = global::System.DateTime.Now.Second;
-			// Rebuilds the time with seconds precision, dropping milliseconds before the timestamp
-			// conversion.
-			global::System.DateTime t = new global::System.DateTime(year, month, day, hour, minute, second);
-			long timeStampInSeconds = Ixtefen.Utils.GetTimeStampInSeconds(t);
-			if (timeStampInSeconds >= et) {
-				return 0;
-			}
-			return 1;
+		protected override void Parse (string raw, int level = 1)
+		{					
+			base.Parse (raw, level);
+
+			levelRetryCount = GetSubInt(raws, 0);
+			activeLimitPackName = GetSubString(raws, 1);
+			energyGainTime 	= GetSubInt(raws, 2);
+
+			adRewardCoinSet = GetSubInt(raws, 3);
+			adRewardCoinCD 	= GetSubInt(raws, 4);
+			adRewardEnergySet = GetSubString(raws, 5);
+			adRewardEnergyCD = GetSubInt(raws, 6);
+			adRewardRevieveChance = GetSubInt(raws, 7);
+			adRewardRevieveCD = GetSubInt(raws, 8);
+
+			adFullscreenActiveCount = GetSubInt(raws, 9);
+			adVideoRewardMax = GetSubInt(raws, 10);
+			adRewardRevieveMax = GetSubInt(raws, 11);
+
+			// Entries 12 and 13 stay raw strings here and are split on '_' by the roadblock
+			// sections.
+			roadBlockUnlockStars = GetSubString(raws, 12);
+			roadBlockUnlockFriendPoints = GetSubString(raws, 13);
 		}
 
-		private struct SpecialEventSettings {
-			public string eventId;
+		public override void UpdateNode (XmlNode node)
+		{
+			base.UpdateNode (node);
+			if(this.keyNode == null) return;
 
-			public long startTime;
+			// Roadblock strings are not written back here; they go through the roadblock sections'
+			// UpdateNodeList.
+			SetNodeValue("energyGainTime", energyGainTime);
+			SetNodeValue("levelRetryCount", levelRetryCount);
+			SetNodeValue("activeLimitPackName", activeLimitPackName);
+			SetNodeValue("adSettings/rewardCoinSet", adRewardCoinSet);
+			SetNodeValue("adSettings/rewardCoinCD", adRewardCoinCD);
+			SetNodeValue("adSettings/rewardEnergySet", adRewardEnergySet);
+			SetNodeValue("adSettings/rewardEnergyCD", adRewardEnergyCD);
+			SetNodeValue("adSettings/rewardRevieveChance", adRewardRevieveChance);
+			SetNodeValue("adSettings/rewardRevieveCD", adRewardRevieveCD);
+			SetNodeValue("adSettings/videoRewardMax", adVideoRewardMax);
+			SetNodeValue("adSettings/rewardRevieveMax", adRewardRevieveMax);
 
-			public long endTime;
+			SetNodeValue("adSettings/fullscreenActiveCount", adFullscreenActiveCount);
+		}
+    }
 
-			public string rewardCoin;
+    public class HardCoinParams : BaseOnlineParams
+    {
+        private PropSettings[] settings;
 
-			public SpecialEventSettings(string raw) {
-				// Expects id_start_end_reward. Fewer than four parts throw IndexOutOfRange, and
-				// non-numeric times throw FormatException.
-				string[] array = BaseOnlineParams.SplitString(raw, 2);
-				this.eventId = array[0];
-				this.startTime = global::System.Convert.ToInt64(array[1]);
-				this.endTime = global::System.Convert.ToInt64(array[2]);
-				// The reward is stored with '|' because ',' separates events; here it is turned
-				// back into ','.
-				this.rewardCoin = array[3].Replace(BaseOnlineParams.SubSpliter_1, BaseOnlineParams.RootSpliter);
+        public HardCoinParams (string raw) : base(raw)
+        {
+        }
+
+        protected override void Parse (string raw, int level = 1)
+        {
+            base.Parse (raw, level);
+
+            int len = raws.Length;
+
+            settings = new PropSettings[len];
+
+            // One PropSettings per sub-entry, each needing at least two parts.
+            for (int i = 0; i < len; ++i)
+            {
+                settings[i] = new PropSettings (raws[i]);
+            }
+        }
+
+        public void UpdateNodeList( XmlNodeList nodeList )
+        {
+            if(nodeList == null) return;
+
+            // Only the shorter of the two lists is updated, so extra settings or extra nodes are
+            // left as they are.
+            int total = Mathf.Min( settings.Length, nodeList.Count );
+            for (int i = 0; i < total; ++i)
+            {
+                XmlNode node = nodeList[i];
+                SetNodeValue(node, "bonus", settings[i].bonus);
+                SetNodeValue(node, "enabled", settings[i].enabled);
+            }
+        }
+
+        private struct PropSettings
+        {
+            public string bonus;
+            public string enabled;
+
+            public PropSettings(string raw)
+            {
+                string[] tempStr = SplitString(raw, 2);
+                this.bonus = tempStr[0];
+                this.enabled = tempStr[1];
+            }
+        }
+    }
+
+    /// <summary>
+    /// Each entry carries three parts, discount, limitCount and enabled, so an entry with only two
+    /// throws on tempStr[2].
+    /// </summary>
+    public class ShopPropParams : BaseOnlineParams
+	{
+		private PropSettings[] settings;
+
+		public ShopPropParams (string raw) : base(raw)
+        {
+		}
+
+		protected override void Parse (string raw, int level = 1)
+        {
+			base.Parse (raw, level);
+
+			int len = raws.Length;
+
+			settings = new PropSettings[len];
+
+			for (int i = 0; i < len; ++i)
+            {
+				settings[i] = new PropSettings (raws[i]);
 			}
+		}
+
+        public void UpdateNodeList(XmlNodeList nodeList)
+        {
+            if (nodeList == null)
+                return;
+
+            int total = Mathf.Min (settings.Length, nodeList.Count);
+            for(int i = 0; i < total; ++i)
+            {
+                XmlNode node = nodeList[i];
+                // Node lists get the discount under "chance", while UpdateNode writes it under
+                // "discount"; the two paths target differently named XML fields.
+                SetNodeValue(node, "chance", settings[i].discount);
+                SetNodeValue(node, "limitCount", settings[i].limitCount);
+                SetNodeValue(node, "enabled", settings[i].enabled);
+            }
+        }
+
+		public override void UpdateNode (XmlNode node)
+        {
+			base.UpdateNode (node);
+
+			if (this.keyNode == null)
+				return;
+
+			XmlNodeList nodeList = node.ChildNodes;
+
+            int total = Mathf.Min (settings.Length, nodeList.Count);
+            for(int i = 0; i < total; ++i)
+            {
+                SetNodeValue (nodeList [i], "discount", settings [i].discount);
+                SetNodeValue (nodeList [i], "limitCount", settings [i].limitCount);
+                SetNodeValue (nodeList [i], "enabled", settings [i].enabled);
+            }
+		}
+	
+		private struct PropSettings
+        {
+			public string discount;
+			public string limitCount;
+			public string enabled;
+
+			public PropSettings(string raw)
+            {
+				string[] tempStr = SplitString(raw, 2);
+				this.discount = tempStr[0];
+				this.limitCount = tempStr[1];
+				this.enabled = tempStr[2];
+			}
+		}
+	}
+
+	public class QuickItemParams : BaseOnlineParams
+    {
+		private PropSettings[] settings;
+
+		public QuickItemParams (string raw) : base(raw)
+        {
+		}
+
+		protected override void Parse (string raw, int level = 1)
+        {
+			base.Parse (raw, level);
+
+			int len = raws.Length;
+
+			settings = new PropSettings[len];
+
+			for (int i = 0; i < len; ++i)
+            {
+				settings[i] = new PropSettings (raws[i]);
+			}
+		}
+
+        public void UpdateNodeList( XmlNodeList nodeList )
+        {
+            if(nodeList == null) return;
+
+            // Only the shorter of the node list and the parsed entries is updated.
+            int total = Mathf.Min(settings.Length, nodeList.Count);
+
+            for(int i = 0; i < total; ++i)
+            {
+                XmlNode node = nodeList[i];
+                SetNodeValue( node, "chance", settings [i].chance);
+                SetNodeValue(node, "limitCount", settings[i].limitCount);
+                SetNodeValue(node, "enabled", settings[i].enabled);
+            }
+        }
+        public override void UpdateNode(XmlNode node)
+		{
+			base.UpdateNode (node);
+
+			if(this.keyNode == null) return;
+
+			XmlNodeList nodeList = node.ChildNodes;
+            int total = Mathf.Min(settings.Length, nodeList.Count);
+            for(int i = 0; i < total; ++i)
+            {
+				// The chance value is written to the node's "discount" field.
+				SetNodeValue(nodeList[i], "discount", settings[i].chance);
+				SetNodeValue(nodeList[i], "limitCount", settings[i].limitCount);
+				SetNodeValue(nodeList[i], "enabled", settings[i].enabled);
+			}
+		}
+
+		private struct PropSettings
+		{
+			public string chance;
+			public string limitCount;
+			public string enabled;
+
+			public PropSettings(string raw)
+			{
+				string[] tempStr = SplitString(raw, 2);
+				this.chance = tempStr[0];
+				this.limitCount = tempStr[1];
+				this.enabled = tempStr[2];
+
+			}
+		}
+	}
+
+	public class PreBoosterParams : BaseOnlineParams
+	{
+		private PropSettings[] settings;
+
+		public PreBoosterParams (string raw) : base(raw)
+		{
+		}
+
+		protected override void Parse (string raw, int level = 1)
+		{
+			base.Parse (raw, level);
+
+			int len = raws.Length;
+
+			settings = new PropSettings[len];
+
+			for (int i = 0; i < len; ++i)
+			{
+				settings[i] = new PropSettings (raws[i]);
+			}
+		}
+
+		public override void UpdateNode(XmlNode node)
+		{
+			base.UpdateNode (node);
+
+			if(this.keyNode == null) return;
+
+			XmlNodeList nodeList = node.ChildNodes;
+            // Only the shorter of the node list and the parsed entries is updated.
+            int total = Mathf.Min(settings.Length, nodeList.Count);
+            for(int i = 0; i < total; ++i)
+            {
+				SetNodeValue(nodeList[i], "discount", settings[i].discount);
+				SetNodeValue(nodeList[i], "enabled", settings[i].enabled);
+			}
+		}
+
+		private struct PropSettings
+		{
+			public string discount;
+			public string enabled;
+
+			public PropSettings(string raw)
+			{
+				string[] tempStr = SplitString(raw, 2);
+				this.discount = tempStr[0];
+				this.enabled = tempStr[1];
+
+			}
+		}
+	}
+	public class RoadBlockStarsParams : BaseOnlineParams
+	{
+		private	int[]	unlockStars;	
+		public RoadBlockStarsParams (string raw) : base(raw)
+		{
+		}
+
+		protected override void Parse (string raw, int level = 1)
+		{
+			base.Parse (raw, level);
+
+			// Reads the whole raw value as a '_'-separated int list, for example "10_25_40" gives
+			// three roadblock thresholds in node order.
+			unlockStars = GetIntArray(raw, '_');
+		}
+
+		public void UpdateNodeList( XmlNodeList nodeList )
+		{
+			if(nodeList == null) return;
+            if (unlockStars == null)
+                return;
+            int total = Mathf.Min (unlockStars.Length, nodeList.Count);
+            for(int i = 0; i < total; ++i)
+            {
+                XmlNode node = nodeList[i];
+                SetNodeValue( node, "stars", unlockStars[i]);
+            }
+		}
+	}
+	public class RoadBlockFriendPointsParams : BaseOnlineParams
+	{
+		private	int[]	unlockFriendPoints;	
+		public RoadBlockFriendPointsParams (string raw) : base(raw)
+		{
+		}
+
+		protected override void Parse (string raw, int level = 1)
+		{
+			base.Parse (raw, level);
+
+			unlockFriendPoints = GetIntArray(raw, '_');
+		}
+
+		public void UpdateNodeList( XmlNodeList nodeList )
+		{
+			if(nodeList == null) return;
+            if (unlockFriendPoints == null)
+                return;
+            int total = Mathf.Min (unlockFriendPoints.Length, nodeList.Count);
+            for(int i = 0; i < total; ++i)
+            {
+                XmlNode node = nodeList[i];
+                SetNodeValue( node, "friendPoints", unlockFriendPoints[i]);
+            }
 		}
 	}
 }
