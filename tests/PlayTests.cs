@@ -1,5 +1,5 @@
-// Jobs 6 and 7 of jobs.md §2 (play a level, level complete) and issue 6 (the shape, slicing and what
-// is in a level): levels entered from the map point, "Level Start" "PlayCostEnergy" and the Loader,
+// Jobs 6 and 7 of jobs.md §2 (play a level, level complete) and the shape, slicing and what is in
+// a level: levels entered from the map point, "Level Start" "PlayCostEnergy" and the Loader,
 // sliced with finger swipes that GameController takes from EasyTouch, with the tests' own plain data.
 using UnityEngine;
 using Xunit;

@@ -1,6 +1,6 @@
 // Settings (jobs.md §2 job 20), the contact and about popups opened from them (job 23), the cheat
 // console opened by the secret code in the settings and its commands, the Space-key win (job 27),
-// and issue 4's save files: progress and coins loaded again after a restart, the backup taking over
+// and the save files: progress and coins loaded again after a restart, the backup taking over
 // from an unreadable save, and a save that fails.
 using System.IO;
 using System.Linq;

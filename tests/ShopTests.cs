@@ -1,4 +1,4 @@
-// Jobs 12-16 (jobs.md §2): shop, gift packs and props; buying hard coins (issue 8); energy; roadblocks;
+// Jobs 12-16 (jobs.md §2): shop, gift packs and props; buying hard coins; energy; roadblocks;
 // map chests and timed gifts, through the Menu scene's buttons and the popups the game opens.
 using System.Linq;
 using UnityEngine;
@@ -26,7 +26,7 @@ public class ShopTests
 		return GameHarness.FindPopup("Shop");
 	}
 
-	// Job 13 / issue 8: a coin pack of the shop's coin tab (Dashboard "Hard Coin"), bought through the
+	// Job 13: a coin pack of the shop's coin tab (Dashboard "Hard Coin"), bought through the
 	// pay SDK stand-in: nothing while billing answers unpaid, the pack's coins once when it answers paid.
 	[Fact]
 	public void HardCoinPackIsGrantedOnlyWhenBillingAnswersPaid()

@@ -1,4 +1,4 @@
-// The start job (jobs.md §1) and issue 9: the program's scenes from MainController to the map and
+// The start job (jobs.md §1): the program's scenes from MainController to the map and
 // level 1's Level Start popup, behind the hidden-data barrier with the tests' own plain data.
 using UnityEngine;
 using Xunit;
@@ -23,7 +23,7 @@ public class StartTests
 		}
 	}
 
-	// Issue 9 and job 5: Play opens the map, level 1's point opens "Level Start", and its play
+	// Job 5: Play opens the map, level 1's point opens "Level Start", and its play
 	// loads the game through the Loader; below energyUnlockedLevel no energy is needed or taken.
 	[Fact]
 	public void LevelOnesPointOpensLevelStartWhosePlayLoadsTheGameWithoutEnergy()
