@@ -34,35 +34,35 @@ public class NewScoreKeeper {
 	public NewScoreKeeper(bool isNinjaMode, int targetSlashCount, float targetPercentage, int levelNumber, int? overrideBaseScore, float? difficultyModifier, NewScoreKeeper.OnScoreUpdate onScoreUpdate, int minStars = 1) {
 		this._targetPercentage = targetPercentage;
 		targetSlashCount = UnityEngine.Mathf.Clamp(targetSlashCount, 5, 7);
-		// Quantum is one more than the slash count, less one in ninja mode. Example: 5 slashes
+		// The quantum count is one more than the slash count, less one in ninja mode. Example: 5 slashes
 		// gives 6 steps, sliceQuantum 1/6; in ninja mode 5 steps, 0.2.
-		float num = (targetSlashCount <= 1) ? ((float)targetSlashCount) : ((float)targetSlashCount + 1f);
-		if (isNinjaMode && num > 1f) {
-			num -= 1f;
+		float quantumCount = (targetSlashCount <= 1) ? ((float)targetSlashCount) : ((float)targetSlashCount + 1f);
+		if (isNinjaMode && quantumCount > 1f) {
+			quantumCount -= 1f;
 		}
-		this.sliceQuantum = 1f / num;
-		int num2 = 0;
+		this.sliceQuantum = 1f / quantumCount;
+		int baseScore = 0;
 		if (overrideBaseScore.HasValue) {
-			num2 = overrideBaseScore.Value;
+			baseScore = overrideBaseScore.Value;
 		} else {
-			float num3;
+			float shortCountBoost;
 			if (difficultyModifier.HasValue) {
 				// With a difficulty modifier the short-count 1.25 boost is not applied; the
 				// modifier scales the whole base, including the 3000 flat part.
 				float? num4 = (!difficultyModifier.HasValue) ? null : new float?((this.maxSliceScore * this.sliceQuantum + 3000f) * difficultyModifier.Value);
 				float? num5 = (num4 == null) ? null : new float?(num4.Value * 1f);
 				float? num6 = num5;
-				num2 = (int)num6.Value;
+				baseScore = (int)num6.Value;
 			} else {
-				num3 = 1f;
+				shortCountBoost = 1f;
 				if ((float)targetSlashCount <= 5f) {
-					num3 = 1.25f;
+					shortCountBoost = 1.25f;
 				}
 				// Example: 5 slashes, not ninja: 60000 * (1/6) * 1.25 + 3000 = 15500 for one star.
-				num2 = (int)((this.maxSliceScore * this.sliceQuantum * num3 + 3000f) * 1f);
+				baseScore = (int)((this.maxSliceScore * this.sliceQuantum * shortCountBoost + 3000f) * 1f);
 			}
 		}
-		this.starScores[0] = num2;
+		this.starScores[0] = baseScore;
 		// Three stars is 2.2x one star and two stars is 0.77x three stars. Example: 15500 gives
 		// 34100 and 26257.
 		this.starScores[2] = (int)((float)this.starScores[0] * 2.2f);
@@ -90,14 +90,14 @@ public class NewScoreKeeper {
 	/// </summary>
 	public int numStars {
 		get {
-			int num = 0;
+			int stars = 0;
 			int totalScore = this.score.totalScore;
 			for (int i = 0; i < 3; i++) {
 				if (this.starScores[i] <= totalScore) {
-					num = i + 1;
+					stars = i + 1;
 				}
 			}
-			return num;
+			return stars;
 		}
 	}
 
@@ -113,25 +113,25 @@ public class NewScoreKeeper {
 	/// </summary>
 	public void AddSliceScore(float remainingPercentage, float lastCutPercent, int combo) {
 		// A target of exactly 1 divides by zero; Clamp01 then maps +Infinity to 1 and NaN to 0.
-		float num = lastCutPercent / (1f - this._targetPercentage);
-		num = UnityEngine.Mathf.Clamp01(num);
-		// Quadratic, so one large cut beats several small ones. Example: num 0.5 gives 15000.
-		float num2 = num * num * this.maxSliceScore;
-		int num3 = (int)UnityEngine.Mathf.Floor(num / this.sliceQuantum);
-		if (num3 > 1) {
+		float cutRatio = lastCutPercent / (1f - this._targetPercentage);
+		cutRatio = UnityEngine.Mathf.Clamp01(cutRatio);
+		// Quadratic, so one large cut beats several small ones. Example: cutRatio 0.5 gives 15000.
+		float cutScore = cutRatio * cutRatio * this.maxSliceScore;
+		int quantaCount = (int)UnityEngine.Mathf.Floor(cutRatio / this.sliceQuantum);
+		if (quantaCount > 1) {
 			// Extra 4000 * quantum for every whole quantum beyond the first. Example: quantum 0.2,
-			// num 0.65: 3 quanta, 4000 * 0.2 * 2 = 1600.
-			int num4 = (int)(4000f * this.sliceQuantum * (float)(num3 - 1));
-			num2 += (float)num4;
+			// cutRatio 0.65: 3 quanta, 4000 * 0.2 * 2 = 1600.
+			int extraQuantaScore = (int)(4000f * this.sliceQuantum * (float)(quantaCount - 1));
+			cutScore += (float)extraQuantaScore;
 		}
-		this._score.sliceScore += (int)(num2 * 1f);
+		this._score.sliceScore += (int)(cutScore * 1f);
 		// Spreads the guaranteed score across cuts in proportion to their size.
-		this._score.sliceScore += (int)(num * (float)this.guaranteedScore);
+		this._score.sliceScore += (int)(cutRatio * (float)this.guaranteedScore);
 		// Cuts at or below 0.25% earn no combo or finishing bonus.
 		if (lastCutPercent > 0.0025f) {
 			if (combo > 0) {
-				if (num2 > 0f) {
-					this._score.comboExtraSliceScore += (int)(num2 * (0.1f * (float)combo * 1f));
+				if (cutScore > 0f) {
+					this._score.comboExtraSliceScore += (int)(cutScore * (0.1f * (float)combo * 1f));
 				}
 				// 5 points per 0.25% cut, times the combo. Example: 5% cut at combo 2: 20 * 2 * 5
 				// = 200.
@@ -140,19 +140,19 @@ public class NewScoreKeeper {
 			// The finishing bonus applies only once the remaining area is below target, and
 			// lastSliceScore is overwritten, not added to.
 			if (remainingPercentage < this._targetPercentage && remainingPercentage >= 0f && this._targetPercentage >= 0f && this._targetPercentage <= 1f) {
-				float num5 = 5000f;
-				float num6 = this._targetPercentage * 0.5f;
-				float num7 = this._targetPercentage - remainingPercentage;
+				float maxFinishBonus = 5000f;
+				float halfTarget = this._targetPercentage * 0.5f;
+				float passedTarget = this._targetPercentage - remainingPercentage;
 				// Full bonus when the remainder is at or below half the target, linear above that.
 				// Example: target 0.2, remaining 0.15: 0.05 / 0.1 = 0.5, so 2500 before the
 				// cut-size extra.
-				float num8 = (remainingPercentage > num6) ? (num7 / (this._targetPercentage - num6)) : 1f;
-				if (num8 < 1f && num > this.sliceQuantum) {
-					num8 += num - this.sliceQuantum;
+				float finishRatio = (remainingPercentage > halfTarget) ? (passedTarget / (this._targetPercentage - halfTarget)) : 1f;
+				if (finishRatio < 1f && cutRatio > this.sliceQuantum) {
+					finishRatio += cutRatio - this.sliceQuantum;
 				}
-				num8 = UnityEngine.Mathf.Clamp01(num8);
-				float num9 = num8 * num5;
-				this._score.lastSliceScore = (int)(num9 * 1f);
+				finishRatio = UnityEngine.Mathf.Clamp01(finishRatio);
+				float finishScore = finishRatio * maxFinishBonus;
+				this._score.lastSliceScore = (int)(finishScore * 1f);
 			}
 		}
 		// Tops up the score to 10 over the guaranteed threshold once the target is passed, so the
@@ -165,16 +165,16 @@ public class NewScoreKeeper {
 	}
 
 	public void AddBonusCaughtScore() {
-		float num = 500f;
-		this._score.bonusCatchScore += (int)(num * 1f);
+		float bonusScore = 500f;
+		this._score.bonusCatchScore += (int)(bonusScore * 1f);
 		this.ScoreUpdated();
 	}
 
 	public void AddNinjaScoreFromExtraMoves(int totalMoves, int movesLeft) {
 		// Assigns rather than adds, so calling it again replaces the earlier value. A totalMoves
 		// of 0 makes a non-finite float, and the int cast is then undefined.
-		float num = 10000f * (float)movesLeft / (float)totalMoves;
-		this._score.extraMoveScore = (int)(num * 1f);
+		float extraMoveScore = 10000f * (float)movesLeft / (float)totalMoves;
+		this._score.extraMoveScore = (int)(extraMoveScore * 1f);
 		this.ScoreUpdated();
 	}
 
