@@ -36,7 +36,7 @@ public class NewScoreKeeper {
 		targetSlashCount = UnityEngine.Mathf.Clamp(targetSlashCount, 5, 7);
 		// The quantum count is one more than the slash count, less one in ninja mode. Example: 5 slashes
 		// gives 6 steps, sliceQuantum 1/6; in ninja mode 5 steps, 0.2.
-		float quantumCount = (targetSlashCount <= 1) ? ((float)targetSlashCount) : ((float)targetSlashCount + 1f);
+		float quantumCount = (targetSlashCount <= 1) ? targetSlashCount : (targetSlashCount + 1f);
 		if (isNinjaMode && quantumCount > 1f) {
 			quantumCount -= 1f;
 		}
@@ -55,7 +55,7 @@ public class NewScoreKeeper {
 				baseScore = (int)num6.Value;
 			} else {
 				shortCountBoost = 1f;
-				if ((float)targetSlashCount <= 5f) {
+				if (targetSlashCount <= 5f) {
 					shortCountBoost = 1.25f;
 				}
 				// Example: 5 slashes, not ninja: 60000 * (1/6) * 1.25 + 3000 = 15500 for one star.
@@ -65,8 +65,8 @@ public class NewScoreKeeper {
 		this.starScores[0] = baseScore;
 		// Three stars is 2.2x one star and two stars is 0.77x three stars. Example: 15500 gives
 		// 34100 and 26257.
-		this.starScores[2] = (int)((float)this.starScores[0] * 2.2f);
-		this.starScores[1] = (int)((float)this.starScores[2] * 0.77f);
+		this.starScores[2] = (int)(this.starScores[0] * 2.2f);
+		this.starScores[1] = (int)(this.starScores[2] * 0.77f);
 		// minStars values below 1 leave guaranteedScore at 0, so no top-up is ever added.
 		if (minStars == 1) {
 			this.guaranteedScore = this.starScores[0];
@@ -121,21 +121,21 @@ public class NewScoreKeeper {
 		if (quantaCount > 1) {
 			// Extra 4000 * quantum for every whole quantum beyond the first. Example: quantum 0.2,
 			// cutRatio 0.65: 3 quanta, 4000 * 0.2 * 2 = 1600.
-			int extraQuantaScore = (int)(4000f * this.sliceQuantum * (float)(quantaCount - 1));
-			cutScore += (float)extraQuantaScore;
+			int extraQuantaScore = (int)(4000f * this.sliceQuantum * (quantaCount - 1));
+			cutScore += extraQuantaScore;
 		}
 		this._score.sliceScore += (int)(cutScore * 1f);
 		// Spreads the guaranteed score across cuts in proportion to their size.
-		this._score.sliceScore += (int)(cutRatio * (float)this.guaranteedScore);
+		this._score.sliceScore += (int)(cutRatio * this.guaranteedScore);
 		// Cuts at or below 0.25% earn no combo or finishing bonus.
 		if (lastCutPercent > 0.0025f) {
 			if (combo > 0) {
 				if (cutScore > 0f) {
-					this._score.comboExtraSliceScore += (int)(cutScore * (0.1f * (float)combo * 1f));
+					this._score.comboExtraSliceScore += (int)(cutScore * (0.1f * combo * 1f));
 				}
 				// 5 points per 0.25% cut, times the combo. Example: 5% cut at combo 2: 20 * 2 * 5
 				// = 200.
-				this._score.comboBaseScore += (int)(lastCutPercent / 0.0025f * (float)combo * 5f * 1f);
+				this._score.comboBaseScore += (int)(lastCutPercent / 0.0025f * combo * 5f * 1f);
 			}
 			// The finishing bonus applies only once the remaining area is below target, and
 			// lastSliceScore is overwritten, not added to.
@@ -173,7 +173,7 @@ public class NewScoreKeeper {
 	public void AddNinjaScoreFromExtraMoves(int totalMoves, int movesLeft) {
 		// Assigns rather than adds, so calling it again replaces the earlier value. A totalMoves
 		// of 0 makes a non-finite float, and the int cast is then undefined.
-		float extraMoveScore = 10000f * (float)movesLeft / (float)totalMoves;
+		float extraMoveScore = 10000f * movesLeft / totalMoves;
 		this._score.extraMoveScore = (int)(extraMoveScore * 1f);
 		this.ScoreUpdated();
 	}
