@@ -49,10 +49,7 @@ public class NewScoreKeeper {
 			if (difficultyModifier.HasValue) {
 				// With a difficulty modifier the short-count 1.25 boost is not applied; the
 				// modifier scales the whole base, including the 3000 flat part.
-				float? num4 = (!difficultyModifier.HasValue) ? null : new float?((this.maxSliceScore * this.sliceQuantum + 3000f) * difficultyModifier.Value);
-				float? num5 = (num4 == null) ? null : new float?(num4.Value * 1f);
-				float? num6 = num5;
-				baseScore = (int)num6.Value;
+				baseScore = (int)((this.maxSliceScore * this.sliceQuantum + 3000f) * difficultyModifier.Value * 1f);
 			} else {
 				shortCountBoost = 1f;
 				if (targetSlashCount <= 5f) {
