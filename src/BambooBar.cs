@@ -104,15 +104,15 @@ public class BambooBar : MonoBehaviour
 	{
 		float offset = Mathf.Lerp(sliceOffsetMinX, sliceOffsetMaxX, Mathf.Clamp01(slicePower));
 
-		float value = center.x + _size.x * Mathf.Clamp01(shapePercent);
-		float num = Mathf.Max(Mathf.Min(value, points[3].x), center.x);
-		value = Mathf.Min(value + offset, points[2].x);
+		float topRightX = center.x + _size.x * Mathf.Clamp01(shapePercent);
+		float bottomRightX = Mathf.Max(Mathf.Min(topRightX, points[3].x), center.x);
+		topRightX = Mathf.Min(topRightX + offset, points[2].x);
 
-		points[2].x = value;
-		points[3].x = num;
+		points[2].x = topRightX;
+		points[3].x = bottomRightX;
 
-		uv[2].x = value / _size.x + 0.5f;
-		uv[3].x = num / _size.x + 0.5f;
+		uv[2].x = topRightX / _size.x + 0.5f;
+		uv[3].x = bottomRightX / _size.x + 0.5f;
 
 		meshFilter.mesh.vertices = points;
 		meshFilter.mesh.uv = uv;

@@ -18,10 +18,10 @@ public class TargetPercentShowcase : MonoBehaviour
 	private Vector3 ribbonLocalPosition;
 
 	private MeshFilter meshFilter;
-	private MeshFilter meshFilter3;
+	private MeshFilter glowBarMeshFilter;
 
 	private MeshBuilder meshBuilder;
-	private MeshBuilder meshBuilder2;
+	private MeshBuilder glowMeshBuilder;
 	private Vector3[] points;
 	private Vector2[] uv;
 	private Vector3 center;
@@ -46,10 +46,10 @@ public class TargetPercentShowcase : MonoBehaviour
 	private void Awake()
 	{
 		meshFilter = targetBar.GetComponent<MeshFilter>();
-		meshFilter3 = glowBar.GetComponent<MeshFilter>();
+		glowBarMeshFilter = glowBar.GetComponent<MeshFilter>();
 
 		meshBuilder = new MeshBuilder();
-		meshBuilder2 = new MeshBuilder();
+		glowMeshBuilder = new MeshBuilder();
 
 		size = new Vector2(textureSize.x * iSlash.Config.pixelToPointRatio, textureSize.y * iSlash.Config.pixelToPointRatio);
 		ribbonSize = ribbon.GetComponent<Renderer>().bounds.size;
@@ -143,20 +143,20 @@ public class TargetPercentShowcase : MonoBehaviour
 		// Calculate offset to show diagonal shape
 		float offset = Random.Range(sliceOffsetMinX, sliceOffsetMaxX);
 		
-		float value = center.x + size.x * (barOffset + (1f - barOffset) * currentPercentage);
-		float num = Mathf.Min(value, points[3].x);
-		value = Mathf.Min(value + offset, points[2].x);
+		float currentTopX = center.x + size.x * (barOffset + (1f - barOffset) * currentPercentage);
+		float currentBottomX = Mathf.Min(currentTopX, points[3].x);
+		currentTopX = Mathf.Min(currentTopX + offset, points[2].x);
 		// Never narrower than the barOffset start, and never wider than the previous edge, because
 		// the points are reused between calls.
-		num = Mathf.Max(num, center.x + size.x * barOffset);
+		currentBottomX = Mathf.Max(currentBottomX, center.x + size.x * barOffset);
 		
 		// Apply current HP rate
-		points[2].x = value;
-		points[3].x = num;
+		points[2].x = currentTopX;
+		points[3].x = currentBottomX;
 		
 		// Setup uv
-		uv[2].x = value / size.x + 0.5f;
-		uv[3].x = num / size.x + 0.5f;
+		uv[2].x = currentTopX / size.x + 0.5f;
+		uv[3].x = currentBottomX / size.x + 0.5f;
 		
 		// Save current HP rate points and uvs
 		Vector3 point2 = points[2];
@@ -165,27 +165,27 @@ public class TargetPercentShowcase : MonoBehaviour
 		Vector2 uv3 = uv[3];
 		
 		// Setup target HP rate
-		float num2 = center.x + size.x * (barOffset + (1f - barOffset) * targetPercentage);
-		float num3 = Mathf.Max(Mathf.Min(num2, points[3].x), center.x + size.x * barOffset);
+		float targetTopX = center.x + size.x * (barOffset + (1f - barOffset) * targetPercentage);
+		float targetBottomX = Mathf.Max(Mathf.Min(targetTopX, points[3].x), center.x + size.x * barOffset);
 		
 		// Apply target HP rate
-		points[2].x = num2;
-		points[3].x = num3;
+		points[2].x = targetTopX;
+		points[3].x = targetBottomX;
 		
 		// Setup uv
-		uv[2].x = num2 / size.x + 0.5f;
-		uv[3].x = num3 / size.x + 0.5f;
+		uv[2].x = targetTopX / size.x + 0.5f;
+		uv[3].x = targetBottomX / size.x + 0.5f;
 		
 		// Apply target mesh
 		meshFilter.mesh.vertices = points;
 		meshFilter.mesh.uv = uv;
 		
 		// Apply target glow effect
-		meshBuilder2.Clear();
-		MeshTools.BuildQuad(meshBuilder2, points[3], points[2], point2, point3, uv[3], uv[2], uv2, uv3);
+		glowMeshBuilder.Clear();
+		MeshTools.BuildQuad(glowMeshBuilder, points[3], points[2], point2, point3, uv[3], uv[2], uv2, uv3);
 		
-		Mesh mesh = meshBuilder2.CreateMesh();
-		meshFilter3.mesh = mesh;
+		Mesh mesh = glowMeshBuilder.CreateMesh();
+		glowBarMeshFilter.mesh = mesh;
 	}
 
 	// Extremely experimental and hacky code!!
@@ -194,29 +194,29 @@ public class TargetPercentShowcase : MonoBehaviour
 		// Calculate offset to show diagonal shape
 		float offset = Random.Range(sliceOffsetMinX, sliceOffsetMaxX);
 		
-		float value = center.x + size.x * (barOffset + (1f - barOffset) * currentPercentage);
-		float num = Mathf.Min(value, points[3].x);
-		value = Mathf.Min(value + offset, points[2].x);
-		num = Mathf.Max(num, center.x + size.x * barOffset);
+		float currentTopX = center.x + size.x * (barOffset + (1f - barOffset) * currentPercentage);
+		float currentBottomX = Mathf.Min(currentTopX, points[3].x);
+		currentTopX = Mathf.Min(currentTopX + offset, points[2].x);
+		currentBottomX = Mathf.Max(currentBottomX, center.x + size.x * barOffset);
 		
 		// Apply current HP rate
-		points[2].x = value;
-		points[3].x = num;
+		points[2].x = currentTopX;
+		points[3].x = currentBottomX;
 		
 		// Setup uv
-		uv[2].x = value / size.x + 0.5f;
-		uv[3].x = num / size.x + 0.5f;
+		uv[2].x = currentTopX / size.x + 0.5f;
+		uv[3].x = currentBottomX / size.x + 0.5f;
 		
 		// Apply target mesh
 		meshFilter.mesh.vertices = points;
 		meshFilter.mesh.uv = uv;
 		
 		// Apply target glow effect
-		meshBuilder2.Clear();
-		MeshTools.BuildQuad(meshBuilder2, points[0], points[1], points[2], points[3], uv[0], uv[1], uv[2], uv[3]);
+		glowMeshBuilder.Clear();
+		MeshTools.BuildQuad(glowMeshBuilder, points[0], points[1], points[2], points[3], uv[0], uv[1], uv[2], uv[3]);
 		
-		Mesh mesh = meshBuilder2.CreateMesh();
-		meshFilter3.mesh = mesh;
+		Mesh mesh = glowMeshBuilder.CreateMesh();
+		glowBarMeshFilter.mesh = mesh;
 	}
 
 	// Initial rect
