@@ -622,7 +622,7 @@ public class GameController : MonoBehaviour
 				
 				Vector3 collidePoint;
 				
-				bool collidedWithAnObject = true;
+				bool noHazardHit = true;
 				
 				// During a tutorial, stars and hazards are ignored. Only obstacles are checked, so
 				// the scripted swipe cannot fail.
@@ -633,31 +633,30 @@ public class GameController : MonoBehaviour
 						PlayerCollidedWithStar(collectedStar, collidePoint);
 
 						// Hitting a star or a hazard already counts as a failure, so obstacles are
-						// not checked as well. The flag reads inverted: true means no hazard was
-						// hit.
-						collidedWithAnObject = false;
+						// not checked as well.
+						noHazardHit = false;
 					}
 					else if (_electricPods != null && CheckElectricityCollidesSegment(lastShapeTouchPosition, shapeTouchPosition, out collidePoint))
 					{
 						PlayerCollidedWithElectricity(collidePoint);
 						
-						collidedWithAnObject = false;
+						noHazardHit = false;
 					}
 					else if (_flamethrowers != null && CheckFlamethrowerFlameCollidesSegment(lastShapeTouchPosition, shapeTouchPosition, out collidePoint))
 					{
 						PlayerCollidedWithFlamethrowerFlame(collidePoint);
 						
-						collidedWithAnObject = false;
+						noHazardHit = false;
 					}
 					else if (_windBlades != null && CheckWindBladeCollidesSegment(lastShapeTouchPosition, shapeTouchPosition, out collidePoint))
 					{
 						PlayerCollidedWithWindBlade(collidePoint);
 						
-						collidedWithAnObject = false;
+						noHazardHit = false;
 					}
 				}
 				
-				if (collidedWithAnObject)
+				if (noHazardHit)
 				{
 					CheckObstacleCollide(lastShapeTouchPosition, shapeTouchPosition);
 				}
@@ -3247,7 +3246,7 @@ public class GameController : MonoBehaviour
 				
 				Vector3 collidePoint;
 				
-				bool collidedWithAnObject = true;
+				bool noHazardHit = true;
 				
 				
 				if (!_isTutorialEnabled)
@@ -3256,31 +3255,31 @@ public class GameController : MonoBehaviour
 					{
 						PlayerCollidedWithStar(collectedStar, collidePoint);
 						
-						collidedWithAnObject = false;
+						noHazardHit = false;
 					}
 					else if (_electricPods != null && CheckElectricityCollidesSegment(point1, point2, out collidePoint))
 					{
 						PlayerCollidedWithElectricity(collidePoint);
 						
-						collidedWithAnObject = false;
+						noHazardHit = false;
 					}
 					else if (_flamethrowers != null && CheckFlamethrowerFlameCollidesSegment(point1, point2, out collidePoint))
 					{
 						PlayerCollidedWithFlamethrowerFlame(collidePoint);
 						
-						collidedWithAnObject = false;
+						noHazardHit = false;
 					}
 					else if (_windBlades != null && CheckWindBladeCollidesSegment(point1, point2, out collidePoint))
 					{
 						PlayerCollidedWithWindBlade(collidePoint);
 						
-						collidedWithAnObject = false;
+						noHazardHit = false;
 					}
 				}
 				
 				// Hitting a star or a hazard cancels the cut, and so does hitting an iron edge or
 				// an obstacle.
-				if (collidedWithAnObject && !CheckIronEdgesCollide(point1, point2) && !CheckObstacleCollide(point1, point2))
+				if (noHazardHit && !CheckIronEdgesCollide(point1, point2) && !CheckObstacleCollide(point1, point2))
 				{
 					bool isSlicedSucceed = CreateSlices(inPoint, outPoint);
 					
