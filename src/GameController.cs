@@ -771,7 +771,7 @@ public class GameController : MonoBehaviour
 		
 		if (_gameMode == GameMode.Standard)
 		{
-			bambooBar = (Instantiate(bambooBarPrefab) as GameObject).GetComponent<BambooBar>();
+			bambooBar = Instantiate(bambooBarPrefab).GetComponent<BambooBar>();
 			
 			bambooBar.transform.parent = hudContainer;
 			
@@ -790,7 +790,7 @@ public class GameController : MonoBehaviour
 			
 			if (targetSlashCount > 0)
 			{
-				slashCounter = (Instantiate(bambooSlashCounterPrefab) as GameObject).GetComponent<SlashCounter>();
+				slashCounter = Instantiate(bambooSlashCounterPrefab).GetComponent<SlashCounter>();
 				
 				slashCounter.transform.parent = hudContainer;
 				
@@ -802,7 +802,7 @@ public class GameController : MonoBehaviour
 		else if (_gameMode == GameMode.Boss)
 		{
 			LevelBossData bossData = _levelData.boss;
-			bossBar = (Instantiate(bossBarPrefab) as GameObject).GetComponent<SliceBar>();
+			bossBar = Instantiate(bossBarPrefab).GetComponent<SliceBar>();
 			
 			bossBar.transform.parent = hudContainer;
 			
@@ -813,7 +813,7 @@ public class GameController : MonoBehaviour
 			scoreStarTotalWidthInBar = bossBar.size.x * 0.5f;
 			
 			
-			bossStage = (Instantiate(bossStagePrefab) as GameObject).transform;
+			bossStage = Instantiate(bossStagePrefab).transform;
 			
 			bossStage.parent = hudContainer;
 			
@@ -825,7 +825,7 @@ public class GameController : MonoBehaviour
             // both read boss in Boss mode.
             if (bossPrefab != null)
             {
-                GameObject bossObj = Instantiate(bossPrefab) as GameObject;
+                GameObject bossObj = Instantiate(bossPrefab);
             
                 bossObj.transform.parent = bossStage;
 			
@@ -847,7 +847,7 @@ public class GameController : MonoBehaviour
 			
 			if (targetSlashCount > 0)
 			{
-				slashCounter = (Instantiate(bossSlashCounterPrefab) as GameObject).GetComponent<SlashCounter>();
+				slashCounter = Instantiate(bossSlashCounterPrefab).GetComponent<SlashCounter>();
 				
 				slashCounter.transform.parent = hudContainer;
 				
@@ -1032,7 +1032,7 @@ public class GameController : MonoBehaviour
 				
 				if (specialBG != null)
 				{
-					bgContent = Instantiate(bgWrapper) as GameObject;
+					bgContent = Instantiate(bgWrapper);
 					
 					bgContent.GetComponent<MeshRenderer>().material.mainTexture = specialBG;
 				}
@@ -1046,7 +1046,7 @@ public class GameController : MonoBehaviour
 			
 			if (bgWrapper != null)
 			{
-				bgContent = Instantiate(bgWrapper) as GameObject;
+				bgContent = Instantiate(bgWrapper);
 			}
 		}
 		
@@ -1084,7 +1084,7 @@ public class GameController : MonoBehaviour
 				Debug.LogError("Ambiance particle not found!: Filename: " + setSettings.ambianceParticleName);
 			}
 			
-			GameObject ambianceParticle = Instantiate(ambiance) as GameObject;
+			GameObject ambianceParticle = Instantiate(ambiance);
 			
 			ambianceParticle.transform.parent = fxContainer;
 		}
@@ -1535,7 +1535,7 @@ public class GameController : MonoBehaviour
 		
 		SetGameSpeed(0.3f, 0.1f);
 		
-		GameObject anim = Instantiate(_assetManager.GetGameObject("Level Complete Anim"), Vector3.zero, Quaternion.identity) as GameObject;
+		GameObject anim = Instantiate(_assetManager.GetGameObject("Level Complete Anim"), Vector3.zero, Quaternion.identity);
 		
 		anim.GetComponent<LevelCompleteAnimation>().Play(1, this);
 		
@@ -1919,7 +1919,7 @@ public class GameController : MonoBehaviour
 			return null;
 		}
 		
-		GameObject go = Instantiate(prefab) as GameObject;
+		GameObject go = Instantiate(prefab);
 		
 		Star star = go.GetComponent<Star>();
 		
@@ -2088,7 +2088,7 @@ public class GameController : MonoBehaviour
 			return null;
 		}
 		
-		GameObject go = Instantiate(prefab) as GameObject;
+		GameObject go = Instantiate(prefab);
 		Obstacle obstacle = go.GetComponent<Obstacle>();
 		obstacle.Init(this, _boundaryShape, _boundaryShape.obstacleContainer, points, position, angle, rotateType, pathData, speed, rotationSpeed);
 		
@@ -2334,7 +2334,7 @@ public class GameController : MonoBehaviour
 			return null;
 		}
 		
-		GameObject go = Instantiate(prefab) as GameObject;
+		GameObject go = Instantiate(prefab);
 		ElectricPod electricPod = go.GetComponent<ElectricPod>();
 		electricPod.Init(id, color, this, _boundaryShape, _boundaryShape.othersContainer, position, pathData, unbinded);
 		
@@ -2479,7 +2479,7 @@ public class GameController : MonoBehaviour
 			return null;
 		}
 		
-		GameObject go = Instantiate(prefab) as GameObject;
+		GameObject go = Instantiate(prefab);
 		Flamethrower flamethrower = go.GetComponent<Flamethrower>();
 		flamethrower.Init(this, _boundaryShape, _boundaryShape.othersContainer, position, flameSize, flameAngle, rotateType, pathData, unbinded);
 		
@@ -2605,7 +2605,7 @@ public class GameController : MonoBehaviour
 			return null;
 		}
 		
-		GameObject go = Instantiate(prefab) as GameObject;
+		GameObject go = Instantiate(prefab);
 		WindBlade windBlade = go.GetComponent<WindBlade>();
 		windBlade.Init(this, _boundaryShape, _boundaryShape.othersContainer, position, size, angle, bladeCount, rotateType, pathData);
 		
@@ -2738,7 +2738,7 @@ public class GameController : MonoBehaviour
 	{
 		GameObject prefab = _assetManager.GetGameObject("Iron Edge");
 		
-		GameObject go = Instantiate(prefab) as GameObject;
+		GameObject go = Instantiate(prefab);
 		
 		IronEdge ironEdge = go.GetComponent<IronEdge>();
 		ironEdge.Init(this, _boundaryShape, _boundaryShape.ironEdgeContainer, shapePointIndex);
@@ -3026,7 +3026,7 @@ public class GameController : MonoBehaviour
 			delay = 3f;
 		}
 		
-		DragonBreathWind wind = (Instantiate(assetManager.GetGameObject("Dragon Breath Wind")) as GameObject).GetComponent<DragonBreathWind>();
+		DragonBreathWind wind = Instantiate(assetManager.GetGameObject("Dragon Breath Wind")).GetComponent<DragonBreathWind>();
 		wind.Init(windDirection, delay);
 		
 		this.Shake(0.03f, 5, true, 0.4f);
@@ -3910,7 +3910,7 @@ public class GameController : MonoBehaviour
 	
 	private void SliceCollidedWithIron(Vector2 position, float angle)
 	{
-		Transform anim = (Instantiate(_assetManager.GetGameObject("Iron Hit Anim")) as GameObject).transform;
+		Transform anim = Instantiate(_assetManager.GetGameObject("Iron Hit Anim")).transform;
 		
 		anim.parent = _boundaryShape.fxContainer;
 		
@@ -4057,7 +4057,7 @@ public class GameController : MonoBehaviour
 		
 		for (int i = 0; i < particleCount; i ++)
 		{
-			float time = Tweens.CircEaseOut((float)(i + 1) / (float)particleCount);
+			float time = Tweens.CircEaseOut((float)(i + 1) / particleCount);
 			
 			Vector3 pos = Vector3.Lerp(slicePoint1, slicePoint2, time);
 			
@@ -4078,7 +4078,7 @@ public class GameController : MonoBehaviour
 		
 		position.z -= 0.01f;
 		
-		Transform anim = (Instantiate(_assetManager.GetGameObject("Star Hit Anim")) as GameObject).transform;
+		Transform anim = Instantiate(_assetManager.GetGameObject("Star Hit Anim")).transform;
 		
 		anim.parent = _boundaryShape.fxContainer;
 		
@@ -4091,7 +4091,7 @@ public class GameController : MonoBehaviour
 	
 	private void PlayRefreshLevelAnimation(float delay = 0f)
 	{
-		GameObject anim =(GameObject) Instantiate(assetManager.GetGameObject("Level Refresh Anim"));
+		GameObject anim = Instantiate(assetManager.GetGameObject("Level Refresh Anim"));
 		
 		Vector3 offset = (anim.GetComponent<Renderer>().bounds.size) * 0.2f;
 		Vector3 startPosition =new Vector3(Device.orthoScreenWidth * 0.5f + offset.x, Device.orthoScreenHeight * 0.5f + offset.y, -5f);
@@ -4153,7 +4153,7 @@ public class GameController : MonoBehaviour
 	
 	private void UseCollectedEnergy()
 	{
-		CollectedEnergyUse anim = (Instantiate(assetManager.GetGameObject("Collected Energy Use")) as GameObject).GetComponent<CollectedEnergyUse>();
+		CollectedEnergyUse anim = Instantiate(assetManager.GetGameObject("Collected Energy Use")).GetComponent<CollectedEnergyUse>();
 		
 		Vector3 energyPosition = _gameBoard.energyButton.transform.position;
 		
@@ -4903,7 +4903,7 @@ public class GameController : MonoBehaviour
 		
 		SetGameSpeed(0.3f, 0.1f);
 		
-		GameObject anim = Instantiate(_assetManager.GetGameObject("Level Complete Anim"), Vector3.zero, Quaternion.identity) as GameObject;
+		GameObject anim = Instantiate(_assetManager.GetGameObject("Level Complete Anim"), Vector3.zero, Quaternion.identity);
 		
 		anim.GetComponent<LevelCompleteAnimation>().Play(1, this);
 		
