@@ -178,12 +178,12 @@ public class GameBoard : MonoBehaviour {
 		}
 
 		Transform boardBgTransform = boardBg.transform;
-		Vector2 size = boardBg.bounds.size;
+		Vector2 bgSize = boardBg.bounds.size;
 
-		if(size.x < screenWidth)
+		if(bgSize.x < screenWidth)
 		{
 			// The background is only stretched to fill the width, never shrunk.
-			boardBgTransform.localScale = new Vector3((screenWidth/ size.x),1.0f,1.0f);
+			boardBgTransform.localScale = new Vector3((screenWidth/ bgSize.x),1.0f,1.0f);
 		}
 
 		pos = boardBgTransform.localPosition;
@@ -575,7 +575,7 @@ public class GameBoard : MonoBehaviour {
         int count = dataManager.GetInGameItem(boosterType.ToString()).count;
         button.SetCount(count);
     }
-    void OnGameLastReset()
+    void OnGameLateReset()
     {
         if (boosterButtons == null)
         {
@@ -603,7 +603,7 @@ public class GameBoard : MonoBehaviour {
 		EventManager.OnTutorialActionReady += OnTutorialActionReady;
 		EventManager.OnTutorialActionEnd += OnTutorialActionEnd;
         EventManager.OnItemRecommend += OnItemRecommend;
-        EventManager.OnGameLateReset += OnGameLastReset;
+        EventManager.OnGameLateReset += OnGameLateReset;
 		BoosterConfirmPopup.OnPopupWillVisible += OnConfirmPopupWillVisible;
 		BoosterConfirmPopup.OnPopupInvisible += OnConfirmPopupInvisible;
 	}
@@ -630,7 +630,7 @@ public class GameBoard : MonoBehaviour {
 		EventManager.OnTutorialActionReady -= OnTutorialActionReady;
 		EventManager.OnTutorialActionEnd -= OnTutorialActionEnd;
         EventManager.OnItemRecommend -= OnItemRecommend;
-        EventManager.OnGameLateReset -= OnGameLastReset;
+        EventManager.OnGameLateReset -= OnGameLateReset;
         BoosterConfirmPopup.OnPopupWillVisible -= OnConfirmPopupWillVisible;
 		BoosterConfirmPopup.OnPopupInvisible -= OnConfirmPopupInvisible;
 	}
