@@ -136,8 +136,7 @@ public class GameBoard : MonoBehaviour {
 		// Raises the row by half the extra button height. Scale 1.075 lifts it about 0.036.
 		float posY = (buttonScaleRatio - 1.0f) * buttonOriginWidth/200.0f;
 
-		float posX = 0.0f + 0.0f;
-		posX = (-screenWidth * 0.5f) + padding + pauseWidth * 0.5f ;
+		float posX = (-screenWidth * 0.5f) + padding + pauseWidth * 0.5f ;
 		Vector3 pos = pauseButton.transform.localPosition;
 		pos.x = posX;
 		pos.y += posY;
