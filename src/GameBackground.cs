@@ -28,11 +28,11 @@ public class GameBackground : MonoBehaviour
 	}
 
 	/// <summary>
-	/// dt is the tilt from -1 to 1.
+	/// tilt runs from -1 to 1.
 	/// </summary>
-	public void Pan(float dt)
+	public void Pan(float tilt)
 	{
-		panOffset = Mathf.Clamp(dt, -1f, 1f) * panDistance;
+		panOffset = Mathf.Clamp(tilt, -1f, 1f) * panDistance;
 
 		UpdatePosition(Vector3.zero);
 	}

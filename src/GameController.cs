@@ -602,9 +602,9 @@ public class GameController : MonoBehaviour
 		{
 			
 			
-			float dt = ax / accelerationLimit;
-            boundaryShape.Rotate(dt);
-            _bg.Pan(dt);
+			float tilt = ax / accelerationLimit;
+            boundaryShape.Rotate(tilt);
+            _bg.Pan(tilt);
 		}
 		
 		_levelStats.Update(deltaTime);
