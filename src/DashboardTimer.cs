@@ -27,14 +27,14 @@ public class DashboardTimer : MonoBehaviour {
 
 	private Color bgColor {
 		get {
-			float tmpDarkness = 1 - _darkness;
-			return new Color( oBgColor.r * tmpDarkness, oBgColor.g * tmpDarkness, oBgColor.b * tmpDarkness, oBgColor.a * _alpha );
+			float brightness = 1 - _darkness;
+			return new Color( oBgColor.r * brightness, oBgColor.g * brightness, oBgColor.b * brightness, oBgColor.a * _alpha );
 		}
 	}
 	private Color textColor {
 		get {
-			float tmpDarkness = 1 - _darkness;
-			return new Color( oTextColor.r * tmpDarkness, oTextColor.g * tmpDarkness, oTextColor.b * tmpDarkness, oTextColor.a * _alpha );
+			float brightness = 1 - _darkness;
+			return new Color( oTextColor.r * brightness, oTextColor.g * brightness, oTextColor.b * brightness, oTextColor.a * _alpha );
 		}
 	}
 
@@ -74,7 +74,7 @@ public class DashboardTimer : MonoBehaviour {
 				}
 			}
 			if( energyTimer.isRunning ){
-				StarTimer();
+				StartTimer();
 			}
 
 			else{
@@ -83,7 +83,7 @@ public class DashboardTimer : MonoBehaviour {
 		}
 	}
 
-	void StarTimer() {
+	void StartTimer() {
 		if( isTimerRunning ){
 			return;
 		}
