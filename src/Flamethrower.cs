@@ -131,18 +131,18 @@ public class Flamethrower : MoveableObject {
 		// Hovering turrets at the same spot share the bob and sway parameters so they float
 		// together; the first at a spot picks random ones.
 		if (unbinded) {
-			Flamethrower neareastFlamethrower = GetNearestFlamethower();
-			if (neareastFlamethrower == null) {
+			Flamethrower samePositionFlamethrower = FindFlamethrowerAtSamePosition();
+			if (samePositionFlamethrower == null) {
 				_laviPosAnimStart = new Vector3(UnityEngine.Random.Range(0f, 360f), UnityEngine.Random.Range(0f, 360f), UnityEngine.Random.Range(0f, 360f));
 				_laviPosAnimFactor = new Vector3(UnityEngine.Random.Range(1f, 3f), UnityEngine.Random.Range(1f, 3f), UnityEngine.Random.Range(1f, 3f));
 
 				_laviRotAnimStart = UnityEngine.Random.Range(0f, 3.5f);
 				_laviRotAnimFactor = UnityEngine.Random.Range(1f, 2f);
 			} else {
-				_laviPosAnimStart = neareastFlamethrower.laviPosAnimStart;
-				_laviPosAnimFactor = neareastFlamethrower.laviPosAnimFactor;
-				_laviRotAnimStart = neareastFlamethrower.laviRotAnimStart;
-				_laviRotAnimFactor = neareastFlamethrower.laviRotAnimFactor;
+				_laviPosAnimStart = samePositionFlamethrower.laviPosAnimStart;
+				_laviPosAnimFactor = samePositionFlamethrower.laviPosAnimFactor;
+				_laviRotAnimStart = samePositionFlamethrower.laviRotAnimStart;
+				_laviRotAnimFactor = samePositionFlamethrower.laviRotAnimFactor;
 			}
 		}
 	}
@@ -151,7 +151,7 @@ public class Flamethrower : MoveableObject {
 	/// Returns the first other flamethrower within 0.1 units on both x and y, not the closest one;
 	/// returns null when the list is null or nothing matches.
 	/// </summary>
-	private Flamethrower GetNearestFlamethower() {
+	private Flamethrower FindFlamethrowerAtSamePosition() {
 		System.Collections.Generic.List<Flamethrower> flamethrowers = gameController.flamethrowers;
 		if (flamethrowers != null) {
 			foreach (Flamethrower flamethrower in flamethrowers) {
