@@ -31,7 +31,7 @@ public class WindBlade : MoveableObject
     private float
         _radius;
     private float
-        _unitAngle;
+        arcLengthPerDegree;
     private Transform
         line;
     //> End
@@ -113,8 +113,8 @@ public class WindBlade : MoveableObject
         _bladeCount = bladeCount;
         _radius = length;
         // This is the arc length of one degree on a circle of radius length, so angle = arc /
-        // _unitAngle; at radius 2 one degree is about 0.035.
-        _unitAngle = length * 2 * Mathf.PI / 360f;
+        // arcLengthPerDegree; at radius 2 one degree is about 0.035.
+        arcLengthPerDegree = length * 2 * Mathf.PI / 360f;
 
         CreateBlades();
         UpdateSizes();
@@ -193,7 +193,7 @@ public class WindBlade : MoveableObject
 
     private void UpdateBlades()
     {
-        float unitAngle = _rotationAngle % 360;
+        float baseAngle = _rotationAngle % 360;
         // A CW rotation type spreads the blades toward increasing angles; any other type spreads
         // them the opposite way.
         float direction = _rotateType == MoveableRotateType.CW ? 1 : -1;
@@ -205,15 +205,15 @@ public class WindBlade : MoveableObject
             {
                 // Each step is that blade's scaled width plus bladeSpace, converted from arc
                 // length into degrees so the blades do not overlap along the circle.
-                angleDistance += direction * (bladeSize.x * (bladeScale - bladeScaleDown * i) + bladeSpace) / _unitAngle;
+                angleDistance += direction * (bladeSize.x * (bladeScale - bladeScaleDown * i) + bladeSpace) / arcLengthPerDegree;
             }
-            float bladeAngle = unitAngle + angleDistance;
+            float bladeAngle = baseAngle + angleDistance;
             float bladeRadAngle = bladeAngle * Mathf.Deg2Rad;
             //> End
             blades[i].localPosition = new Vector3(Mathf.Cos(bladeRadAngle), Mathf.Sin(bladeRadAngle)) * _radius;
             blades[i].localRotation = Quaternion.Euler(0, 0, bladeAngle - direction * 90);
         }
-        line.localRotation = Quaternion.Euler(0, 0, unitAngle);
+        line.localRotation = Quaternion.Euler(0, 0, baseAngle);
     }
 
     protected override void UpdateTransform(float delta)
