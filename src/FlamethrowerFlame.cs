@@ -243,12 +243,12 @@ public class FlamethrowerFlame : MonoBehaviour {
 			UpdateHitPoints();
 		}
 
-		Vector2 p1, p2, i;
+		Vector2 p1, p2, intersection;
 		int hitPointCount = hitPoints.Length;
-		for (int i1=0; i1<hitPointCount; i1++) {
-			p1 = hitPoints[i1];
-			p2 = hitPoints[(i1+1)%hitPointCount];
-			bool intersect = iSlash.Math.SegmentsIntersection(point1, point2, p1, p2, out i);
+		for (int i=0; i<hitPointCount; i++) {
+			p1 = hitPoints[i];
+			p2 = hitPoints[(i+1)%hitPointCount];
+			bool intersect = iSlash.Math.SegmentsIntersection(point1, point2, p1, p2, out intersection);
 			if (intersect) {
 				return true;
 			}
