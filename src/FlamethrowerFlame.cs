@@ -248,8 +248,7 @@ public class FlamethrowerFlame : MonoBehaviour {
 		for (int i=0; i<hitPointCount; i++) {
 			p1 = hitPoints[i];
 			p2 = hitPoints[(i+1)%hitPointCount];
-			bool intersect = iSlash.Math.SegmentsIntersection(point1, point2, p1, p2, out intersection);
-			if (intersect) {
+			if (iSlash.Math.SegmentsIntersection(point1, point2, p1, p2, out intersection)) {
 				return true;
 			}
 		}
