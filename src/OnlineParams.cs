@@ -140,26 +140,26 @@ public class OnlineParams {
 	/// </summary>
 	public static string GetSettingsID() {
 		int num = 0;
-		string @string = OnlineParams.GetString(OnlineKeys.SETTINGS_SET);
-		if (string.IsNullOrEmpty(@string)) {
+		string settingsSet = OnlineParams.GetString(OnlineKeys.SETTINGS_SET);
+		if (string.IsNullOrEmpty(settingsSet)) {
 			return num.ToString();
 		}
-		string str = Yodo1SDK.publishChannelCode.ToString().ToLower();
+		string channelCode = Yodo1SDK.publishChannelCode.ToString().ToLower();
 		// As in GetChannelSettingsIDByCode, the set is lowercased here, so an upper-case
 		// channel entry also matches.
-		string[] array = @string.ToLower().Split(new char[] {
+		string[] groups = settingsSet.ToLower().Split(new char[] {
 			','
 		});
-		if (array != null && array.Length > 0) {
+		if (groups != null && groups.Length > 0) {
 			global::System.Collections.Generic.List<string> list = new global::System.Collections.Generic.List<string>();
 			int i = 0;
-			while (i < array.Length) {
-				string[] array2 = array[i].Split(new char[] {
+			while (i < groups.Length) {
+				string[] channels = groups[i].Split(new char[] {
 					'_'
 				});
 				list.Clear();
-				list = new global::System.Collections.Generic.List<string>(array2);
-				if (list.Contains(str)) {
+				list = new global::System.Collections.Generic.List<string>(channels);
+				if (list.Contains(channelCode)) {
 					return i.ToString();
 				}
 				i++;
@@ -184,10 +184,10 @@ public class OnlineParams {
 	}
 
 	public static int GetInt(OnlineKeys keyName) {
-		string @string = OnlineParams.GetString(keyName);
-		if (!string.IsNullOrEmpty(@string)) {
+		string value = OnlineParams.GetString(keyName);
+		if (!string.IsNullOrEmpty(value)) {
 			// Int32.Parse throws on any text that is not a number, including the "off" defaults.
-			return global::System.Int32.Parse(@string);
+			return global::System.Int32.Parse(value);
 		}
 		return 0;
 	}
@@ -270,22 +270,22 @@ public class OnlineParams {
 	}
 
 	public static string LogString() {
-		string text = "\n";
-		string text2 = string.Empty;
-		text2 = text2 + "**********************************************************" + text;
-		text2 = text2 + "*                   YODO1 Params Start                   *" + text;
-		text2 = text2 + "**********************************************************" + text + text;
-		text2 = text2 + "Channel_Pay_Switch: " + OnlineParams.GetString(OnlineKeys.Channel_Pay_Switch) + text;
-		text2 = text2 + "Channel_Pay_Close_List: " + OnlineParams.GetString(OnlineKeys.Channel_Pay_Close_List) + text;
-		text2 = text2 + "Start_Pack_Show: " + OnlineParams.GetString(OnlineKeys.Start_Pack_Show) + text;
-		text2 = text2 + "SETTINGS_SET: " + OnlineParams.GetString(OnlineKeys.SETTINGS_SET) + text;
-		text2 = text2 + "SETTINGS_0: " + OnlineParams.GetString("SETTINGS_0") + text;
-		text2 = text2 + "SETTINGS_1: " + OnlineParams.GetString("SETTINGS_1") + text;
-		text2 = text2 + text + text;
-		text2 += "**********************************************************\n";
-		text2 += "*                   YODO1 Params END                     *\n";
-		text2 += "**********************************************************\n\n";
-		return text2;
+		string newline = "\n";
+		string log = string.Empty;
+		log = log + "**********************************************************" + newline;
+		log = log + "*                   YODO1 Params Start                   *" + newline;
+		log = log + "**********************************************************" + newline + newline;
+		log = log + "Channel_Pay_Switch: " + OnlineParams.GetString(OnlineKeys.Channel_Pay_Switch) + newline;
+		log = log + "Channel_Pay_Close_List: " + OnlineParams.GetString(OnlineKeys.Channel_Pay_Close_List) + newline;
+		log = log + "Start_Pack_Show: " + OnlineParams.GetString(OnlineKeys.Start_Pack_Show) + newline;
+		log = log + "SETTINGS_SET: " + OnlineParams.GetString(OnlineKeys.SETTINGS_SET) + newline;
+		log = log + "SETTINGS_0: " + OnlineParams.GetString("SETTINGS_0") + newline;
+		log = log + "SETTINGS_1: " + OnlineParams.GetString("SETTINGS_1") + newline;
+		log = log + newline + newline;
+		log += "**********************************************************\n";
+		log += "*                   YODO1 Params END                     *\n";
+		log += "**********************************************************\n\n";
+		return log;
 	}
 
 	public static string GetUmengSettings() {
@@ -305,35 +305,35 @@ public class OnlineParams {
 	/// groups every channel gets 1 without a lookup.
 	/// </summary>
 	private static int GetChannelSettingsIDByCode(string channelCode) {
-		int num = 0;
-		string @string = OnlineParams.GetString(OnlineKeys.SETTINGS_SET);
-		if (string.IsNullOrEmpty(@string)) {
-			return num;
+		int settingsId = 0;
+		string settingsSet = OnlineParams.GetString(OnlineKeys.SETTINGS_SET);
+		if (string.IsNullOrEmpty(settingsSet)) {
+			return settingsId;
 		}
-		string text = channelCode.ToLower();
-		string[] array = @string.ToLower().Split(new char[] {
+		string code = channelCode.ToLower();
+		string[] groups = settingsSet.ToLower().Split(new char[] {
 			','
 		});
-		if (array != null && array.Length > 1) {
-			num = 1;
-			if (array.Length == 2) {
-				return num;
+		if (groups != null && groups.Length > 1) {
+			settingsId = 1;
+			if (groups.Length == 2) {
+				return settingsId;
 			}
 			global::System.Collections.Generic.List<string> list = new global::System.Collections.Generic.List<string>();
 			int i = 0;
-			while (i < array.Length) {
-				string[] array2 = array[i].Split(new char[] {
+			while (i < groups.Length) {
+				string[] channels = groups[i].Split(new char[] {
 					'_'
 				});
 				list.Clear();
-				list = new global::System.Collections.Generic.List<string>(array2);
-				if (list.Contains(text)) {
+				list = new global::System.Collections.Generic.List<string>(channels);
+				if (list.Contains(code)) {
 					return i;
 				}
 				i++;
 			}
 		}
-		return num;
+		return settingsId;
 	}
 
 	public global::System.Xml.XmlDocument ExtendsSettings {
@@ -391,17 +391,17 @@ public class OnlineParams {
 	private void UpdateEngergySettings(global::System.Xml.XmlNode node) {
 		// Goes through the static accessor, which can load and merge the extends XML on first use.
 		global::System.Xml.XmlNode xmlNode = OnlineParams.GameSettingsExtends.GetElementsByTagName("basicSettings")[0];
-		string stringFromChild = XmlDataHelper.GetStringFromChild(xmlNode, "unitEnergyRefillCost");
-		string stringFromChild2 = XmlDataHelper.GetStringFromChild(xmlNode, "energyMaxAmount");
-		string stringFromChild3 = XmlDataHelper.GetStringFromChild(xmlNode, "energyGainTime");
-		string stringFromChild4 = XmlDataHelper.GetStringFromChild(xmlNode, "energyUnit");
-		OnlineParams.SetNodeValueByPath(node, "cost/normal/amount", stringFromChild);
-		OnlineParams.SetNodeValueByPath(node, "cost/normal/itemCount", stringFromChild2);
-		OnlineParams.SetNodeValueByPath(node, "cost/time/amount", stringFromChild3);
-		OnlineParams.SetNodeValueByPath(node, "cost/time/itemCount", stringFromChild4);
-		OnlineParams.SetNodeValueByPath(node, "cost/time/maxAutoFillAmount", stringFromChild2);
-		OnlineParams.SetNodeValueByPath(node, "settings/firstStartAmount", stringFromChild2);
-		OnlineParams.SetNodeValueByPath(node, "settings/maxAmount", stringFromChild2);
+		string refillCost = XmlDataHelper.GetStringFromChild(xmlNode, "unitEnergyRefillCost");
+		string maxAmount = XmlDataHelper.GetStringFromChild(xmlNode, "energyMaxAmount");
+		string gainTime = XmlDataHelper.GetStringFromChild(xmlNode, "energyGainTime");
+		string energyUnit = XmlDataHelper.GetStringFromChild(xmlNode, "energyUnit");
+		OnlineParams.SetNodeValueByPath(node, "cost/normal/amount", refillCost);
+		OnlineParams.SetNodeValueByPath(node, "cost/normal/itemCount", maxAmount);
+		OnlineParams.SetNodeValueByPath(node, "cost/time/amount", gainTime);
+		OnlineParams.SetNodeValueByPath(node, "cost/time/itemCount", energyUnit);
+		OnlineParams.SetNodeValueByPath(node, "cost/time/maxAutoFillAmount", maxAmount);
+		OnlineParams.SetNodeValueByPath(node, "settings/firstStartAmount", maxAmount);
+		OnlineParams.SetNodeValueByPath(node, "settings/maxAmount", maxAmount);
 	}
 
 	public void UpdateExtendsSettings(ref global::System.Xml.XmlDocument doc) {
@@ -410,25 +410,25 @@ public class OnlineParams {
 			this.dataVO.basicParams.UpdateNode(doc.GetElementsByTagName("basicSettings")[0]);
 			this.dataVO.shopPropParams.UpdateNode(doc.GetElementsByTagName("shopProp")[0]);
 			this.dataVO.preBoosterParams.UpdateNode(doc.GetElementsByTagName("preBooster")[0]);
-			global::System.Xml.XmlNodeList childNodes = doc.GetElementsByTagName("roadBlock")[0].ChildNodes;
-			this.dataVO.roadblockStarsParams.UpdateNodeList(childNodes);
-			this.dataVO.roadblockFriendPointsParams.UpdateNodeList(childNodes);
+			global::System.Xml.XmlNodeList roadblockNodes = doc.GetElementsByTagName("roadBlock")[0].ChildNodes;
+			this.dataVO.roadblockStarsParams.UpdateNodeList(roadblockNodes);
+			this.dataVO.roadblockFriendPointsParams.UpdateNodeList(roadblockNodes);
 			int num = 0;
 			num = 1;
 			// Only the nodes with suffix 1 are updated.
-			global::System.Xml.XmlNodeList xmlNodeList = doc.GetElementsByTagName("quickItem")[0].SelectNodes("quickItem_" + num);
-			this.dataVO.quickItemParams.UpdateNodeList(xmlNodeList);
-			global::System.Xml.XmlNodeList xmlNodeList2 = doc.GetElementsByTagName("hardCoin")[0].SelectNodes("hardCoin_" + num);
-			this.dataVO.hardCoinParams.UpdateNodeList(xmlNodeList2);
+			global::System.Xml.XmlNodeList quickItemNodes = doc.GetElementsByTagName("quickItem")[0].SelectNodes("quickItem_" + num);
+			this.dataVO.quickItemParams.UpdateNodeList(quickItemNodes);
+			global::System.Xml.XmlNodeList hardCoinNodes = doc.GetElementsByTagName("hardCoin")[0].SelectNodes("hardCoin_" + num);
+			this.dataVO.hardCoinParams.UpdateNodeList(hardCoinNodes);
 		}
 		if (this.eventsVO != null && this.eventsVO.isReady) {
-			global::System.Xml.XmlNodeList childNodes2 = doc.GetElementsByTagName("specialEvent")[0].ChildNodes;
-			this.eventsVO.specialEventParams.UpdateNodeList(childNodes2);
+			global::System.Xml.XmlNodeList eventNodes = doc.GetElementsByTagName("specialEvent")[0].ChildNodes;
+			this.eventsVO.specialEventParams.UpdateNodeList(eventNodes);
 			global::System.Xml.XmlNode xmlNode = null;
 			xmlNode = doc.SelectSingleNode("gameSettingsExtends/MapReward/LevelReward");
-			global::System.Xml.XmlNodeList xmlNodeList3 = xmlNode.SelectNodes("SpecialEventReward");
+			global::System.Xml.XmlNodeList eventRewardNodes = xmlNode.SelectNodes("SpecialEventReward");
 			// Only reward nodes whose id equals this string are updated.
-			this.eventsVO.specialEventParams.UpdateNodeReward(xmlNodeList3, "EventComplete_Weekly_3_Casual");
+			this.eventsVO.specialEventParams.UpdateNodeReward(eventRewardNodes, "EventComplete_Weekly_3_Casual");
 		}
 	}
 
