@@ -169,8 +169,7 @@ public class OnlineParams {
 	}
 
 	public static string GetString(string key) {
-		string text = string.Empty;
-		text = Yodo1SDK.GetOnlineParams(key);
+		string text = Yodo1SDK.GetOnlineParams(key);
 		// Defaults are used only when the SDK returns null or empty.
 		if (string.IsNullOrEmpty(text) && OnlineParams.onlineParamDefault.ContainsKey(key)) {
 			text = OnlineParams.onlineParamDefault[key];
@@ -359,8 +358,7 @@ public class OnlineParams {
 	}
 
 	public void UpdateMainSettings(ref global::System.Xml.XmlDocument doc) {
-		global::System.Xml.XmlNode xmlNode = null;
-		xmlNode = doc.GetElementsByTagName("basicSettings")[0];
+		global::System.Xml.XmlNode xmlNode = doc.GetElementsByTagName("basicSettings")[0];
 		if (xmlNode != null) {
 			this.UpdateBasicSettings(xmlNode);
 		}
@@ -424,8 +422,7 @@ public class OnlineParams {
 		if (this.eventsVO != null && this.eventsVO.isReady) {
 			global::System.Xml.XmlNodeList eventNodes = doc.GetElementsByTagName("specialEvent")[0].ChildNodes;
 			this.eventsVO.specialEventParams.UpdateNodeList(eventNodes);
-			global::System.Xml.XmlNode xmlNode = null;
-			xmlNode = doc.SelectSingleNode("gameSettingsExtends/MapReward/LevelReward");
+			global::System.Xml.XmlNode xmlNode = doc.SelectSingleNode("gameSettingsExtends/MapReward/LevelReward");
 			global::System.Xml.XmlNodeList eventRewardNodes = xmlNode.SelectNodes("SpecialEventReward");
 			// Only reward nodes whose id equals this string are updated.
 			this.eventsVO.specialEventParams.UpdateNodeReward(eventRewardNodes, "EventComplete_Weekly_3_Casual");
