@@ -148,14 +148,14 @@ public class OnlineParams {
 		// As in GetChannelSettingsIDByCode, the set is lowercased here, so an upper-case
 		// channel entry also matches.
 		string[] groups = settingsSet.ToLower().Split(new char[] {
-			','
+			OnlineParams.SPLIT_ROOT
 		});
 		if (groups != null && groups.Length > 0) {
 			global::System.Collections.Generic.List<string> list = new global::System.Collections.Generic.List<string>();
 			int i = 0;
 			while (i < groups.Length) {
 				string[] channels = groups[i].Split(new char[] {
-					'_'
+					OnlineParams.SPLIT_SUB_2
 				});
 				list.Clear();
 				list = new global::System.Collections.Generic.List<string>(channels);
@@ -311,7 +311,7 @@ public class OnlineParams {
 		}
 		string code = channelCode.ToLower();
 		string[] groups = settingsSet.ToLower().Split(new char[] {
-			','
+			OnlineParams.SPLIT_ROOT
 		});
 		if (groups != null && groups.Length > 1) {
 			settingsId = 1;
@@ -322,7 +322,7 @@ public class OnlineParams {
 			int i = 0;
 			while (i < groups.Length) {
 				string[] channels = groups[i].Split(new char[] {
-					'_'
+					OnlineParams.SPLIT_SUB_2
 				});
 				list.Clear();
 				list = new global::System.Collections.Generic.List<string>(channels);
@@ -345,7 +345,7 @@ public class OnlineParams {
 	}
 
 	public void LoadExtendsSettings() {
-		UnityEngine.TextAsset textAsset = UnityEngine.Resources.Load<UnityEngine.TextAsset>("Data/GameSettingsExtends");
+		UnityEngine.TextAsset textAsset = UnityEngine.Resources.Load<UnityEngine.TextAsset>(OnlineParams.GAME_SETTINGS_EXTENDS_PATH);
 		if (textAsset != null && !string.IsNullOrEmpty(textAsset.text)) {
 			this.extendsSettings = new global::System.Xml.XmlDocument();
 			// No resolver, so external entities and DTDs in the settings text are not fetched.
