@@ -84,15 +84,15 @@ public class BaseOnlineParams {
 	public static int[] GetIntArray(string str, char spliter = '_') {
 		int[] result = null;
 		if (!string.IsNullOrEmpty(str)) {
-			string[] array = str.Split(new char[] {
+			string[] parts = str.Split(new char[] {
 				spliter
 			});
 			int i = 0;
-			int num = array.Length;
-			if (num > 0) {
-				result = new int[num];
-				while (i < num) {
-					result[i] = BaseOnlineParams.GetInt(array[i]);
+			int count = parts.Length;
+			if (count > 0) {
+				result = new int[count];
+				while (i < count) {
+					result[i] = BaseOnlineParams.GetInt(parts[i]);
 					i++;
 				}
 			}
@@ -165,11 +165,11 @@ public class OnlineEventsVO {
 	}
 
 	public bool Load() {
-		string @string = UnityEngine.PlayerPrefs.GetString(OnlineEventsVO.KEY_LOCAL_DATA);
-		if (string.IsNullOrEmpty(@string)) {
+		string savedSource = UnityEngine.PlayerPrefs.GetString(OnlineEventsVO.KEY_LOCAL_DATA);
+		if (string.IsNullOrEmpty(savedSource)) {
 			return false;
 		}
-		this.Source = @string;
+		this.Source = savedSource;
 		return true;
 	}
 
@@ -198,9 +198,9 @@ public class OnlineEventsVO {
 		protected override void Parse(string raw, int level = 0) {
 			level = 0;
 			base.Parse(raw, level);
-			int num = this.raws.Length;
-			this.settings = new OnlineEventsVO.SpecialEventParams.SpecialEventSettings[num];
-			for (int i = 0; i < num; i++) {
+			int count = this.raws.Length;
+			this.settings = new OnlineEventsVO.SpecialEventParams.SpecialEventSettings[count];
+			for (int i = 0; i < count; i++) {
 				if (!string.IsNullOrEmpty(this.raws[i])) {
 					// An empty entry leaves a default struct with a null eventId and zero times,
 					// which is still written to XML below.
@@ -215,8 +215,8 @@ public class OnlineEventsVO {
 			}
 			// Settings and XML nodes are paired by position; extra entries on either side are
 			// skipped.
-			int num = UnityEngine.Mathf.Min(this.settings.Length, nodeList.Count);
-			for (int i = 0; i < num; i++) {
+			int count = UnityEngine.Mathf.Min(this.settings.Length, nodeList.Count);
+			for (int i = 0; i < count; i++) {
 				System.Xml.XmlNode xmlNode = nodeList[i];
 				System.Xml.XmlNode childNode = XmlDataHelper.GetChildNode(xmlNode, "data");
 				base.SetNodeValue(xmlNode, "id", this.settings[i].eventId);
@@ -231,12 +231,12 @@ public class OnlineEventsVO {
 			if (nodeList == null || this.settings == null) {
 				return;
 			}
-			int num = UnityEngine.Mathf.Min(this.settings.Length, nodeList.Count);
-			for (int i = 0; i < num; i++) {
+			int count = UnityEngine.Mathf.Min(this.settings.Length, nodeList.Count);
+			for (int i = 0; i < count; i++) {
 				System.Xml.XmlNode xmlNode = nodeList[i];
-				string innerText = xmlNode.SelectSingleNode("id").InnerText;
+				string id = xmlNode.SelectSingleNode("id").InnerText;
 				string rewardCoin = this.settings[i].rewardCoin;
-				if (innerText == rewardId) {
+				if (id == rewardId) {
 					base.SetNodeValue(xmlNode, "rewards", rewardCoin);
 				}
 			}
@@ -251,8 +251,8 @@ public class OnlineEventsVO {
 		/// Times are Unix-style seconds. Returns 1 until the end time has passed; a start time
 		/// still in the future does not make it inactive.
 		/// </summary>
-		private int SpecialEventActiveWithStartTime(long st, long et) {
-			if (st >= et) {
+		private int SpecialEventActiveWithStartTime(long startTime, long endTime) {
+			if (startTime >= endTime) {
 				return 0;
 			}
 			int year = global::System.DateTime.Now.Year;
@@ -265,7 +265,7 @@ public class OnlineEventsVO {
 			// conversion.
 			global::System.DateTime t = new global::System.DateTime(year, month, day, hour, minute, second);
 			long timeStampInSeconds = Ixtefen.Utils.GetTimeStampInSeconds(t);
-			if (timeStampInSeconds >= et) {
+			if (timeStampInSeconds >= endTime) {
 				return 0;
 			}
 			return 1;
@@ -283,13 +283,13 @@ public class OnlineEventsVO {
 			public SpecialEventSettings(string raw) {
 				// Expects id_start_end_reward. Fewer than four parts throw IndexOutOfRange, and
 				// non-numeric times throw FormatException.
-				string[] array = BaseOnlineParams.SplitString(raw, 2);
-				this.eventId = array[0];
-				this.startTime = global::System.Convert.ToInt64(array[1]);
-				this.endTime = global::System.Convert.ToInt64(array[2]);
+				string[] parts = BaseOnlineParams.SplitString(raw, 2);
+				this.eventId = parts[0];
+				this.startTime = global::System.Convert.ToInt64(parts[1]);
+				this.endTime = global::System.Convert.ToInt64(parts[2]);
 				// The reward is stored with '|' because ',' separates events; here it is turned
 				// back into ','.
-				this.rewardCoin = array[3].Replace(BaseOnlineParams.SubSpliter_1, BaseOnlineParams.RootSpliter);
+				this.rewardCoin = parts[3].Replace(BaseOnlineParams.SubSpliter_1, BaseOnlineParams.RootSpliter);
 			}
 		}
 	}

@@ -67,19 +67,19 @@ public class OnlineParamsVO
 		// Top level is split on commas: index 0 is the version and 1 to 6 are the sections, so
 		// fewer than seven fields throws IndexOutOfRange. A non-integer version makes int.Parse
 		// throw before any section is built.
-		string[] spliter = raw.Split(new char[]{','});
-		version = int.Parse(spliter[0]);
+		string[] sections = raw.Split(new char[]{','});
+		version = int.Parse(sections[0]);
 
-		switchParams = new SwitchParams(spliter[1]);
+		switchParams = new SwitchParams(sections[1]);
 
-		basicParams = new BasicParams(spliter[2]);
+		basicParams = new BasicParams(sections[2]);
 
-		hardCoinParams = new HardCoinParams(spliter[3]);
+		hardCoinParams = new HardCoinParams(sections[3]);
 
-		shopPropParams = new ShopPropParams(spliter[4]);
+		shopPropParams = new ShopPropParams(sections[4]);
 
-		quickItemParams = new QuickItemParams(spliter[5]);
-		preBoosterParams = new PreBoosterParams(spliter[6]);
+		quickItemParams = new QuickItemParams(sections[5]);
+		preBoosterParams = new PreBoosterParams(sections[6]);
 
 		// Roadblock sections are not separate fields; they come from the basic section's entries
 		// 12 and 13, so BasicParams must be parsed first.
