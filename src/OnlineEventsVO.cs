@@ -154,9 +154,6 @@ public class OnlineEventsVO {
 			return;
 		}
 		this.source = raw;
-		string[] array = raw.Split(new char[] {
-			BaseOnlineParams.RootSpliter
-		});
 		// The whole text is passed on; SpecialEventParams splits it into events on ','.
 		this.specialEventParams = new OnlineEventsVO.SpecialEventParams(raw);
 		// Saves before isReady is set, so the local copy always matches the last parsed source.
