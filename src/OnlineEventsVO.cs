@@ -27,7 +27,7 @@ public class BaseOnlineParams {
 		case 0:
 			return BaseOnlineParams.RootSpliter;
 		case 1:
-			return '|';
+			return BaseOnlineParams.SubSpliter_1;
 		case 2:
 			return BaseOnlineParams.SubSpliter_2;
 		default:
@@ -61,7 +61,7 @@ public class BaseOnlineParams {
 		return BaseOnlineParams.GetBool(str);
 	}
 
-	protected virtual int[] GetSubIntArray(string[] raw, int index, char spliter = '_') {
+	protected virtual int[] GetSubIntArray(string[] raw, int index, char spliter = BaseOnlineParams.SubSpliter_2) {
 		string str = this.GetSubString(raw, index);
 		return BaseOnlineParams.GetIntArray(str, spliter);
 	}
@@ -81,7 +81,7 @@ public class BaseOnlineParams {
 	/// Returns null for empty input. Parts that do not parse become 0 in place, so the positions
 	/// stay the same.
 	/// </summary>
-	public static int[] GetIntArray(string str, char spliter = '_') {
+	public static int[] GetIntArray(string str, char spliter = BaseOnlineParams.SubSpliter_2) {
 		int[] result = null;
 		if (!string.IsNullOrEmpty(str)) {
 			string[] parts = str.Split(new char[] {

@@ -67,7 +67,7 @@ public class OnlineParamsVO
 		// Top level is split on commas: index 0 is the version and 1 to 6 are the sections, so
 		// fewer than seven fields throws IndexOutOfRange. A non-integer version makes int.Parse
 		// throw before any section is built.
-		string[] sections = raw.Split(new char[]{','});
+		string[] sections = raw.Split(new char[]{BaseOnlineParams.RootSpliter});
 		version = int.Parse(sections[0]);
 
 		switchParams = new SwitchParams(sections[1]);
@@ -531,7 +531,7 @@ public class OnlineParamsVO
 
 			// Reads the whole raw value as a '_'-separated int list, for example "10_25_40" gives
 			// three roadblock thresholds in node order.
-			unlockStars = GetIntArray(raw, '_');
+			unlockStars = GetIntArray(raw, BaseOnlineParams.SubSpliter_2);
 		}
 
 		public void UpdateNodeList( XmlNodeList nodeList )
@@ -558,7 +558,7 @@ public class OnlineParamsVO
 		{
 			base.Parse (raw, level);
 
-			unlockFriendPoints = GetIntArray(raw, '_');
+			unlockFriendPoints = GetIntArray(raw, BaseOnlineParams.SubSpliter_2);
 		}
 
 		public void UpdateNodeList( XmlNodeList nodeList )
