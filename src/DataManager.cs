@@ -3035,8 +3035,8 @@ public class DataManager
     private void InitLastQuitDay()
     {
         int lastDay = PlayerPrefs.GetInt(LastQuitDay);
-        int day, month, year;
-        Utils.GetTimeWithDay(Utils.GetGMTInSeconds(), out day, out month, out year);
+        int day, hour, minute;
+        Utils.GetTimeWithDay(Utils.GetGMTInSeconds(), out day, out hour, out minute);
         if (lastDay != day)
         {
             AdManager.Instance.energyVideoAdPlay = 0;

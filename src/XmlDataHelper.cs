@@ -45,31 +45,31 @@ public class XmlDataHelper
 
 	public static int GetIntFromChild(XmlNode node, string key)
 	{
-		string refreshTime = GetStringFromChild(node, key);
-        if (String.IsNullOrEmpty(refreshTime)) return 0;
+		string text = GetStringFromChild(node, key);
+        if (String.IsNullOrEmpty(text)) return 0;
 
 
 	    // int.Parse throws on non-numeric text and parses with the current culture. The double
 	    // and float getters below also throw on non-numeric text but parse with the invariant culture.
-	    return int.Parse(refreshTime);
+	    return int.Parse(text);
 	}
 
     public static double GetDoubleFromChild(XmlNode node, string key)
     {
-        string refreshTime = GetStringFromChild(node, key);
-        if (String.IsNullOrEmpty(refreshTime)) return 0;
+        string text = GetStringFromChild(node, key);
+        if (String.IsNullOrEmpty(text)) return 0;
 
 
-        return double.Parse(refreshTime, CultureInfo.InvariantCulture);
+        return double.Parse(text, CultureInfo.InvariantCulture);
     }
 
     public static float GetFloatFromChild(XmlNode node, string key)
     {
-        string refreshTime = GetStringFromChild(node, key);
-        if (String.IsNullOrEmpty(refreshTime)) return 0f;
+        string text = GetStringFromChild(node, key);
+        if (String.IsNullOrEmpty(text)) return 0f;
 
 
-        return float.Parse(refreshTime, CultureInfo.InvariantCulture);
+        return float.Parse(text, CultureInfo.InvariantCulture);
     }
 
 	public static bool GetBoolFromChild(XmlNode node, string key)
