@@ -199,7 +199,7 @@ public class DataManager
         _lastDownloadedLevelDataVersion = PlayerPrefs.HasKey(lastDownloadedLevelDataVerKey)? PlayerPrefs.GetInt(lastDownloadedLevelDataVerKey): -1;
         _lastDownloadedGameSettingsVersion = PlayerPrefs.HasKey(lastDownloadedGameSettingsVerKey)? PlayerPrefs.GetInt(lastDownloadedGameSettingsVerKey): -1;
 
-        _remoteNotificationRegisteredOnce = PlayerPrefs.GetInt(remoteNotificationRegisteredOnceKey) == 1? true: false;
+        _remoteNotificationRegisteredOnce = PlayerPrefs.GetInt(remoteNotificationRegisteredOnceKey) == 1;
         _welcomeSocialPopupLastShowTime = PlayerPrefs.HasKey(welcomeSocialPopupLastShowTimeKey)? long.Parse(PlayerPrefs.GetString(welcomeSocialPopupLastShowTimeKey)): 0;
 
         _userData = new UserData(_currentPlayerId, this);
@@ -3199,8 +3199,7 @@ public class DataManager
     //SetHardCoinBuySettings
     private void SetHardCoinBuySettings(XmlNode rootNode)
     {
-        int id = 0;
-        id = (int)RechargeChannel.APL;
+        int id = (int)RechargeChannel.APL;
 
         string p = "hardCoin_" + id;
         hardCoinNodeList = rootNode.SelectNodes(p);
@@ -3247,8 +3246,7 @@ public class DataManager
     //SetGiftPackSettings
     private void SetGiftPackSettings(XmlNode rootNode)
     {
-        string platForm = "ios";
-        platForm = "android";
+        string platForm = "android";
 
         // Only pack_android nodes are read.
         string p = "pack_" + platForm;
@@ -3266,8 +3264,7 @@ public class DataManager
     //SetQuickItemSettings
     private void SetQuickItemSettings(XmlNode rootNode)
     {
-        int id = 0;
-        id = (int)RechargeChannel.APL;
+        int id = (int)RechargeChannel.APL;
 
         string p = "quickItem_" + id;
         quickItemNodeList = rootNode.SelectNodes(p);

@@ -74,9 +74,7 @@ public class XmlDataHelper
 
 	public static bool GetBoolFromChild(XmlNode node, string key)
 	{
-		string flag = GetStringFromChild(node, key);
-
-		return ParseBool(flag);
+		return ParseBool(GetStringFromChild(node, key));
 
 
 	}
@@ -185,8 +183,7 @@ public class XmlDataHelper
 	public static XmlNode CreateEmptyNode(XmlDocument doc, string nodeName)
 	{
 		// The node has no namespace and stays detached until appended.
-		XmlNode node = doc.CreateNode (XmlNodeType.Element,nodeName,string.Empty);
-		return node;
+		return doc.CreateNode (XmlNodeType.Element,nodeName,string.Empty);
 	}
 
 
