@@ -127,7 +127,7 @@ public class UserData
 	public UserData(string playerId, DataManager dataManager)
 	{
 		this.playerId = string.IsNullOrEmpty(playerId) ? guestPlayerName : playerId;
-		string xml = UserDataIO.LoadFile(UserDataIO.saveSubFix + this.playerId);
+		string xml = UserDataIO.LoadFile(UserDataIO.savePrefix + this.playerId);
 		if (xml != null)
 		{
 			LoadXML(xml);
@@ -174,7 +174,7 @@ public class UserData
 	public void Save()
 	{
 		_updateTimeStamp = Utils.GetGMTInSeconds();
-		bool success = UserDataIO.SaveFile(ToXMLString(), UserDataIO.saveSubFix + playerId);
+		bool success = UserDataIO.SaveFile(ToXMLString(), UserDataIO.savePrefix + playerId);
 
 		bool anyLevelStatusChanged = false;
 		foreach (LevelSetProgress levelSet in new List<LevelSetProgress>(_levelSets.Values))

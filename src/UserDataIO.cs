@@ -15,7 +15,7 @@ public static class UserDataIO
 {
     public const string backupSubFix = "_Backup";
     public const string backupTempFix = "_Tmp";
-    public const string saveSubFix = "UserData_";
+    public const string savePrefix = "UserData_";
 
     private static string checksumSubFix = "_CheckSum";
 
@@ -298,12 +298,12 @@ public static class UserDataIO
     public static bool IsSaveExist(string playerId)
     {
         // The main save name is "UserData_" plus the player id.
-        return FileUtils.IsFileExists(saveSubFix + playerId);
+        return FileUtils.IsFileExists(savePrefix + playerId);
     }
 
     public static bool IsSaveBackupExist(string playerId)
     {
-        return FileUtils.IsFileExists(saveSubFix + playerId + backupSubFix);
+        return FileUtils.IsFileExists(savePrefix + playerId + backupSubFix);
     }
 
     

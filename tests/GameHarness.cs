@@ -262,7 +262,7 @@ public sealed class GameHarness : IDisposable
 
 	// The current player's save file, and what it holds as written (the tests' codec passes it through).
 	public string saveFile {
-		get { return Path.Combine(dataFolder, UserDataIO.saveSubFix + DataManager.Instance.userData.playerId); }
+		get { return Path.Combine(dataFolder, UserDataIO.savePrefix + DataManager.Instance.userData.playerId); }
 	}
 
 	public string SavedUserData()

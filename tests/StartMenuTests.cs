@@ -131,7 +131,7 @@ public class StartMenuTests
 			menu = LogIn(game, menu, "QQ Login", "qq-2");
 			Assert.Equal("qq-2", DataManager.Instance.currentPlayerId);
 			Assert.Equal(startCoins, DataManager.Instance.hardCoin);
-			Assert.True(System.IO.File.Exists(System.IO.Path.Combine(game.dataFolder, UserDataIO.saveSubFix + UserData.guestPlayerName)));
+			Assert.True(System.IO.File.Exists(System.IO.Path.Combine(game.dataFolder, UserDataIO.savePrefix + UserData.guestPlayerName)));
 			DataManager.Instance.hardCoin = startCoins + 20;
 
 			LogOut(game);
