@@ -271,7 +271,7 @@ public class RewardManager
     {
         long nowTime = Ixtefen.Utils.GetGMTInSeconds();
         UserData userData = dataManager.userData;
-        List<string> toBeDeletedOfferIds = null;
+        List<string> staleRewardIds = null;
         List<TimedRewardStatusData> timedStatusList = userData.timedRewardsStatus;
         if (timedStatusList != null && timedLevelRewards != null)
         {
@@ -285,9 +285,9 @@ public class RewardManager
                 {
                     // Ids are collected first and removed after the loop, so the status list is
                     // not modified while it is being indexed.
-                    if (toBeDeletedOfferIds == null)
-                        toBeDeletedOfferIds = new List<string>();
-                    toBeDeletedOfferIds.Add(timedStatus.id);
+                    if (staleRewardIds == null)
+                        staleRewardIds = new List<string>();
+                    staleRewardIds.Add(timedStatus.id);
                     changed = true;
                     continue;
                 }
@@ -300,9 +300,9 @@ public class RewardManager
                     }
                 }
             }
-            if (toBeDeletedOfferIds != null)
+            if (staleRewardIds != null)
             {
-                foreach (string id in toBeDeletedOfferIds)
+                foreach (string id in staleRewardIds)
                     dataManager.userData.RemoveTimedLevelRewardStatus(id, false);
             }
             if (changed)
