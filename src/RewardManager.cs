@@ -152,7 +152,7 @@ public class RewardManager
             int triggerLevel = int.Parse(reward.Attributes.GetNamedItem("triggerLevel").Value);
             // Any levelMode other than exactly "Casual", including a different letter case, is
             // read as Arcade.
-            LevelMode levelMode = (LevelMode)(reward.Attributes.GetNamedItem("levelMode").Value == "Casual" ? LevelMode.Casual : LevelMode.Arcade);
+            LevelMode levelMode = reward.Attributes.GetNamedItem("levelMode").Value == "Casual" ? LevelMode.Casual : LevelMode.Arcade;
             // Duration is in seconds, the same unit as the GMT clock it is added to when checking
             // expiry.
             long duration = long.Parse(reward.Attributes.GetNamedItem("dur").Value);
