@@ -373,9 +373,8 @@ public class GameAPI : MonoBehaviour {
 			string itemKey = (string)boosterBuyData["key"];
 			int count = (int)boosterBuyData["count"];
 			int bouns = (int)boosterBuyData["countBouns"];
-			// The value is stored as a boxed PayType, and the cast back relies on PayType being
-			// backed by int.
-			PayType payType = (PayType)(int)boosterBuyData["payType"];
+			// The value is stored as a boxed PayType and is unboxed straight back to it.
+			PayType payType = (PayType)boosterBuyData["payType"];
 			print ("aaaaaaaaaaaaaaa   " + payType + " aaaaaaaaaaaaaaaaa  " + bouns);
 			if (payType == PayType.channel)
 			{
