@@ -67,10 +67,10 @@ public class CheatManager : MonoBehaviour
 		public string playerID {
 				get {
 						// Same PlayerPrefs key that DeletePlayerID removes.
-						return PlayerPrefs.GetString ("CurrentPlayerId", string.Empty);
+						return PlayerPrefs.GetString (DataManager.KeyPlayerIdStoreKey, string.Empty);
 				}
 				set {
-						PlayerPrefs.SetString ("CurrentPlayerId", value);
+						PlayerPrefs.SetString (DataManager.KeyPlayerIdStoreKey, value);
 						PlayerPrefs.Save ();
 				}
 		}
@@ -182,7 +182,7 @@ public class CheatManager : MonoBehaviour
 
 		void InitPlayerID ()
 		{
-				string userId = PlayerPrefs.GetString ("CurrentPlayerId", string.Empty);
+				string userId = PlayerPrefs.GetString (DataManager.KeyPlayerIdStoreKey, string.Empty);
 				if (string.IsNullOrEmpty (userId)) {
 						Debug.Log (">>>> Can't Find UserID");
 				}
@@ -192,7 +192,7 @@ public class CheatManager : MonoBehaviour
 
 		public void DeletePlayerID ()
 		{
-				PlayerPrefs.DeleteKey ("CurrentPlayerId");
+				PlayerPrefs.DeleteKey (DataManager.KeyPlayerIdStoreKey);
 				PlayerPrefs.Save ();
 		}
 

@@ -457,7 +457,7 @@ public class EnergyBuyPopupContent : EnergyBuyBasePopupContent
 
             // The start time of the video is stored in GMT seconds, so the cooldown survives
             // restarts and the timer starts from the same value.
-            PlayerPrefs.SetString("VideoADEngery", Utils.GetGMTInSeconds().ToString());
+            PlayerPrefs.SetString(DataManager.videoADEngery, Utils.GetGMTInSeconds().ToString());
             StartVideoADEngeryTimer(Utils.GetGMTInSeconds());
 
             UpdateAll(true);

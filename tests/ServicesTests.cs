@@ -24,7 +24,7 @@ public class ServicesTests
 					System.IO.File.WriteAllBytes(System.IO.Path.Combine(game.resourcesFolder, "Bundle", "Android", "Event_Weekly.bytes"), new byte[] { 1, 2, 3 });
 				}
 				long now = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-				PlayerPrefs.SetString("islash_cn_event_local", "weekly_" + (now - 3600) + "_" + (now + 86400) + "_3|10086");
+				PlayerPrefs.SetString(OnlineEventsVO.KEY_LOCAL_DATA, "weekly_" + (now - 3600) + "_" + (now + 86400) + "_3|10086");
 				game.StartAtMenu();
 				GameHarness.FinishLevels(5);
 				MapMenu mapMenu = game.OpenMap();
