@@ -226,9 +226,9 @@ public class DPlusEventManager{
 	
 	public static bool isUserHasAppData{
 		get{
-			bool a = PlayerWithKey(DPEvent.Application_time_open);
-			if(!a) InitAllPlayerValue();
-			return a;
+			bool hasAppData = PlayerWithKey(DPEvent.Application_time_open);
+			if(!hasAppData) InitAllPlayerValue();
+			return hasAppData;
 		}
 	}
 	

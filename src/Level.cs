@@ -20,8 +20,8 @@ public class Level
     {
         if (!string.IsNullOrEmpty(levelSetKey))
         {
-            Array a = Enum.GetValues(typeof(LevelMode));
-            foreach (LevelMode mode in a)
+            Array levelModes = Enum.GetValues(typeof(LevelMode));
+            foreach (LevelMode mode in levelModes)
             {
                 int index = levelSetKey.IndexOf(mode.ToString());
                 if (index >= 0)
