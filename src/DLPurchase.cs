@@ -23,8 +23,7 @@ public class DLPurchase
     {
         foreach (XmlNode childNodeIterator in node.ChildNodes)
         {
-            string key;
-            switch (key = childNodeIterator.Name)
+            switch (childNodeIterator.Name)
             {
                 case "uniformId":
                     _uniformId = childNodeIterator.InnerText;

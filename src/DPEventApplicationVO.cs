@@ -68,9 +68,7 @@ public class DPEventApplicationVO
 
 	public static int nowTimeStamp {
 		get {
-			DateTime now = System.DateTime.Now;
-			int nowTS = ConvertDateTimeInt (now);
-			return nowTS;
+			return ConvertDateTimeInt (System.DateTime.Now);
 		}
 	}
 
@@ -140,8 +138,7 @@ public class DPEventApplicationVO
 			if (!PlayerPrefs.HasKey(_momoTrackingIdKey)) {
 				PlayerPrefs.SetInt (_momoTrackingIdKey, 0);
 			}
-			int appUpdate = PlayerPrefs.GetInt (_momoTrackingIdKey);
-			return appUpdate;
+			return PlayerPrefs.GetInt (_momoTrackingIdKey);
 		}
 		set {
 			if (!PlayerPrefs.HasKey (_momoTrackingIdKey)) {

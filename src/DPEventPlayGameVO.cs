@@ -85,11 +85,8 @@ public class DPEventPlayGameVO
 	{
 		// Elapsed seconds since time_play_start, using GMT time from Ixtefen.Utils.
 		get{
-			long GMT_time_now = Ixtefen.Utils.GetGMTInSeconds();
-			long time = GMT_time_now - time_play_start;
 			// Convert.ToInt32 throws OverflowException if the difference does not fit in an int.
-			int t = System.Convert.ToInt32(time);
-			return t;
+			return System.Convert.ToInt32(Ixtefen.Utils.GetGMTInSeconds() - time_play_start);
 		}
 	}
 	//本关游戏开始时间
@@ -210,8 +207,7 @@ public class DPEventPlayGameVO
 			if (!PlayerPrefs.HasKey(_momoTrackingIdKey)) {
 				PlayerPrefs.SetInt (_momoTrackingIdKey, 0);
 			}
-			int appUpdate = PlayerPrefs.GetInt (_momoTrackingIdKey);
-			return appUpdate;
+			return PlayerPrefs.GetInt (_momoTrackingIdKey);
 		}
 		set {
 			// When the key is absent, the setter writes 0 and ignores value.
