@@ -256,15 +256,15 @@ public class CNCoinBuyPopupItemAndroid : MonoBehaviour
     void On_ButtonUp(Button button)
     {
 		if (onItemButtonClick != null) {
-			bool isBuyUsingSeven = false;
+			bool isUsingCarriers = false;
 			// The match is on the GameObject name, so renaming a button in the scene changes the
 			// payment path without a compile error.
 			switch(button.name){
 			case "Purchase Button Carrires":
-				isBuyUsingSeven = true;
+				isUsingCarriers = true;
 				break;
 			case "Purchase Button Channel":
-				isBuyUsingSeven = false;
+				isUsingCarriers = false;
 				// Only the channel path sets this flag, and nothing here clears it.
 				CNShopDataManager.Instance.isAndroidHardCoinBuyWithBonus = true;
 				break;
@@ -273,7 +273,7 @@ public class CNCoinBuyPopupItemAndroid : MonoBehaviour
 			}
 			// An unmatched button name falls through and sends false, the same as the channel
 			// button, but without setting the flag.
-			onItemButtonClick (itemDataVO.itemIndex, this.hardCoinCost, isBuyUsingSeven);
+			onItemButtonClick (itemDataVO.itemIndex, this.hardCoinCost, isUsingCarriers);
 		} else {
             Debug.LogError("Item Do Not Exist Now!!!!!!!!!!");
         }

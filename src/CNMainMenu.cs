@@ -162,26 +162,26 @@ public class CNMainMenu : MonoBehaviour
 		float outerEdgeX = Device.orthoScreenWidth * 0.5f - Config.uiContentMargin;
 		
 		//Help Button
-		Vector3 scrA = btnHelp.transform.position;
+		Vector3 buttonPos = btnHelp.transform.position;
 		// Help and About align on the left edge, Settings and More Game on the right; only x
 		// changes, y and z stay as set in the scene.
-		scrA.x = -outerEdgeX + btnHelp.size.x*0.5f;
-		btnHelp.transform.position = scrA;
+		buttonPos.x = -outerEdgeX + btnHelp.size.x*0.5f;
+		btnHelp.transform.position = buttonPos;
 
 		// Setting Button
-		scrA = btnSettings.transform.position;
-		scrA.x = outerEdgeX - btnSettings.size.x*0.5f;
-		btnSettings.transform.position = scrA;
+		buttonPos = btnSettings.transform.position;
+		buttonPos.x = outerEdgeX - btnSettings.size.x*0.5f;
+		btnSettings.transform.position = buttonPos;
 
 		// About Button
-		scrA = btnAbout.transform.position;
-		scrA.x = -outerEdgeX + btnAbout.size.x*0.5f;
-		btnAbout.transform.position = scrA;
+		buttonPos = btnAbout.transform.position;
+		buttonPos.x = -outerEdgeX + btnAbout.size.x*0.5f;
+		btnAbout.transform.position = buttonPos;
 
 		// More Game Button
-		scrA = btnMoreGame.transform.position;
-		scrA.x = outerEdgeX - btnMoreGame.size.x*0.5f;
-		btnMoreGame.transform.position = scrA;
+		buttonPos = btnMoreGame.transform.position;
+		buttonPos.x = outerEdgeX - btnMoreGame.size.x*0.5f;
+		btnMoreGame.transform.position = buttonPos;
 
 		//GooglePlay GameServiceLoginButton
 		btnGooglePlay.gameObject.SetActive(false);

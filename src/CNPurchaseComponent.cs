@@ -42,11 +42,11 @@ public class CNPurchaseComponent : MonoBehaviour
 	{
 		if(bonusCoin == null) { return; }
 
-		for(int iii = 0; iii < bonusCoin.Length; iii++)
+		for(int i = 0; i < bonusCoin.Length; i++)
 		{
-			if(bonusCoin[iii] != null)
+			if(bonusCoin[i] != null)
 			{
-				bonusCoin[iii].gameObject.SetActive(activeIndex);
+				bonusCoin[i].gameObject.SetActive(activeIndex);
 			}
 		}
 	}
@@ -55,11 +55,11 @@ public class CNPurchaseComponent : MonoBehaviour
 	{
 		if(bonusCoin == null) { return; }
 
-		for(int iii = 0; iii < bonusCoin.Length; iii++)
+		for(int i = 0; i < bonusCoin.Length; i++)
 		{
-			if(bonusCoin[iii] != null)
+			if(bonusCoin[i] != null)
 			{
-				bonusCoin[iii].Init(num, nameStr);
+				bonusCoin[i].Init(num, nameStr);
 			}
 		}
 	}
@@ -68,9 +68,9 @@ public class CNPurchaseComponent : MonoBehaviour
 	{
 		if(labelArr == null) { return; }
 
-		for(int iii = 0; iii < labelArr.Length; iii++)
+		for(int i = 0; i < labelArr.Length; i++)
 		{
-			if(labelArr[iii] != null) { labelArr[iii].text = txt; }
+			if(labelArr[i] != null) { labelArr[i].text = txt; }
 		}
 	}
 }
