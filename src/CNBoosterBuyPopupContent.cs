@@ -270,29 +270,29 @@ public class CNBoosterBuyPopupContent : PopupContent
 	/// </summary>
 	private CNBoosterBuyPopupContent.PurchaseStatus PurchaseItem(PayType type)
 	{
-		bool flag = false;
+		bool currencyDiscount = false;
 		if (useCurrency)
 		{
 			Debug.Log (">>>>>>>>>>>>>>>>>>>>RMB Buy Booster: " + boosterType.ToString());
-			bool flag2 = gameAPI.BuyBoosterWithCurrency(boosterType.ToString (), quickItem.settings.itemCount, type, flag, (System.Action<bool, PurchaseCallBackVO>)OnCurrencyPurchaseComplete);
-			if (!flag2)
+			bool currencyPurchaseStarted = gameAPI.BuyBoosterWithCurrency(boosterType.ToString (), quickItem.settings.itemCount, type, currencyDiscount, (System.Action<bool, PurchaseCallBackVO>)OnCurrencyPurchaseComplete);
+			if (!currencyPurchaseStarted)
 			{
 				OnPurchaseError();
 			}
 			// A call that starts returns WaitingForServer; the result arrives through
 			// OnCurrencyPurchaseComplete.
-			return (!flag2) ? CNBoosterBuyPopupContent.PurchaseStatus.Error : CNBoosterBuyPopupContent.PurchaseStatus.WaitingForServer;
+			return (!currencyPurchaseStarted) ? CNBoosterBuyPopupContent.PurchaseStatus.Error : CNBoosterBuyPopupContent.PurchaseStatus.WaitingForServer;
 		}
 		if (inGameItemCost.coinType == CoinType.Hard)
 		{
 			if (inGameItemCost.cost <= dataManager.hardCoin)
 			{
-				bool flag3 = gameAPI.BuyBoosterWithHardCoins(boosterType, inGameItemCost.itemCount, inGameItemCost.cost, OnPurchaseSucceed, OnPurchaseFailed);
-				if (!flag3)
+				bool hardCoinPurchaseStarted = gameAPI.BuyBoosterWithHardCoins(boosterType, inGameItemCost.itemCount, inGameItemCost.cost, OnPurchaseSucceed, OnPurchaseFailed);
+				if (!hardCoinPurchaseStarted)
 				{
 					OnPurchaseError();
 				}
-				return (!flag3) ? CNBoosterBuyPopupContent.PurchaseStatus.Error : CNBoosterBuyPopupContent.PurchaseStatus.WaitingForServer;
+				return (!hardCoinPurchaseStarted) ? CNBoosterBuyPopupContent.PurchaseStatus.Error : CNBoosterBuyPopupContent.PurchaseStatus.WaitingForServer;
 			}
 			return CNBoosterBuyPopupContent.PurchaseStatus.NotEnoughCoin;
 		}

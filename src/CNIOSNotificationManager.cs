@@ -92,12 +92,12 @@ public class CNIOSNotificationManager {
         {
             int _energyTimeWithoutTiming = 0;
             SetEnergyCount();
-            int aminorEnergyCount = maxMajorEnergyCount - majorEnergyCount;
+            int missingMajorEnergyCount = maxMajorEnergyCount - majorEnergyCount;
             int _energyGainTime = dataManager.EnergyGainTime;
-            if (aminorEnergyCount > 0)
+            if (missingMajorEnergyCount > 0)
             {
                 //少一个能量即当前正在计时恢复的这一个，减去一即可。
-                _energyTimeWithoutTiming = (aminorEnergyCount - 1) * _energyGainTime;
+                _energyTimeWithoutTiming = (missingMajorEnergyCount - 1) * _energyGainTime;
             }
             return _energyTimeWithoutTiming;
         }
@@ -236,22 +236,22 @@ public class CNIOSNotificationManager {
 
             DateTime _tomorrow = DateTime.Today.AddDays(1);
             DateTime _dayAfterTomorrow = DateTime.Today.AddDays(2);
-            DateTime _tomorrow15 = _tomorrow.AddHours(setTime);
-            DateTime _dayAfterTomorrow95 = _dayAfterTomorrow.AddHours(setTime);
+            DateTime _tomorrowAtSetTime = _tomorrow.AddHours(setTime);
+            DateTime _dayAfterTomorrowAtSetTime = _dayAfterTomorrow.AddHours(setTime);
 
             // The three flags together mean "strictly after setTime:00:00", checked down to the
             // second.
-            bool flag1 = _iSlashBackgroundHour > setTime;
-            bool flag2 = _iSlashBackgroundHour == setTime && _iSlashBackgroundMinute > 0;
-            bool flag3 = _iSlashBackgroundHour == setTime && _iSlashBackgroundMinute == 0 &&
+            bool afterHour = _iSlashBackgroundHour > setTime;
+            bool afterMinute = _iSlashBackgroundHour == setTime && _iSlashBackgroundMinute > 0;
+            bool afterSecond = _iSlashBackgroundHour == setTime && _iSlashBackgroundMinute == 0 &&
                 _iSlashBackgroundSecond > 0;
-            if (flag1 || flag2 || flag3)
+            if (afterHour || afterMinute || afterSecond)
             {
-                _notificationalTime = _dayAfterTomorrow95;
+                _notificationalTime = _dayAfterTomorrowAtSetTime;
             }
             else
             {
-                _notificationalTime = _tomorrow15;
+                _notificationalTime = _tomorrowAtSetTime;
             }
             return _notificationalTime;
         }
