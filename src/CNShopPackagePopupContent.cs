@@ -97,14 +97,14 @@ public class CNShopPackagePopupContent : PopupContent
         SetPackageTypeBgScaleByType( aItemData.packagePackType );
 
         var _title          = aItemData.packageTitle;
-        var _description    = aItemData.packageContentTitle;
-        var _descript       = aItemData.packageContentDescribe;
+        var _contentTitle   = aItemData.packageContentTitle;
+        var _contentDescription = aItemData.packageContentDescribe;
         var _tagLeft        = aItemData.packageContentLeft;
 
-        var _tagRight       = string.Empty;
-        var _discount       = string.Empty;
+        var _originalPrice  = string.Empty;
+        var _currentPrice   = string.Empty;
 
-        var _percent        = aItemData.packageFakeDiscount;
+        var _priceRatio     = aItemData.packageFakeDiscount;
         
         if ( aItemData.packageCoinType == CoinType.Currency )
         {
@@ -117,21 +117,21 @@ public class CNShopPackagePopupContent : PopupContent
                 _realPrice = _skuSettings.price;
             }
             
-            _percent    = _realPrice / aItemData.packageFakeCost;
-            _tagRight   = aItemData.packageFakeCost.ToString("#0.00");
-            _discount   = _realPrice.ToString("#0.00");
+            _priceRatio     = _realPrice / aItemData.packageFakeCost;
+            _originalPrice  = aItemData.packageFakeCost.ToString("#0.00");
+            _currentPrice   = _realPrice.ToString("#0.00");
         }
         else
         {
-            _tagRight            = aItemData.packageFakeCost.ToString();
-            _discount            = ( aItemData.packageCost ).ToString();
+            _originalPrice       = aItemData.packageFakeCost.ToString();
+            _currentPrice        = ( aItemData.packageCost ).ToString();
         }
         
         this.purchaseKey = aItemData.packageId;
         var _rmb            = "STARTERPACK/BUY_NOW";
         this.popup.SetTitleText(_title);
-        this.titleLabel.text = _description;
-        this.descLabel.text = _descript;
+        this.titleLabel.text = _contentTitle;
+        this.descLabel.text = _contentDescription;
 
         if ( this.descLabel.text == " " )
         {
@@ -153,16 +153,16 @@ public class CNShopPackagePopupContent : PopupContent
         tagVO = new RealAndNewPriceTagVO();
 
         tagVO.realPriceItemStringIndex = true;
-        tagVO.realPriceItemLabelString = _tagRight;
+        tagVO.realPriceItemLabelString = _originalPrice;
 
         tagVO.newPriceItemStringIndex = true;
-        tagVO.newPriceItemLabelString = _discount;
+        tagVO.newPriceItemLabelString = _currentPrice;
         tagVO.isCurrency = aItemData.packageCoinType == CoinType.Currency;
 
         SetPurchasableItem();
 
         // fake off calculation
-        SetDiscountBadge(_percent);
+        SetDiscountBadge(_priceRatio);
 
         SetPurchaseButtonView();
 
@@ -382,9 +382,9 @@ public class CNShopPackagePopupContent : PopupContent
 
         Popup _popup = PopupManager.CreateItemBuyInfoPopup();
         var _content = (ItemBuyInfoPopupContent)_popup.content;
-        var _icon = new IconBadgeSettings(IconBadgeType.None);
+        var _badgeSettings = new IconBadgeSettings(IconBadgeType.None);
         
-        _content.AddItem(this.itemData.packageTitle, this.spriteList[this.contentIndex], _icon, succesfully);
+        _content.AddItem(this.itemData.packageTitle, this.spriteList[this.contentIndex], _badgeSettings, succesfully);
         if ( !succesfully )
         {
             _popup.SetNextPopup( this.popup , true );

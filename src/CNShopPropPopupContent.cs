@@ -237,27 +237,27 @@ public class CNShopPropPopupContent : PopupContent
 
 	void SetAddOrMinusButtonTouch(string btnName,bool touchIndex)
 	{
-		float colorX = 0.0f;
-		float colorY = 0.0f;
-		float colorZ = 0.0f;
-		float colorW = 0.0f;
+		float r = 0.0f;
+		float g = 0.0f;
+		float b = 0.0f;
+		float a = 0.0f;
 		if(touchIndex){
-			colorX = 1.0f;
-			colorY = 1.0f;
-			colorZ = 1.0f;
-			colorW = 1.0f;
+			r = 1.0f;
+			g = 1.0f;
+			b = 1.0f;
+			a = 1.0f;
 		}else{
-			colorX = 0x6B/255.0f;
-			colorY = 0x6B/255.0f;
-			colorZ = 0x6B/255.0f;
-			colorW = 1.0f;
+			r = 0x6B/255.0f;
+			g = 0x6B/255.0f;
+			b = 0x6B/255.0f;
+			a = 1.0f;
 		}
 		if(btnName == "addBtn"){
 			addBtn.SetActive(touchIndex);
-			addBg.color = new Color(colorX,colorY,colorZ,colorW);
+			addBg.color = new Color(r,g,b,a);
 		}else if(btnName == "minusBtn"){
 			minusBtn.SetActive(touchIndex);
-			minusBg.color = new Color(colorX,colorY,colorZ,colorW);
+			minusBg.color = new Color(r,g,b,a);
 		}
 	}
 	
@@ -315,11 +315,11 @@ public class CNShopPropPopupContent : PopupContent
 	
 	#region Purchase
 	private void PurchaseViaCoinPopup () {
-		Popup coinBuyPopup = PopupManager.ShowCNShopTab(CNShopTab.HardCoin);
-		this.coinBuyPopup = (CNHardCoinBuyContent)coinBuyPopup.content;
+		Popup coinPopup = PopupManager.ShowCNShopTab(CNShopTab.HardCoin);
+		this.coinBuyPopup = (CNHardCoinBuyContent)coinPopup.content;
 		this.coinBuyPopup.ItemWaitingForCoinPurchase();
 		this.coinBuyPopup.OnSendBuyInfoPopupItemToOthers += OnSendBuyInfoPopupItemToOthers;
-		popup.SetNextPopup (coinBuyPopup, true);
+		popup.SetNextPopup (coinPopup, true);
 		popup.Close (false);
 		popupDestoryIndex = false;
 		isWaitingCoinPurchase = true;

@@ -34,18 +34,18 @@ public class CNShopSubContentPackage : CNShopSubContent
     {
         get
         {
-            bool shouldICanTouch = true;
+            bool canTouch = true;
 
             if (giftPackItemCanTouchIndex > 0)
             {
-                shouldICanTouch = false;
+                canTouch = false;
             }
             if (giftPackItemCanTouchIndex < 0)
             {
                 Debug.LogError("SET TOUCH INDEX ERROR!!!");
             }
 
-            return shouldICanTouch;
+            return canTouch;
         }
     }
 
@@ -118,19 +118,19 @@ public class CNShopSubContentPackage : CNShopSubContent
     void PackageItemInit(GameObject item, PackType type)
     {
         SubContentPackageItemVO itemData = shopDataManager.GetPackageItemWithType(type);
-        CNPackageBuyPopupItem itemSeting = item.GetComponent<CNPackageBuyPopupItem>();
-        itemSeting.Init(itemData);
+        CNPackageBuyPopupItem packageItem = item.GetComponent<CNPackageBuyPopupItem>();
+        packageItem.Init(itemData);
         // Handlers are only ever added, so running this twice on the same item would open two
         // popups per click.
-        itemSeting.onItemButtonClick += OnItemButtonClick;
+        packageItem.onItemButtonClick += OnItemButtonClick;
     }
 
     void PackageItemInitWithName(GameObject item, PackName argName)
     {
         SubContentPackageItemVO itemData = shopDataManager.GetPackageItemWithName(argName);
-        CNPackageBuyPopupItem itemSeting = item.GetComponent<CNPackageBuyPopupItem>();
-        itemSeting.Init(itemData);
-        itemSeting.onItemButtonClick += OnItemButtonClick;
+        CNPackageBuyPopupItem packageItem = item.GetComponent<CNPackageBuyPopupItem>();
+        packageItem.Init(itemData);
+        packageItem.onItemButtonClick += OnItemButtonClick;
     }
 
     Button LinkPackageItemButton(GameObject item)
@@ -156,12 +156,12 @@ public class CNShopSubContentPackage : CNShopSubContent
     void PurchaseOld(int index)
     {
         Popup popup = null;
-        SubContentPackageItemVO tempData = CNShopDataManager.Instance.GetPackageItemWithIndex(index);
-        if (tempData.packageCoinType == CoinType.Currency && !CNUIShowHelper.IsPurchaseItemShow(tempData.packageCost))
+        SubContentPackageItemVO packageItem = CNShopDataManager.Instance.GetPackageItemWithIndex(index);
+        if (packageItem.packageCoinType == CoinType.Currency && !CNUIShowHelper.IsPurchaseItemShow(packageItem.packageCost))
         {
             Debug.LogError("ERROR!!!!!!!! THE PACKAGE COST IS MORE THEN 30 YUAN!!!!!!!!");
         }
-        popup = PopupManager.CreateShopPackagePopup(tempData, null);
+        popup = PopupManager.CreateShopPackagePopup(packageItem, null);
         popup.Show(true, true);
     }
 

@@ -24,18 +24,18 @@ public class CNShopSubContentProp : CNShopSubContent
     {
         get
         {
-            bool shouldICanTouch = true;
+            bool canTouch = true;
 
             if (giftPackItemCanTouchIndex > 0)
             {
-                shouldICanTouch = false;
+                canTouch = false;
             }
             if (giftPackItemCanTouchIndex < 0)
             {
                 Debug.LogError("SET TOUCH INDEX ERROR!!!");
             }
 
-            return shouldICanTouch;
+            return canTouch;
         }
     }
 
