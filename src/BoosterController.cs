@@ -32,7 +32,7 @@ public class BoosterController : MonoBehaviour
     public GameBoard gameBoard;
 
     // Cloud
-    private bool isCloundOnScreen = false;
+    private bool isCloudOnScreen = false;
     private bool isWindTutorialCompleted = false;
 
     // Bomb
@@ -521,7 +521,7 @@ public class BoosterController : MonoBehaviour
             }
             else if (levelData.settings.cloudEnabled)
             {
-                boosterButton.SetBoosterEnabled(isCloundOnScreen);
+                boosterButton.SetBoosterEnabled(isCloudOnScreen);
             }
             else
             {
@@ -572,7 +572,7 @@ public class BoosterController : MonoBehaviour
                 isEnabled = (gameController.ironObjectCount > 0 && powerUpController.activeBooster != BoosterType.PowerSlash) ? true : false;
                 break;
             case BoosterType.DragonBreath:
-                isEnabled = (LevelData.HasFireObstacle(gameController.levelData) || isCloundOnScreen) ? true : false;
+                isEnabled = (LevelData.HasFireObstacle(gameController.levelData) || isCloudOnScreen) ? true : false;
                 break;
             default:
                 return false;

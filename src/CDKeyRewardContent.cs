@@ -25,7 +25,7 @@ public class CDKeyRewardContent : PopupContent
 
         btnOK.text = I2.Loc.LocalizationManager.GetTermTranslation("BUTTON/OK");
         dataManager = DataManager.Instance;
-        rewardList = NewGetCDKeyRewardSettings(rewardDic);
+        rewardList = ParseRewards(rewardDic);
 
         int count = Mathf.Min(rewardList.Count, 6);
         float[] y = new float[2];
@@ -79,14 +79,14 @@ public class CDKeyRewardContent : PopupContent
             // i/3 picks the row, so items 0 to 2 go on y[0] and 3 to 5 on y[1].
             objIcon.transform.localPosition = new Vector3(x[i], y[i/3], 0f);
             IconCDkeyReward icon = objIcon.GetComponent<IconCDkeyReward>();
-            icon.icon.sprite = spriteList[GetSprite(rewardList[i].name)];
+            icon.icon.sprite = spriteList[GetSpriteIndex(rewardList[i].name)];
             icon.lable.text = "x" + rewardList[i].amount;
         }
         // Rewards are granted as soon as the popup is built, not when OK is pressed.
         GetCDKeyReward();
     }
 
-    private List<CDKeyRewrdData> NewGetCDKeyRewardSettings(Dictionary<string, object> dic)
+    private List<CDKeyRewrdData> ParseRewards(Dictionary<string, object> dic)
     {
         List<CDKeyRewrdData> arr = new List<CDKeyRewrdData>();
         foreach (string key in dic.Keys)
@@ -104,7 +104,7 @@ public class CDKeyRewardContent : PopupContent
     /// <summary>
     /// Index into spriteList, so the list order must match; unknown names fall back to index 0.
     /// </summary>
-    private int GetSprite(string name)
+    private int GetSpriteIndex(string name)
     {
         switch (name)
         {

@@ -91,7 +91,7 @@ public class CNButtonAdVideo : CNMapSideButton
     private void SetAdBtnState(AdVideoState arg)
     {
         adVideoState = arg;
-        bool setBtnGrayIndex = false;
+        bool useFullColor = false;
         bool setBtnTouchAbleIndex = false;
         bool setTitleTextIndex = true;
         string titleLabelText = string.Empty;
@@ -107,8 +107,8 @@ public class CNButtonAdVideo : CNMapSideButton
 
             case AdVideoState.Enable:
 
-                // The flag name is inverted: true means full white, false means the 107/255 grey.
-                setBtnGrayIndex = true;
+                // Full white; the other visible states use the 107/255 grey.
+                useFullColor = true;
                 setBtnTouchAbleIndex = true;
                 titleLabelText = I2.Loc.LocalizationManager.GetTermTranslation("GENERAL/FREE_TO_RECEIVE");
                 videoMiniLabel.gameObject.SetActive(true);
@@ -121,7 +121,7 @@ public class CNButtonAdVideo : CNMapSideButton
 
             case AdVideoState.CoolDowning:
 
-                setBtnGrayIndex = false;
+                useFullColor = false;
                 setBtnTouchAbleIndex = true;
                 // The title is left untouched because the countdown coroutine writes the timer
                 // text into it.
@@ -131,7 +131,7 @@ public class CNButtonAdVideo : CNMapSideButton
 
             case AdVideoState.VideoOver:
 
-                setBtnGrayIndex = false;
+                useFullColor = false;
                 setBtnTouchAbleIndex = true;
                 titleLabelText = string.Empty;
                 StartRewardCD();
@@ -141,7 +141,7 @@ public class CNButtonAdVideo : CNMapSideButton
                 break;
 
             case AdVideoState.ShowingAd:
-                setBtnGrayIndex = false;
+                useFullColor = false;
                 setBtnTouchAbleIndex = false;
                 titleLabelText = string.Empty;
                 break;
@@ -150,7 +150,7 @@ public class CNButtonAdVideo : CNMapSideButton
                 break;
         }
 
-        SetAdBtnView(setBtnGrayIndex,
+        SetAdBtnView(useFullColor,
             setBtnTouchAbleIndex,
             setTitleTextIndex,
             titleLabelText,
@@ -158,7 +158,7 @@ public class CNButtonAdVideo : CNMapSideButton
            );
     }
 
-    private void SetAdBtnView(bool setBtnGrayIndex,
+    private void SetAdBtnView(bool useFullColor,
                               bool setBtnTouchAbleIndex,
                               bool setTitleTextIndex,
                               string titleLabelText,
@@ -167,7 +167,7 @@ public class CNButtonAdVideo : CNMapSideButton
     {
         if (showAdBtnIndex)
         {
-            SetButtonVideoColor(setBtnGrayIndex);
+            SetButtonVideoColor(useFullColor);
 
             button.isActive = setBtnTouchAbleIndex;
 
@@ -184,14 +184,14 @@ public class CNButtonAdVideo : CNMapSideButton
         }
     }
 
-    private void SetButtonVideoColor(bool colorIndex)
+    private void SetButtonVideoColor(bool fullColor)
     {
         float r = 0f;
         float g = 0f;
         float b = 0f;
         float a = 0f;
 
-        if (colorIndex)
+        if (fullColor)
         {
             r = 1f;
             g = 1f;

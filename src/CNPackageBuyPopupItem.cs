@@ -86,8 +86,8 @@ public class CNPackageBuyPopupItem : MonoBehaviour {
 
 	private void InitLabelChildView(GameObject obj)
 	{
-		TextMeshPro numLabel = obj.GetComponent<TextMeshPro>();
-		numLabel.text = itemData.packageTitle;
+		TextMeshPro nameLabel = obj.GetComponent<TextMeshPro>();
+		nameLabel.text = itemData.packageTitle;
 	}
 
 	private void InitPackageNum(GameObject obj){

@@ -148,11 +148,11 @@ public class CNRoadblockContent : PopupContent
 			popup.Close(false, true);
 			isWaitingCoinPurchase = true;
 		} else {
-			Popup clshopPopup =  PopupManager.ShowCNShopTab(CNShopTab.Prop);
-			CNShopContent clshopcontent = clshopPopup.content as CNShopContent;
+			Popup shopPopup =  PopupManager.ShowCNShopTab(CNShopTab.Prop);
+			CNShopContent shopContent = shopPopup.content as CNShopContent;
 			// The shop reports dragged content so this popup can be queued to reappear after it.
-			clshopcontent.OnDragContent += OnDragContent;
-			popup.SetNextPopup(clshopPopup, true);
+			shopContent.OnDragContent += OnDragContent;
+			popup.SetNextPopup(shopPopup, true);
 			popup.Close(false, true);
 			isWaitingCoinPurchase = true;
 		}

@@ -25,9 +25,9 @@ public class CNShareFriendButton : CNMapSideButton {
              Debug.LogError("ERROR!!!!!!!! THE PACKAGE COST IS MORE THEN 30 YUAN!!!!!!!!");
          }
 
-         Popup startPackagePopup = PopupManager.CreateCNShareFriendContent();
-         startPackagePopup.Show(true, true);
-         OnOpenNewPopup(startPackagePopup);
+         Popup sharePopup = PopupManager.CreateCNShareFriendContent();
+         sharePopup.Show(true, true);
+         OnOpenNewPopup(sharePopup);
     }
     #region event
 

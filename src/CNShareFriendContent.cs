@@ -80,9 +80,9 @@ public class CNShareFriendContent : PopupContent {
 		return Utils.CreateUrl (severUrl, dic);
 	}
 
-	IEnumerator GetString(string Lastresult,UrlCallBack OnUrlCallBack=null)
+	IEnumerator GetString(string url,UrlCallBack OnUrlCallBack=null)
 	{
-		WWW www = new WWW(Lastresult);   
+		WWW www = new WWW(url);   
 		while (!www.isDone) {
 			yield return www;
 			Debug.Log (www.text);
