@@ -414,7 +414,7 @@ public abstract class BaseObstacle : MoveableObject
 
 		if (prefab != null)
 		{
-			Transform anim = (Instantiate(prefab) as GameObject).transform;
+			Transform anim = Instantiate(prefab).transform;
 
 			anim.parent = _boundaryShape.fxContainer;
 

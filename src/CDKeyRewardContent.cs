@@ -74,7 +74,7 @@ public class CDKeyRewardContent : PopupContent
         
         for (int i = 0; i < count; i++)
         {
-            GameObject objIcon = GameObject.Instantiate(iconCDkeyRewardPrefab) as GameObject;
+            GameObject objIcon = GameObject.Instantiate(iconCDkeyRewardPrefab);
             objIcon.transform.parent = transform;
             // i/3 picks the row, so items 0 to 2 go on y[0] and 3 to 5 on y[1].
             objIcon.transform.localPosition = new Vector3(x[i], y[i/3], 0f);

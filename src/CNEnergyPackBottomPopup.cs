@@ -46,7 +46,7 @@ public class CNEnergyPackBottomPopup : BottomPopup
 
     private CNEnergyPackItem CreatePackItem(EnergyPack type)
     {
-        GameObject packItem = GameObject.Instantiate(energyPackItemPrefab) as GameObject;
+        GameObject packItem = GameObject.Instantiate(energyPackItemPrefab);
         CNEnergyPackItem packItemComponent = packItem.GetComponent<CNEnergyPackItem>();
         packItemComponent.Init(type, new Action<CNEnergyPackItem>(OnItemClicked));
 

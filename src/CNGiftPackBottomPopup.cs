@@ -71,7 +71,7 @@ public class CNGiftPackBottomPopup : BottomPopup
 
     private void InitButtonLabel()
     {
-        CNCoinandRmbLabel tempButtonLabel = GameObject.Instantiate(this.buttonLabel) as CNCoinandRmbLabel;
+        CNCoinandRmbLabel tempButtonLabel = GameObject.Instantiate(this.buttonLabel);
         tempButtonLabel.name = "Btn Label";
         tempButtonLabel.transform.parent = buttonLabelPlaceholder;
         tempButtonLabel.transform.localPosition = new Vector3(0, 0, 0);

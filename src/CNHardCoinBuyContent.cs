@@ -28,7 +28,7 @@ public class CNHardCoinBuyContent : CoinBuyPopupContent {
 			if (!settings[i].enabled || settings[i].amount < neededCoin || !CNUIShowHelper.IsPurchaseItemShow(settings[i].cost)) {
 				continue;
 			}
-			GameObject listItem = (GameObject)Instantiate(listItemPrefabAndroid);
+			GameObject listItem = Instantiate(listItemPrefabAndroid);
 			listItem.name = "hardCoinBuyItem_" + i;
 			listItem.transform.parent = transform;
 			listItem.transform.localPosition = new Vector3(0f, itemStartY - shownCount * itemSpacing, -0.1f);

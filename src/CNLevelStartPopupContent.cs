@@ -232,7 +232,7 @@ public class CNLevelStartPopupContent : PopupContent
             // instead; any other mode leaves the area blank.
             if (settings.gameMode == GameMode.Boss)
             {
-                var reqText = Instantiate(reqTextPrefab) as GameObject;
+                var reqText = Instantiate(reqTextPrefab);
                 reqText.transform.parent = reqContainer;
                 reqText.transform.localPosition = Vector3.zero;
 
@@ -244,7 +244,7 @@ public class CNLevelStartPopupContent : PopupContent
 
     LevelStartReqItem AddRequirementItem(Sprite sprite, string text)
     {
-        var reqItemObject = Instantiate(reqItemPrefab) as GameObject;
+        var reqItemObject = Instantiate(reqItemPrefab);
         reqItemObject.transform.parent = reqContainer;
 
         LevelStartReqItem item = reqItemObject.GetComponent<LevelStartReqItem>();
@@ -367,7 +367,7 @@ public class CNLevelStartPopupContent : PopupContent
             var pos = preBoosterButtons[i].transform.localPosition;
             pos.z = -0.1f;
 
-            var go = GameObject.Instantiate(tagPrefab) as GameObject;
+            var go = GameObject.Instantiate(tagPrefab);
             go.transform.parent = boosterContainer;
 
             Vector3 newPos = preBoosterButtons[i].transform.localPosition;
@@ -441,7 +441,7 @@ public class CNLevelStartPopupContent : PopupContent
 
     PreBoosterButton AddPreBoosterButton(BoosterType type)
     {
-        var boosterBtnObject = Instantiate(boosterBtnPrefab) as GameObject;
+        var boosterBtnObject = Instantiate(boosterBtnPrefab);
         boosterBtnObject.transform.parent = boosterContainer;
         boosterBtnObject.transform.localPosition = new Vector3(0f, -0.8f, -0.1f);
 
@@ -472,7 +472,7 @@ public class CNLevelStartPopupContent : PopupContent
 
     PreBoosterButton AddPreBoosterButton(PreBoosterType type)
     {
-        var boosterBtnObject = Instantiate(boosterBtnPrefab) as GameObject;
+        var boosterBtnObject = Instantiate(boosterBtnPrefab);
         boosterBtnObject.transform.parent = boosterContainer;
         boosterBtnObject.transform.localPosition = new Vector3(0f, -0.8f, -0.1f);
 

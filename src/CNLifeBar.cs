@@ -67,7 +67,7 @@ public class CNLifeBar : MonoBehaviour {
 		float startAngle = 0.0f;
 
 		for (int i = 0; i < count; i++) {
-			GameObject barObj = Instantiate (lifeBarPrefab) as GameObject;
+			GameObject barObj = Instantiate (lifeBarPrefab);
 			barObj.name = "Bar " + (i + 1);
 
 			bars [i] = barObj;

@@ -64,7 +64,7 @@ public class CNPackageBuyPopupItem : MonoBehaviour {
 	}
 
 	private GameObject CreatePopupChildView(Transform childViewAnchor,GameObject objectChildView,string objName){
-		GameObject obj = GameObject.Instantiate (objectChildView) as GameObject;
+		GameObject obj = GameObject.Instantiate (objectChildView);
 		obj.name = objName;
 		obj.transform.parent = childViewAnchor;
 		obj.transform.localPosition = new Vector3 (0.0f, 0.0f, 0.0f);

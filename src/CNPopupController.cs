@@ -76,7 +76,7 @@ public class CNPopupController : MonoBehaviour
 	CNEnergyPackBottomPopup CreateEnergyPackButtonPopup (Popup popup)
 	{
 		// Instantiate throws if the prefab is null, which is the case after Dispose.
-		GameObject obj = (GameObject)GameObject.Instantiate (energyPackBottomPopupPrefab);
+		GameObject obj = GameObject.Instantiate (energyPackBottomPopupPrefab);
 		if (obj != null) {
 			CNEnergyPackBottomPopup popupComponent = obj.GetComponent<CNEnergyPackBottomPopup> ();
 			popupComponent.Init (popup);

@@ -21,7 +21,7 @@ public class CNRetryCell : MonoBehaviour {
     int len = posNodes.Length;
     failMarks = new CNGameFailMark[len];
     for (; i < len; i++) {
-      GameObject mark = Instantiate (failMarkSrc) as GameObject;
+      GameObject mark = Instantiate (failMarkSrc);
       mark.name = "mark_" + i;
       mark.transform.parent = posNodes [i];
       mark.transform.localPosition = Vector3.zero;

@@ -94,7 +94,7 @@ public class CNShopSubContentCoin : CNShopSubContent
 					continue;
 				}
 			
-				GameObject instantiatedListItemPrefab = (GameObject) Instantiate (usingPrefab);
+				GameObject instantiatedListItemPrefab = Instantiate (usingPrefab);
 		
 				instantiatedListItemPrefab.name = "hardCoinBuyItem_"+i;
 				instantiatedListItemPrefab.transform.parent = coinScroller.content.transform;
