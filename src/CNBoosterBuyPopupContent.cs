@@ -274,7 +274,7 @@ public class CNBoosterBuyPopupContent : PopupContent
 		if (useCurrency)
 		{
 			Debug.Log (">>>>>>>>>>>>>>>>>>>>RMB Buy Booster: " + boosterType.ToString());
-			bool currencyPurchaseStarted = gameAPI.BuyBoosterWithCurrency(boosterType.ToString (), quickItem.settings.itemCount, type, currencyDiscount, (System.Action<bool, PurchaseCallBackVO>)OnCurrencyPurchaseComplete);
+			bool currencyPurchaseStarted = gameAPI.BuyBoosterWithCurrency(boosterType.ToString (), quickItem.settings.itemCount, type, currencyDiscount, OnCurrencyPurchaseComplete);
 			if (!currencyPurchaseStarted)
 			{
 				OnPurchaseError();

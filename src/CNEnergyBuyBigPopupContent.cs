@@ -49,7 +49,7 @@ public class CNEnergyBuyBigPopupContent : EnergyBuyBasePopupContent
         this.isLevel = isLevel;
         this.refillLabel.text = I2.Loc.LocalizationManager.GetTermTranslation("ENERGY/FULL_CHARGE");
         this.watchLabel.text = I2.Loc.LocalizationManager.GetTermTranslation("ENERGY/FREE_ENERGY");
-        this.watchButton.SetText((string)I2.Loc.LocalizationManager.GetTermTranslation("BUTTON/WATCH"));
+        this.watchButton.SetText(I2.Loc.LocalizationManager.GetTermTranslation("BUTTON/WATCH"));
 
         // Base Init runs after the labels are set, so the first UpdateContent it triggers sees
         // localized text already in place.
@@ -123,7 +123,7 @@ public class CNEnergyBuyBigPopupContent : EnergyBuyBasePopupContent
     protected override void EnergyPurchasedViaCoinPopup(CoinBuyPopupContent coinPopup, Popup infoPopup)
     {
         this.SetEnergyPurchaseInfoPopup(infoPopup);
-        infoPopup.SetNextPopup(this.popup as Popup);
+        infoPopup.SetNextPopup(this.popup);
     }
     private void ShowFriendPopup()
     {
@@ -131,8 +131,8 @@ public class CNEnergyBuyBigPopupContent : EnergyBuyBasePopupContent
 
         if (nextPopup != null)
         {
-            nextPopup.SetNextPopup(popup as Popup);
-            popup.SetNextPopup(nextPopup as Popup);
+            nextPopup.SetNextPopup(popup);
+            popup.SetNextPopup(nextPopup);
             popup.Close();
         }
     }

@@ -191,7 +191,7 @@ public class CNEnergyBuyBigPopupContentAndroid : EnergyBuyBasePopupContent
     protected override void EnergyPurchasedViaCoinPopup(CoinBuyPopupContent coinPopup, Popup infoPopup)
     {
         this.SetEnergyPurchaseInfoPopup(infoPopup);
-        infoPopup.SetNextPopup(this.popup as Popup);
+        infoPopup.SetNextPopup(this.popup);
     }
     private void ShowFriendPopup()
     {
@@ -202,8 +202,8 @@ public class CNEnergyBuyBigPopupContentAndroid : EnergyBuyBasePopupContent
             return;
         }
 
-        nextPopup.SetNextPopup(popup as Popup);
-        popup.SetNextPopup(nextPopup as Popup);
+        nextPopup.SetNextPopup(popup);
+        popup.SetNextPopup(nextPopup);
 
         popup.Close();
     }

@@ -249,7 +249,7 @@ public class CNSettingsPopupContent : PopupContent
 				} else {
 					// The cast assumes the Language button is a CircleButton. A Button of any
 					// other type would throw here.
-					ChangeLanguage (((CircleButton)(object)button).currentItemName);
+					ChangeLanguage (((CircleButton)button).currentItemName);
 				}
 			} else {
                 // Toggles the stored flag instead of reading the button's state, so the flag and
