@@ -222,7 +222,7 @@ public class CNEnergyBuyBigPopupContent : EnergyBuyBasePopupContent
                 ShowEnergyRefillVideo();
                 // The start time is both saved to PlayerPrefs and used for the timer, so the video
                 // cooldown can be known after a restart.
-                PlayerPrefs.SetString("VideoADEngery", Ixtefen.Utils.GetGMTInSeconds().ToString());
+                PlayerPrefs.SetString(DataManager.videoADEngery, Ixtefen.Utils.GetGMTInSeconds().ToString());
                 StartVideoADEngeryTimer(Ixtefen.Utils.GetGMTInSeconds());
                 // Redraw right away so the watch button reflects the cooldown that just started.
                 UpdateAll(true);

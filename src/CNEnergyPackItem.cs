@@ -108,7 +108,7 @@ public class CNEnergyPackItem : MonoBehaviour
 		itemAmontLabel.text = Amount.ToString();
 		
 		// pack_0 has different style like "use"
-		if ((int)type == 0) {
+		if (type == EnergyPack.Life) {
 			buttonLabel.text = I2.Loc.LocalizationManager.GetTermTranslation("ENERGY/ENERGY_USE");
 			if (Amount > 0) {
                 buttonLabel.color = Color.white;

@@ -240,7 +240,7 @@ public class CNSaveMeContent : GameHelperContent
         // Runs after the earlier SetPrice, so the button finally shows hardCoinCost in hard coins
         // instead of the currency price.
         SetPriceLabelTxt();
-        Debug.LogWarning("SaveMeCount: " + dataManager.GetInGameItem("SaveMe").count);
+        Debug.LogWarning("SaveMeCount: " + dataManager.GetInGameItem(InGameItemKeys.GetSaveMeKey()).count);
 
         DPEventGameSaveMeCountSetting();
     }
