@@ -99,7 +99,6 @@ public class CNShopPackagePopupContent : PopupContent
         var _title          = aItemData.packageTitle;
         var _contentTitle   = aItemData.packageContentTitle;
         var _contentDescription = aItemData.packageContentDescribe;
-        var _tagLeft        = aItemData.packageContentLeft;
 
         var _originalPrice  = string.Empty;
         var _currentPrice   = string.Empty;
@@ -128,7 +127,6 @@ public class CNShopPackagePopupContent : PopupContent
         }
         
         this.purchaseKey = aItemData.packageId;
-        var _rmb            = "STARTERPACK/BUY_NOW";
         this.popup.SetTitleText(_title);
         this.titleLabel.text = _contentTitle;
         this.descLabel.text = _contentDescription;
