@@ -363,8 +363,7 @@ public class BoosterController : MonoBehaviour
 
     private void ShowPurchasePopup(BoosterType type)
     {
-        bool showGoMarket = false;
-		showGoMarket = true;
+        bool showGoMarket = true;
         Popup popup = PopupManager.CreateBoosterBuyPopup(type, false, false, showGoMarket);
         popup.Show();
     }

@@ -597,8 +597,7 @@ public class CNBoosterBuyPopupContent : PopupContent
 
 		// The platform is fixed to Android, so the iOS component is always hidden and the return
 		// below never happens.
-		string platformName = string.Empty;
-		platformName = "ANDROID";
+		string platformName = "ANDROID";
 		if (coinType == CoinType.Currency) {
 			iOSPurchaseComponent.gameObject.SetActive(platformName == "IOS");
 			androidPurchaseComponent.gameObject.SetActive(platformName == "ANDROID");

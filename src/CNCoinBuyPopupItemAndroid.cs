@@ -176,8 +176,7 @@ public class CNCoinBuyPopupItemAndroid : MonoBehaviour
 		bonusCoin.gameObject.SetActive(itemDataVO.bonusCoinNumber > 0);
 
 		// The Android item always uses the BONUS_STRING_MORE term.
-		string showBonusTips = "STORE/BONUS_STRING";
-		showBonusTips = "STORE/BONUS_STRING_MORE";
+		string showBonusTips = "STORE/BONUS_STRING_MORE";
 
 
 		bonusCoin.Init(itemDataVO.bonusCoinNumber, showBonusTips);

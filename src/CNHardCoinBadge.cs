@@ -8,8 +8,7 @@ public class CNHardCoinBadge : MonoBehaviour {
   public SpriteRenderer bg;
 
   public void Init (string aPresentText) {
-	// The term is translated before display; despite the variable name this is the badge text.
-	string coin = LocalizationManager.GetTermTranslation (aPresentText);
-	presentText.text = coin;
+	// The term is translated before display.
+	presentText.text = LocalizationManager.GetTermTranslation (aPresentText);
   }
 }

@@ -831,9 +831,7 @@ public class CNMainMenu : MonoBehaviour
 	private bool isShowBtnMoreGame { get{ 
 		if(!CNUIShowHelper.IsAndroidPlatform) return true;
 
-		bool getValue = true;
-
-		getValue = CNUIShowHelper.IsAndroidMainChannel;
+		bool getValue = CNUIShowHelper.IsAndroidMainChannel;
 		// 如果是中国联通的计费渠道则不 展示 更多游戏按钮
 		if(Yodo1SDK.publishChannelCode == PublishChannelCode.CU) 
 		{

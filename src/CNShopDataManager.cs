@@ -121,9 +121,6 @@ public class CNShopDataManager {
 	public bool isAndroidHardCoinBuyWithBonus;
 
 	public bool GetHardCoinBuyWithBonus() {
-		bool result = false;
-		result = false;
-		if (result) return true;
 		return isAndroidHardCoinBuyWithBonus;
 	}
 	public void CleanHardCoinBuyWithBonus() {

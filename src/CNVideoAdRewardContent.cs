@@ -18,8 +18,7 @@ public class CNVideoAdRewardContent : PopupContent
     {
         popup.SetTitleText(I2.Loc.LocalizationManager.GetTermTranslation("LEVEL_REWARD/TITLE"));
         descLabel.text = string.Format(I2.Loc.LocalizationManager.GetTermTranslation("CURRENCY/X_COINS"), rewardNum);
-        Sprite sp = itemSpriteLib.GetCoinSpriteWithName("Pack2");
-        icon.sprite = sp;
+        icon.sprite = itemSpriteLib.GetCoinSpriteWithName("Pack2");
         buttonCollect.text = I2.Loc.LocalizationManager.GetTermTranslation("BUTTON/COLLECT");
     }
 
