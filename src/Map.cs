@@ -45,7 +45,7 @@ public class Map : MonoBehaviour
     private float endCloudSpeedFactor = 2f;
     private Vector3 endCloudPosition = new Vector3(0f, 0f, -0.5f);
 
-    private float orthoSize2;
+    private float orthoHeight;
 	private bool inputEnabled = true;
     private bool scrollEnabled = true;
     private bool isScrollAnimPlaying = false;
@@ -141,7 +141,7 @@ public class Map : MonoBehaviour
 		_assetManager = assetManager;
         _mapMenu = mapMenu;
 
-        orthoSize2 = Camera.main.orthographicSize * 2;
+        orthoHeight = Camera.main.orthographicSize * 2;
         mainContainerPos = mainContainer.localPosition;
 
         float pieceCount = mapPieceItems.Count;
@@ -560,9 +560,9 @@ public class Map : MonoBehaviour
         {
             p.color = pointColor;
         }
-        foreach (MapRoadblock p in visibleRoadblocks)
+        foreach (MapRoadblock roadblock in visibleRoadblocks)
         {
-            p.color = pointColor;
+            roadblock.color = pointColor;
         }
         foreach (MapChest c in visibleChests)
         {
@@ -900,7 +900,7 @@ public class Map : MonoBehaviour
         _willUnlockedRoadblockId = null;
     }
 
-    public void OnRoadblockUnlockAnimDidFinish(MapRoadblock point)
+    public void OnRoadblockUnlockAnimDidFinish(MapRoadblock roadblock)
     {
         DoLevelAction();
     }
@@ -1460,13 +1460,13 @@ public class Map : MonoBehaviour
 
         // the processing pieces
         int index = (int)(-scrollPos / realPieceHeight + 0.5f);
-        ClosestIndex(index, asyncLoad);
+        UpdateLoadedPieces(index, asyncLoad);
 		if (showComingSoon)
 		{
-			int i = pieces.Count - 2;
+			int endCloudFirstPiece = pieces.Count - 2;
 			// The end cloud only exists while the last two pieces are in range; it is created
 			// lazily and destroyed once the view moves back down.
-			if (index >= i)
+			if (index >= endCloudFirstPiece)
 			{
 				if (endCloud == null)
 				{
@@ -1478,7 +1478,7 @@ public class Map : MonoBehaviour
 				endCloudPosition.y = Device.orthoScreenHeight * 0.5f - (scrollMin - scrollPos) * endCloudSpeedFactor;
 				endCloud.position = endCloudPosition;
 			}
-			else if (endCloud != null && index < i)
+			else if (endCloud != null && index < endCloudFirstPiece)
 			{
 				Destroy(endCloud.gameObject);
 				endCloud = null;
@@ -1506,7 +1506,7 @@ public class Map : MonoBehaviour
         return pos;
     }
 
-    private void ClosestIndex(int index, bool asyncLoad)
+    private void UpdateLoadedPieces(int index, bool asyncLoad)
     {
         // Work runs only when the nearest piece changes, so calling SetScroll every frame does not
         // reload pieces.
@@ -1567,13 +1567,13 @@ public class Map : MonoBehaviour
         float dragDeltaPosY = gesture.deltaPosition.y;
         // The sample is pixels per second since the last OnDrag stamped dragTime; a zero delta
         // records 0, which the average then ignores.
-        float avgPos = dragDeltaPosY != 0 ? dragDeltaPosY / (Time.time - dragTime) : 0;
-        AddDeltaPos(avgPos);
+        float speedSample = dragDeltaPosY != 0 ? dragDeltaPosY / (Time.time - dragTime) : 0;
+        AddDeltaPos(speedSample);
 
-        // Converts pixels per second into world units per second: orthoSize2 world units span
-        // Screen.height pixels. For example, with orthographic size 5 (orthoSize2 = 10) on a 1000
+        // Converts pixels per second into world units per second: orthoHeight world units span
+        // Screen.height pixels. For example, with orthographic size 5 (orthoHeight = 10) on a 1000
         // px screen, an average of 2000 px/s gives a speed of 20.
-        scrollSpeed = orthoSize2 * (GetAvarageDeltaPos() / Screen.height);
+        scrollSpeed = orthoHeight * (GetAvarageDeltaPos() / Screen.height);
 
         if (scrollSpeed > scrollMaxSpeed)
             scrollSpeed = scrollMaxSpeed;
@@ -1593,13 +1593,13 @@ public class Map : MonoBehaviour
         float dragDeltaPosY = gesture.deltaPosition.y;
         float curTime = Time.time;
 
-        float avgPos = (dragDeltaPosY != 0f) ? dragDeltaPosY / (curTime - dragTime) : 0;
-        AddDeltaPos(avgPos);
+        float speedSample = (dragDeltaPosY != 0f) ? dragDeltaPosY / (curTime - dragTime) : 0;
+        AddDeltaPos(speedSample);
         dragTime = curTime;
 
-        // One screen height of finger travel moves the map by the full camera height orthoSize2,
+        // One screen height of finger travel moves the map by the full camera height orthoHeight,
         // so the content follows the finger one to one.
-        float newScrollPos = scrollPos + orthoSize2 * (dragDeltaPosY / Screen.height);
+        float newScrollPos = scrollPos + orthoHeight * (dragDeltaPosY / Screen.height);
 
         // Past either bound the drag is damped by how far it already sits in the padding: at half
         // of realScrollOffScreenPadding the step is 0.5 * 0.75 of normal, and at the full padding
@@ -1617,7 +1617,7 @@ public class Map : MonoBehaviour
             }
             // Clamped to 0..1 so the factor (1 - offsetPercent) never reverses the drag direction.
             float offsetPercent = Mathf.Clamp(offsetSize / realScrollOffScreenPadding, 0f, 1f);
-            newScrollPos = scrollPos + orthoSize2 * (dragDeltaPosY / Screen.height) * (1 - offsetPercent) * 0.75f;
+            newScrollPos = scrollPos + orthoHeight * (dragDeltaPosY / Screen.height) * (1 - offsetPercent) * 0.75f;
         }
 
         SetScroll(newScrollPos);
@@ -1678,9 +1678,9 @@ public class Map : MonoBehaviour
         {
             point.isActive = enabled;
         }
-        foreach (MapRoadblock point in visibleRoadblocks)
+        foreach (MapRoadblock roadblock in visibleRoadblocks)
         {
-            point.isActive = enabled;
+            roadblock.isActive = enabled;
         }
         foreach (MapChest chest in visibleChests)
         {
@@ -2195,8 +2195,8 @@ public class Map : MonoBehaviour
         {
 			Debug.LogWarning(">>>>>>>> Show Apple Review");
 			
-			bool receiptSuccess = AppleReviewManager.Review(onClosed);
-			if (receiptSuccess) {
+			bool reviewShown = AppleReviewManager.Review(onClosed);
+			if (reviewShown) {
 				Yodo1SDK.CustomEvent("Menu_Click_Praise", null);
 			}
 
