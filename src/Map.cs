@@ -180,7 +180,7 @@ public class Map : MonoBehaviour
         // units.
         for (int i = 0; i < pieceCount; i++)
         {
-            GameObject pieceGo = Instantiate(piecePrefab) as GameObject;
+            GameObject pieceGo = Instantiate(piecePrefab);
             pieceGo.name = "Piece " + (i + 1);
             Transform pieceXform = pieceGo.transform;
             pieceXform.parent = pieceContainer;
@@ -259,7 +259,6 @@ public class Map : MonoBehaviour
         // A levelToShow of zero or less means "show the first unfinished level".
         _levelToShow = levelToShow <= 0 ? currentLevel : levelToShow;
         Debug.LogWarning("currentLevel: " + currentLevel + "   levelToShow: " + levelToShow);
-        _levelToShow = levelToShow <= 0 ? currentLevel : levelToShow;
         bool isCurrentLevelBlocked = IsLevelBlockedByRoadblock(currentLevel);
         bool isLevelUnlocked = IsNewLevelUnlocked() && !isCurrentLevelBlocked;
         // The roadblock is located only when the current level is blocked and that level is the
@@ -422,7 +421,7 @@ public class Map : MonoBehaviour
             // current one is highlighted.
             bool isUnlocked = showLastUnlockedPointAsLocked ? i < currentLevel - 1 : i < currentLevel;
             LevelData level = levels[i];
-            BossType bossType = level.boss == null ? 0 : (BossType)(int)level.boss.type;
+            BossType bossType = level.boss == null ? 0 : level.boss.type;
             if (isUnlocked || allUnlocked)
             {
                 // Stars are read only while i is within the saved progress; levels beyond it show
@@ -472,7 +471,7 @@ public class Map : MonoBehaviour
             Vector3 pointContainerPosition = pointContainer.localPosition;
             Vector3 pieceContainerPosition = pieceContainer.localPosition;
             Vector3 roadblockContainerPosition = roadblockContainer.localPosition;
-            Vector4 chestContainerPosition = chestContainer.localPosition;
+            Vector3 chestContainerPosition = chestContainer.localPosition;
             pointContainerPosition.y = pieceContainerPosition.y = roadblockContainerPosition.y = chestContainerPosition.y = containerY;
             pointContainer.localPosition = pointContainerPosition;
             pieceContainer.localPosition = pieceContainerPosition;
@@ -2160,8 +2159,7 @@ public class Map : MonoBehaviour
         
         if (popQueueIndex < popQueue.Length)
         {
-            string function = popQueue[popQueueIndex];
-			curShowFucntion = function;
+			curShowFucntion = popQueue[popQueueIndex];
             // Each queued step is started as a coroutine by its method name; every step must end
             // by calling ShowNextPopup, directly or when its popup closes, or the queue stalls.
             StartCoroutine(curShowFucntion);
