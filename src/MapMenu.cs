@@ -84,13 +84,13 @@ public class MapMenu : MonoBehaviour
 
 		Yodo1SDK.EventUserLevelId(dataManager.GetCurrentLevel(Level.mainLevelSetName,LevelMode.Casual));
 		//熊猫的
-        Dictionary<string, string> pandaParameters = new Dictionary<string, string>();
-        pandaParameters.Add("Panda", dataManager.GetCurrentLevel(Level.mainLevelSetName,LevelMode.Casual).ToString());
-        AnalyzeManager.SendAnalyzeWithEachDay("User_Level_Panda", pandaParameters);
+        Dictionary<string, string> eventParameters = new Dictionary<string, string>();
+        eventParameters.Add("Panda", dataManager.GetCurrentLevel(Level.mainLevelSetName,LevelMode.Casual).ToString());
+        AnalyzeManager.SendAnalyzeWithEachDay("User_Level_Panda", eventParameters);
         //功夫的
-        pandaParameters.Clear();
-        pandaParameters.Add("Master", dataManager.GetCurrentLevel(Level.mainLevelSetName, LevelMode.Ninja).ToString());
-        AnalyzeManager.SendAnalyzeWithEachDay("User_Level_Master", pandaParameters);
+        eventParameters.Clear();
+        eventParameters.Add("Master", dataManager.GetCurrentLevel(Level.mainLevelSetName, LevelMode.Ninja).ToString());
+        AnalyzeManager.SendAnalyzeWithEachDay("User_Level_Master", eventParameters);
 
 		btnGMG.gameObject.SetActive(false);
 
@@ -119,13 +119,13 @@ public class MapMenu : MonoBehaviour
         {
             dataManager.isFirstTimeInMenu = true;
             Debug.LogWarning("Time.time= "+ Time.time);
-            System.Collections.Generic.Dictionary<string, string> pandaParameters = new System.Collections.Generic.Dictionary<string, string>();
+            System.Collections.Generic.Dictionary<string, string> eventParameters = new System.Collections.Generic.Dictionary<string, string>();
             // Puts the seconds since startup into 10-second buckets for analytics. For example,
             // Time.time 37.4 gives time 3 and the label "Time_30-40".
             int time = (int)(Time.time / 10);
-            pandaParameters.Add("Time", "Time_" + (int)(time * 10) + "-" + (int)((time + 1) * 10));
+            eventParameters.Add("Time", "Time_" + (int)(time * 10) + "-" + (int)((time + 1) * 10));
             Debug.LogWarning("Time_" + (int)(time * 10) + "-" + (int)((time + 1) * 10));
-            Yodo1SDK.CustomEvent("State_Cost_Time", pandaParameters);
+            Yodo1SDK.CustomEvent("State_Cost_Time", eventParameters);
 
         }
     }
@@ -362,7 +362,7 @@ public class MapMenu : MonoBehaviour
 	private void OnMapReady()
 	{
 		
-		bool willOpenNewLevel = mainMap._willOpenLevelPopup;
+		bool willOpenLevelPopup = mainMap._willOpenLevelPopup;
 		
 		isMapReady = true;
 		
@@ -376,11 +376,11 @@ public class MapMenu : MonoBehaviour
 		else if(_isTutorialModeEnabled == false)
 		{
 			// Input stays off while the main map's level popup is pending.
-			SetInputEnabled(!willOpenNewLevel);
+			SetInputEnabled(!willOpenLevelPopup);
 			
 		}
 
-		Debug.LogWarning("OnMapReady:  " + _isTutorialModeEnabled + "openNewLevel:  " + willOpenNewLevel);
+		Debug.LogWarning("OnMapReady:  " + _isTutorialModeEnabled + "openNewLevel:  " + willOpenLevelPopup);
 	}
 	
 	#region UI
@@ -408,11 +408,11 @@ public class MapMenu : MonoBehaviour
 		levelModeButtonCtrl.transform.position = levelModeControlPos;
 		
 		float btnHalfWidth = btnSettings.size.x * 0.5f;
-		Vector3 btnLeveDatasPos = btnSettings.transform.position;
+		Vector3 btnSettingsPos = btnSettings.transform.position;
 		// Places the settings button at the right content edge plus half its width, so its centre
 		// sits half a width past the margin line.
-		btnLeveDatasPos.x = right + btnSettings.size.x * 0.5f;
-		btnSettings.transform.position = btnLeveDatasPos;
+		btnSettingsPos.x = right + btnSettings.size.x * 0.5f;
+		btnSettings.transform.position = btnSettingsPos;
 
 		dashboard.onPopupOpened = OnDashBoardOpenNewPopup;
 		sideButtonCtrl.onPopupOpened = OnSideButtonOpenNewPopup;
@@ -547,12 +547,12 @@ public class MapMenu : MonoBehaviour
 		List<SpecialEventData> specialEvents = dataManager.specialEvents;
 		if(specialEvents != null && specialEvents.Count > 0)
 		{
-			int lastFinishedLevel = dataManager.GetCurrentLevel(Level.mainLevelSetName, levelMode);
+			int currentLevel = dataManager.GetCurrentLevel(Level.mainLevelSetName, levelMode);
 			List<string> list = new List<string>();
 			
 			foreach(SpecialEventData eventData in specialEvents)
 			{
-				if(eventData.isActive && eventData.minLevel == lastFinishedLevel)
+				if(eventData.isActive && eventData.minLevel == currentLevel)
 				{
 					list.Add(eventData.eventName);
 				}
@@ -1150,9 +1150,9 @@ public class MapMenu : MonoBehaviour
         }
         Vector3 btnSettingsPos = btnSettings.transform.position;
         btnSettingsPos.x = halfScreenWidth + btnSettingsHalfWidth;
-        Vector3 btnLeveDatasNewPos = btnSettingsPos;
-        btnLeveDatasNewPos.x = right - btnSettingsHalfWidth;
-        btnSettings.transform.position = btnLeveDatasNewPos;
+        Vector3 btnSettingsNewPos = btnSettingsPos;
+        btnSettingsNewPos.x = right - btnSettingsHalfWidth;
+        btnSettings.transform.position = btnSettingsNewPos;
         if (fromMainMenu)
         {
             HOTween.From(btnSettings.transform, 0.25f, new TweenParms().Delay(0.15f).Prop("position", btnSettingsPos).Ease(EaseType.EaseOutSine));
@@ -1183,9 +1183,9 @@ public class MapMenu : MonoBehaviour
         }
         Vector3 btnSettingsPos = btnSettings.transform.position;
         btnSettingsPos.x = -(halfScreenWidth + btnSettingsHalfWidth);
-        Vector3 btnLeveDatasNewPos = btnSettingsPos;
-        btnLeveDatasNewPos.x = -right + btnSettingsHalfWidth;
-        btnSettings.transform.position = btnLeveDatasNewPos;
+        Vector3 btnSettingsNewPos = btnSettingsPos;
+        btnSettingsNewPos.x = -right + btnSettingsHalfWidth;
+        btnSettings.transform.position = btnSettingsNewPos;
         if (fromMainMenu)
         {
             HOTween.From(btnSettings.transform, 0.25f, new TweenParms().Delay(0.15f).Prop("position", btnSettingsPos).Ease(EaseType.EaseOutSine));
