@@ -123,8 +123,8 @@ public class MapMenu : MonoBehaviour
             // Puts the seconds since startup into 10-second buckets for analytics. For example,
             // Time.time 37.4 gives time 3 and the label "Time_30-40".
             int time = (int)(Time.time / 10);
-            eventParameters.Add("Time", "Time_" + (int)(time * 10) + "-" + (int)((time + 1) * 10));
-            Debug.LogWarning("Time_" + (int)(time * 10) + "-" + (int)((time + 1) * 10));
+            eventParameters.Add("Time", "Time_" + (time * 10) + "-" + ((time + 1) * 10));
+            Debug.LogWarning("Time_" + (time * 10) + "-" + ((time + 1) * 10));
             Yodo1SDK.CustomEvent("State_Cost_Time", eventParameters);
 
         }
@@ -407,7 +407,6 @@ public class MapMenu : MonoBehaviour
 		levelModeControlPos.x = halfScreenWidth;
 		levelModeButtonCtrl.transform.position = levelModeControlPos;
 		
-		float btnHalfWidth = btnSettings.size.x * 0.5f;
 		Vector3 btnSettingsPos = btnSettings.transform.position;
 		// Places the settings button at the right content edge plus half its width, so its centre
 		// sits half a width past the margin line.
@@ -909,7 +908,7 @@ public class MapMenu : MonoBehaviour
 		// compared by its numeric order, so ">= WillOpen" covers both WillOpen and Fired. The enum
 		// order None, WillOpen, Fired must stay as it is.
 		if(isAnyNewsShowed  
-		   || (int)newsPopupOpenStatus >= (int)PopupOpenStatus.WillOpen
+		   || newsPopupOpenStatus >= PopupOpenStatus.WillOpen
 		   || isPopupLayerVisible 
 		   || canOpensNewsPopupInIdle == false)
 		{
