@@ -36,8 +36,8 @@ public class MapLight : MonoBehaviour {
 	private bool isFlicking = false;
 	private int flickCount;
 	private float flickStartDelay;
-	private float delayBetweenFlicks;
-	private float delayBetweenFlick;
+	private float delayBetweenBursts;
+	private float delayBetweenSingleFlicks;
 	
 	
 #region Init
@@ -117,7 +117,7 @@ public class MapLight : MonoBehaviour {
 		// The integer Range excludes the maximum, so the defaults give 5 to 9 flicks per burst.
 		flickCount = UnityEngine.Random.Range(minFlickCount, maxFlickCount);
 		flickStartDelay = UnityEngine.Random.Range(minFlickStartDelay, maxFlickStartDelay);
-		delayBetweenFlicks = UnityEngine.Random.Range(minDelayBetweenFlicks, maxDelayBetweenFlicks);
+		delayBetweenBursts = UnityEngine.Random.Range(minDelayBetweenFlicks, maxDelayBetweenFlicks);
 	}
 	
 	private void StopFlick () {
@@ -140,30 +140,30 @@ public class MapLight : MonoBehaviour {
 		}
 		else {
 		
-			if (delayBetweenFlicks <= 0) {
-				if (delayBetweenFlick <= 0) {
+			if (delayBetweenBursts <= 0) {
+				if (delayBetweenSingleFlicks <= 0) {
 					
 					// The last step of a burst sets alpha back to 1 and picks a new gap and count
 					// for the next burst.
 					flickCount -= 1;
 					if (flickCount > 0) {
 						color.a = UnityEngine.Random.Range(minAlpha, maxAlpha);
-						delayBetweenFlick = UnityEngine.Random.Range(minDelayBetweenFlick, maxDelayBetweenFlick);
+						delayBetweenSingleFlicks = UnityEngine.Random.Range(minDelayBetweenFlick, maxDelayBetweenFlick);
 					}
 					else {
 						color.a = 1f;
-						delayBetweenFlicks = UnityEngine.Random.Range(minDelayBetweenFlicks, maxDelayBetweenFlicks);
+						delayBetweenBursts = UnityEngine.Random.Range(minDelayBetweenFlicks, maxDelayBetweenFlicks);
 						flickCount = UnityEngine.Random.Range(minFlickCount, maxFlickCount);
 					}
 						
 					spriteRenderer.color = color;
 				}
 				else {
-					delayBetweenFlick -= d;
+					delayBetweenSingleFlicks -= d;
 				}
 			}
 			else {
-				delayBetweenFlicks -= d;
+				delayBetweenBursts -= d;
 			}
 		}
 	}
