@@ -59,7 +59,7 @@ public class CloudController : MonoBehaviour
 	{
 		GameObject prefab = gameController.assetManager.GetGameObject("Clouds");
 
-		GameObject go = prefab != null ? Instantiate(prefab) as GameObject : new GameObject("Clouds");
+		GameObject go = prefab != null ? Instantiate(prefab) : new GameObject("Clouds");
 
 		go.transform.parent = transform;
 

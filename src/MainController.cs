@@ -75,7 +75,7 @@ public class MainController : MonoBehaviour {
 		Holoville.HOTween.HOTween.defUpdateType = Holoville.HOTween.UpdateType.TimeScaleIndependentUpdate;
 		// A missing key counts as "no energy", so a fresh install starts with the flag set. Only a
 		// stored "0" clears it.
-		_userHasNoEnergy = !PlayerPrefs.HasKey("UserHasNoEnergy") || PlayerPrefs.GetString("UserHasNoEnergy") == "1"? true : false;
+		_userHasNoEnergy = !PlayerPrefs.HasKey("UserHasNoEnergy") || PlayerPrefs.GetString("UserHasNoEnergy") == "1";
 		notificationManager = NotificationManager.Instance;
 		DPEventSettingStart();
 		// On first launch only the flag is recorded. On later launches, pending local
@@ -164,7 +164,6 @@ public class MainController : MonoBehaviour {
 	}
 
 	void OnIAPReceiptReceived(DLPurchase purchase) {
-		string id = purchase.uniformId;
 	}
 
 	void OnInGameItemChanged(InGameItem item) {
@@ -225,7 +224,7 @@ public class MainController : MonoBehaviour {
 	/// </summary>
 	void OnScreenLock() {
 		if (waitIndicator == null) {
-			waitIndicator = (Instantiate(waitIndicatorPrefab) as GameObject).GetComponent<WaitIndicator>();
+			waitIndicator = Instantiate(waitIndicatorPrefab).GetComponent<WaitIndicator>();
 			waitIndicator.transform.localPosition = new Vector3(0, 0, -9.5f);
 			waitIndicator.Init(gameObject);
 		}

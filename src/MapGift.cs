@@ -293,7 +293,6 @@ public class MapGift : Button {
 		Color newColor = color;
 		this.spriteRendererLid.color = newColor;
 		
-		newColor = color;
 		this.spriteRendererClosed.color = newColor;
 		
 		this.spriteRendererButtom.color = newColor;

@@ -167,7 +167,7 @@ public class MapPiece : MonoBehaviour {
 	
 	private void SetBg () {
 		
-		container = (GameObject)Instantiate(prefab);
+		container = Instantiate(prefab);
 		
 		Transform t = container.transform;
 		t.parent = transform;

@@ -209,7 +209,7 @@ public class MapPoint : Button {
 	
 	public void Unlock (object onCompleteArg) {
 		
-		GameObject go = (GameObject)GameObject.Instantiate(_map.assetManager.GetGameObject("Map Point Unlock"));
+		GameObject go = GameObject.Instantiate(_map.assetManager.GetGameObject("Map Point Unlock"));
 		Vector3 pos = transform.position;
 		pos.y += 0.2f;
 		pos.z -= 0.25f;
@@ -249,7 +249,7 @@ public class MapPoint : Button {
 		
 		if (current) {
 			
-			currentPointAnim = (GameObject)GameObject.Instantiate(_map.assetManager.GetGameObject("Map Point Current"));
+			currentPointAnim = GameObject.Instantiate(_map.assetManager.GetGameObject("Map Point Current"));
 			currentPointAnim.transform.parent = transform;
 			currentPointAnim.transform.localPosition = new Vector3(0f, -0.17f, 0.1f);
 		}

@@ -39,7 +39,7 @@ public class PopupController : MonoBehaviour {
 			return null;
 		}
 
-		GameObject go = (GameObject)Instantiate(item.prefab);
+		GameObject go = Instantiate(item.prefab);
 		go.name = "Popup - " + name;
 		go.transform.parent = transform;
 		go.SetActive(true);
@@ -47,7 +47,7 @@ public class PopupController : MonoBehaviour {
 	}
 
 	public BottomPopup CreateGiftPackBottomPopup (PackName packName) {
-		GameObject go = (GameObject)Instantiate(giftPackBottomPopupPrefab);
+		GameObject go = Instantiate(giftPackBottomPopupPrefab);
 		go.transform.parent = transform;
 		CNGiftPackBottomPopup bottomPopup = go.GetComponent<CNGiftPackBottomPopup>();
 		bottomPopup.Init(packName);

@@ -107,7 +107,7 @@ public class PowerUpController : MonoBehaviour
 
 		if (shieldIconPrefab != null)
 		{
-			Transform icon = (Instantiate(shieldIconPrefab) as GameObject).transform;
+			Transform icon = Instantiate(shieldIconPrefab).transform;
 
 			icon.parent = transform;
 
@@ -326,7 +326,7 @@ public class PowerUpController : MonoBehaviour
 
 		if (iconPrefab != null)
 		{
-			icon = Instantiate(iconPrefab) as GameObject;
+			icon = Instantiate(iconPrefab);
 
 			icon.transform.parent = transform;
 

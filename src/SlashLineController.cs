@@ -61,7 +61,7 @@ public class SlashLineController : MonoBehaviour
 			return;
 		}
 
-		Transform line = (Instantiate(prefab) as GameObject).transform;
+		Transform line = Instantiate(prefab).transform;
 
 		line.parent = container;
 

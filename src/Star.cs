@@ -109,7 +109,7 @@ public class Star : MoveableObject
 
 		if (prefab != null)
 		{
-			Transform ice = (Instantiate(prefab) as GameObject).transform;
+			Transform ice = Instantiate(prefab).transform;
 
 			ice.parent = transform;
 
@@ -123,7 +123,7 @@ public class Star : MoveableObject
 
 		if (prefab != null)
 		{
-			Transform anim = (Instantiate(prefab) as GameObject).transform;
+			Transform anim = Instantiate(prefab).transform;
 
 			anim.parent = _boundaryShape.fxContainer;
 

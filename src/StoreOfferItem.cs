@@ -164,7 +164,7 @@ public class StoreOfferItem : MonoBehaviour
 
 						// Icon
 						StoreOfferIcon icon;
-						GameObject go = (GameObject)GameObject.Instantiate(iconPrefab);
+						GameObject go = GameObject.Instantiate(iconPrefab);
 						icon = go.GetComponent<StoreOfferIcon>();
 						icon.Init(infiniteEnergySprite, 0, StoreOfferIcon.LabelColor.None);
 						icons.Add(icon);
@@ -181,7 +181,7 @@ public class StoreOfferItem : MonoBehaviour
 
 						// Icon
 						StoreOfferIcon icon;
-						GameObject go = (GameObject)GameObject.Instantiate(iconPrefab);
+						GameObject go = GameObject.Instantiate(iconPrefab);
 						icon = go.GetComponent<StoreOfferIcon>();
 						icon.Init(noAdsSprite, 0, StoreOfferIcon.LabelColor.None);
 						icons.Add(icon);
@@ -208,7 +208,7 @@ public class StoreOfferItem : MonoBehaviour
 
 							// Icon
 							StoreOfferIcon icon;
-							GameObject go = (GameObject)GameObject.Instantiate(iconPrefab);
+							GameObject go = GameObject.Instantiate(iconPrefab);
 							icon = go.GetComponent<StoreOfferIcon>();
 							icon.Init(powerupsSprite, powerupCnt, StoreOfferIcon.LabelColor.Black);
 							icons.Add(icon);
@@ -229,7 +229,7 @@ public class StoreOfferItem : MonoBehaviour
 
 						// Icon
 						StoreOfferIcon icon;
-						GameObject go = (GameObject)GameObject.Instantiate(iconPrefab);
+						GameObject go = GameObject.Instantiate(iconPrefab);
 						icon = go.GetComponent<StoreOfferIcon>();
 						icon.Init(coinsSprite, cnt, StoreOfferIcon.LabelColor.Brown);
 						icons.Add(icon);
@@ -261,7 +261,7 @@ public class StoreOfferItem : MonoBehaviour
 				// Plus sign
 				if (i > 0)
 				{
-					GameObject go = (GameObject)GameObject.Instantiate(iconPlusPrefab);
+					GameObject go = GameObject.Instantiate(iconPlusPrefab);
 					go.transform.parent = iconContainer;
 					// The plus sign is raised 0.3 above the icon row and centred in its 0.4 gap.
 					go.transform.localPosition = new Vector3(offsetX + plusSize * 0.5f, 0.3f, 0f);

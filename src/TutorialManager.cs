@@ -255,7 +255,7 @@ public class TutorialManager : MonoBehaviour
 
 		if (pointAction != null && pointAction.scale > 0 && pointerPrefab != null)
 		{
-			pointer = Instantiate(pointerPrefab) as GameObject;
+			pointer = Instantiate(pointerPrefab);
 
 			pointer.transform.position = pointAction.position;
 
