@@ -339,8 +339,8 @@ public static class PopupManager
 
         private static void AddGiftPackPushPopup(Popup popup)
         {
-            DataManager instance = DataManager.Instance;
-            if (!instance.IsEnergyUnlocked) { return; }
+            DataManager dataManager = DataManager.Instance;
+            if (!dataManager.IsEnergyUnlocked) { return; }
 
             // get a random number(0 ~ 100)
             // 50 % show gift pack push popup
@@ -520,8 +520,8 @@ public static class PopupManager
 
         private static void AddEnergyPackBottomPopup(Popup popup)
         {
-            DataManager instance = DataManager.Instance;
-            int totalEnergyPackCount = instance.energyPackLargeCount + instance.energyPackMidCount + instance.energyPackSmallCount;
+            DataManager dataManager = DataManager.Instance;
+            int totalEnergyPackCount = dataManager.energyPackLargeCount + dataManager.energyPackMidCount + dataManager.energyPackSmallCount;
             if(totalEnergyPackCount > 0)
             {
                 float tempShowPositionY = popup.popupShowPositionY;

@@ -407,14 +407,14 @@ public class StoreCoinContent : StoreSubContent
     /// </summary>
     protected void LogEvent(string eventName, string itemName = null)
     {
-        string referer = "Purchase:CoinStore:";
+        string analyticsEvent = "Purchase:CoinStore:";
         if (!string.IsNullOrEmpty(itemName))
         {
-            referer += itemName + ":";
+            analyticsEvent += itemName + ":";
         }
-        referer += eventName + ":" + refererInfo;
+        analyticsEvent += eventName + ":" + refererInfo;
 
-        AnalyticsManager.LogEvent(referer);
+        AnalyticsManager.LogEvent(analyticsEvent);
     }
 
     #region Events

@@ -158,16 +158,16 @@ public class StoreOfferContent : StoreSubContent
 	protected void LogEvent(string eventName, string itemName = null)
 	{
 		// Example: "Purchase:OfferStore:pack1:TryingToPurchase:shop".
-		string e = "Purchase:OfferStore:";
+		string analyticsEvent = "Purchase:OfferStore:";
 
 		if (!string.IsNullOrEmpty(itemName))
 		{
-			e += itemName + ":";
+			analyticsEvent += itemName + ":";
 		}
 
-		e += eventName + ":" + refererInfo;
+		analyticsEvent += eventName + ":" + refererInfo;
 
-		AnalyticsManager.LogEvent(e);
+		AnalyticsManager.LogEvent(analyticsEvent);
 	}
 
 	public void OnItemPurchaseButtonPressed(string itemId)
