@@ -53,7 +53,7 @@ public class CloudDataManager: MonoBehaviour
 		get {
 			if (instance == null) {
 				GameObject go = new GameObject("CloudDataManager");
-				instance = go.AddComponent<CloudDataManager>() as CloudDataManager;
+				instance = go.AddComponent<CloudDataManager>();
 				instance.Init();
 			}
 			return instance;
@@ -196,7 +196,6 @@ public class CloudDataManager: MonoBehaviour
 				return false;
 			}
 			if (!Enabled) return false;
-			long currTime = Utils.GetTimeStampInSeconds(System.DateTime.Now);
 			return true;
 		}
 	}

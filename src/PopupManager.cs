@@ -100,9 +100,7 @@ public static class PopupManager
 
 		public static Popup CreateItemBuyInfoPopup()
 		{
-			Popup popup = popupController.CreatePopup("Item Buy Info");
-			
-			return popup;
+			return popupController.CreatePopup("Item Buy Info");
 		}
 
 		public static Popup CreateLevelStartPopup(string levelSetName, LevelMode levelMode, int level, bool openByUser) 
@@ -431,8 +429,7 @@ public static class PopupManager
         {
             if (tab == CNShopTab.HardCoin)
             {
-                Popup popup = CreateHardCoinBuyPopup("NormalCallCNShopContent-HARDCOIN");
-                return popup;
+                return CreateHardCoinBuyPopup("NormalCallCNShopContent-HARDCOIN");
             }
             else
             {
@@ -524,8 +521,7 @@ public static class PopupManager
             int totalEnergyPackCount = dataManager.energyPackLargeCount + dataManager.energyPackMidCount + dataManager.energyPackSmallCount;
             if(totalEnergyPackCount > 0)
             {
-                float tempShowPositionY = popup.popupShowPositionY;
-                popup.popupShowPositionY = tempShowPositionY * 2.0f;
+                popup.popupShowPositionY = popup.popupShowPositionY * 2.0f;
                 CNEnergyPackBottomPopup energyPackButtonPopup = CNPopupController.GetEnergyPackButtonPopup(popup);
                 energyPackButtonPopup.Show(true);
 

@@ -76,7 +76,7 @@ public class StoreOfferManager
                         changed = true;
                 }
             }
-            else if ((setNewOffersTimer == true) && 
+            else if (setNewOffersTimer && 
                 status == SpecialOfferData.SpecialOfferStatus.NotSetted)
             {
                 // Set the timer for the new offer and start it
@@ -102,13 +102,8 @@ public class StoreOfferManager
 
     public bool SpecialOfferExpired(string offerId, bool save = true)
     {
-        bool success = dataManager.userData.ChangeSpecialStatus(offerId,
-                                                                SpecialOfferData.SpecialOfferStatus.Expired,
-                                                                save);
-        if (success)
-        {
-            return true;
-        }
-        return false;
+        return dataManager.userData.ChangeSpecialStatus(offerId,
+                                                        SpecialOfferData.SpecialOfferStatus.Expired,
+                                                        save);
     }
 }
