@@ -127,18 +127,17 @@ VersionCode: {3}
 		/// -1 marks the scale as not computed; it is fixed on first use and not updated if the
 		/// screen size changes later.
 		/// </summary>
-		private float _ref = -1;
-		//refactor的getter
-		private float refactor {
+		private float _guiScale = -1;
+		private float guiScale {
 				get {
-						if (_ref == -1) {
-								float refw = Screen.width / baseRes.x;
-								float refh = Screen.height / baseRes.y;
+						if (_guiScale == -1) {
+								float scaleX = Screen.width / baseRes.x;
+								float scaleY = Screen.height / baseRes.y;
 								// Scale keeps the 640x1024 layout inside the screen; e.g.
 								// 1080x1920 gives min(1.6875, 1.875) = 1.6875.
-								_ref = Mathf.Min (refw, refh);
+								_guiScale = Mathf.Min (scaleX, scaleY);
 						}
-						return _ref;
+						return _guiScale;
 				}
 		}
 
@@ -164,10 +163,10 @@ VersionCode: {3}
 		{
 				// Sizes are divided by the scale because the GUI matrix multiplies them back, so
 				// btnW stays 120 real pixels.
-				float boxWidth = (Screen.width - btnW - 10) / refactor;
-				float buttonWith = (btnW) / refactor;
-				float buttonHeight = (btnH) / refactor;
-				float logWidth = (Screen.width) / refactor;
+				float boxWidth = (Screen.width - btnW - 10) / guiScale;
+				float buttonWith = (btnW) / guiScale;
+				float buttonHeight = (btnH) / guiScale;
+				float logWidth = (Screen.width) / guiScale;
 
 				OnGUIResize ();//重置GUI的矩阵变化！矩阵乘法非交换,需要在GUI方法前执行
 				SetFont ();
@@ -452,7 +451,7 @@ VersionCode: {3}
 
 				// The scale matrix is multiplied onto the current GUI matrix each call; matrix
 				// order matters, so this must run before any control is drawn.
-				matrix.SetTRS (v3Pos, Quaternion.identity, Vector3.one * refactor);
+				matrix.SetTRS (v3Pos, Quaternion.identity, Vector3.one * guiScale);
 				GUI.matrix = GUI.matrix * matrix;
 		}
 	
@@ -465,7 +464,7 @@ VersionCode: {3}
 				if (!isNewFont) {
 						var font = "_sans";
 						// The font is made once, at the scale known at that time.
-						var size = (int)(20 * refactor);
+						var size = (int)(20 * guiScale);
 						GUI.skin.font = Font.CreateDynamicFontFromOSFont (font, size);
 						isNewFont = true;
 				}

@@ -170,20 +170,20 @@ public class OpeningComic : MonoBehaviour
         continueClickLabel.transform.localPosition = continueLabelPos;
     }
 
-    private void SetElementWithoutActive(bool index)
+    private void SetElementWithoutActive(bool active)
     {
-        SetBtnSkipActive(index);
-        continueClickLabel.gameObject.SetActive(index);
+        SetBtnSkipActive(active);
+        continueClickLabel.gameObject.SetActive(active);
     }
 
-    private void SetBtnSkipActive(bool index)
+    private void SetBtnSkipActive(bool active)
     {
-        btnSkip.gameObject.SetActive(index);
+        btnSkip.gameObject.SetActive(active);
         float localPosX = btnSkip.transform.localPosition.x;
         float localPosY = btnSkip.transform.localPosition.y;
         float localPosZ = btnSkip.transform.localPosition.z;
 
-        if (index)
+        if (active)
         {
             localPosZ = -0.1f;
         }
