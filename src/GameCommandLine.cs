@@ -433,8 +433,7 @@ VersionCode: {3}
 		{
 				string eventStr = DPlusData.applicationEvent + ": " + DPEventApplicationVO.momoTracking + "\n\n";
 				string gameStr = DPlusData.playGame + ": " + DPEventPlayGameVO.momoTracking;
-				string progressStr =  eventStr + gameStr;
-				return progressStr;
+				return eventStr + gameStr;
 		}
 
 		string DoHelpCommand (string raw)

@@ -278,7 +278,7 @@ public class OpeningComic : MonoBehaviour
         comicStep = (ComicAnim)key;
 
         // The skip label is hidden on the last step of each page, 1_7 and 2_4.
-        btnSkipLabel.gameObject.SetActive((comicStep == ComicAnim.Comic_1_7 || comicStep == ComicAnim.Comic_2_4) ? false : true);
+        btnSkipLabel.gameObject.SetActive(!(comicStep == ComicAnim.Comic_1_7 || comicStep == ComicAnim.Comic_2_4));
     }
 
     private void OnFrameEventCallbackStr(string msg)
@@ -297,8 +297,7 @@ public class OpeningComic : MonoBehaviour
 
     public void PlayAnimStep(ComicAnim argComicStep)
     {
-        string animStepName = argComicStep.ToString();
-        anim.Play(animStepName);
+        anim.Play(argComicStep.ToString());
     }
 
     public void PlayNextAnimStep()

@@ -133,7 +133,7 @@ public class SettingsPopupContent : PopupContent
         }
 
         // Move buttons if battery or quality buttons are visible
-        if (batterySaveButtonContainer.gameObject.activeSelf != false || qualityButtonContainer.gameObject.activeSelf != false)
+        if (batterySaveButtonContainer.gameObject.activeSelf || qualityButtonContainer.gameObject.activeSelf)
         {
             position = soundButtonContainer.localPosition;
             position.x = -1.5f;
