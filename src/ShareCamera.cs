@@ -27,8 +27,6 @@ public class ShareCamera : MonoBehaviour
     {
 		    float w = 760f;
 		    float h = 760f;
-		    int x = camera != null ? (int) ((camera.pixelWidth - w) / 2) : 0;
-        int y = camera != null ? (int) ((camera.pixelHeight - h) / 2) : 0;
 			
 				if(camera != null) {
 					CaptureCamera(camera,new Rect(0,0,w, h));
@@ -63,9 +61,8 @@ public class ShareCamera : MonoBehaviour
         GameObject.Destroy(rt);
  
         byte[] bytes = screenShot.EncodeToPNG();
-				string path = imgPath;
-        File.WriteAllBytes(path, bytes);
-        Debug.Log(string.Format("截屏了一张照片: {0}", path));
+        File.WriteAllBytes(imgPath, bytes);
+        Debug.Log(string.Format("截屏了一张照片: {0}", imgPath));
  
         return screenShot;
     }

@@ -20,8 +20,6 @@ public class Tip : MonoBehaviour {
     public string tipString;
     DataManager dataManager;
 
-    static Dictionary<string, int> gd;
-
     List<GameObject> tipList = new List<GameObject>();
 
     // Use this for initialization
