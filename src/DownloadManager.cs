@@ -138,11 +138,11 @@ public class DownloadManager : MonoBehaviour
     bool WriteAllBytes(string path, byte[] bytes)
     {
     	// Check if we have directory created. If it is not, try create it...
-        string path2 = Path.GetDirectoryName(path);
+        string directory = Path.GetDirectoryName(path);
         // A bare file name has no directory part, so no directory is created for it.
-        if(!String.IsNullOrEmpty(path2))
+        if(!String.IsNullOrEmpty(directory))
         {
-	        string fullPath = Ixtefen.FileUtils.GetFullPath(path2);
+	        string fullPath = Ixtefen.FileUtils.GetFullPath(directory);
 	        if (!Directory.Exists(fullPath))
 	        {
 	            Directory.CreateDirectory(fullPath);

@@ -35,20 +35,20 @@ public class IAPSettings
 
 	public static void AddSettings(XmlNode node){
 		IAPSettings item = new IAPSettings (node);
-		UpgradeSettingDic (item);
+		UpdateSettingDic (item);
 	}
 
 	public static void AddSettings(BasePropSettings settings){
 		IAPSettings item = new IAPSettings (settings);
-		UpgradeSettingDic (item);
+		UpdateSettingDic (item);
 	}
 
-	static void UpgradeSettingDic(IAPSettings item,bool coverIndex = true){
+	static void UpdateSettingDic(IAPSettings item,bool overwrite = true){
 		if (!string.IsNullOrEmpty (item.id)) {
 			if (!settingsDic.ContainsKey (item.id)) {
 				settingsDic.Add (item.id, item);
 			}else{
-				if (coverIndex) {
+				if (overwrite) {
 					settingsDic [item.id] = item;
 				}
 			}

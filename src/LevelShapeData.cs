@@ -37,10 +37,10 @@ public class LevelShapeData
 					meshSettingsRaw = new MeshCreatorSettings(xmlNode.ChildNodes);
 					break;
 				case "ps":
-					string shapeDataNoteText = xmlNode.InnerText;
-					if (!string.IsNullOrEmpty(shapeDataNoteText))
+					string pointsText = xmlNode.InnerText;
+					if (!string.IsNullOrEmpty(pointsText))
 					{
-						string[] pointsStrings = shapeDataNoteText.Split(',');
+						string[] pointsStrings = pointsText.Split(',');
 						for (int i1 = 0; i1 < pointsStrings.Length; i1 += 3)
 						{
 							Vector2 point = new Vector2(
@@ -179,12 +179,12 @@ public class LevelShapeData
 		
 		if (decals != null)
 		{
-			int propCount = decals.Count;
+			int decalCount = decals.Count;
 			
-			if (propCount > 0)
+			if (decalCount > 0)
 			{
 				result.decals = new List<LevelDecalData>();
-				for (int i = 0; i < propCount; i++)
+				for (int i = 0; i < decalCount; i++)
 				{
 					result.decals.Add(decals[i].Clone());
 				}
