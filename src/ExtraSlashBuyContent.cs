@@ -36,7 +36,7 @@ public class ExtraSlashBuyContent : GameHelperContent
 	{
         QuickItem extraSlashConfig = dataManager.GetQuickItem("ExtraSlash");
         // Rolled again on every Init, so each time the popup appears has its own discount chance.
-        isSpecialChance = Random.value < extraSlashConfig.discountChance ? true : false;
+        isSpecialChance = Random.value < extraSlashConfig.discountChance;
 
         coin.sprite = hardCoin;
         extraSlashCoinType = CoinType.Hard;

@@ -27,7 +27,7 @@ public class GiftPackSettings : BasePropSettings
     {
         get
         {
-            return (float)cost / (float)fakeCost;
+            return (float)cost / fakeCost;
         }
     }
 

@@ -91,7 +91,7 @@ public class LevelObjectData
 			return;
 		}
 		
-		position = (Vector2)iTween.PointOnPath(_pathData.points.ToArray(), _pathData.positionOnPath);
+		position = iTween.PointOnPath(_pathData.points.ToArray(), _pathData.positionOnPath);
 	}
 	
 	protected string GetXMLString(bool withNodeTag = true)

@@ -95,7 +95,7 @@ public class LevelSettings
 					minScoreStar = int.Parse(xmlNode.InnerText);
 					break;
 				case "cld":
-					cloudEnabled = xmlNode.InnerText == "1" ? true : false;
+					cloudEnabled = xmlNode.InnerText == "1";
 					break;
 			}
 		}
