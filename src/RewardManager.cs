@@ -214,11 +214,10 @@ public class RewardManager
                     }
                     else if (level <= totalLevelCount && level > unlockedLevel && triggerLevel <= lastFinishedLevel && GetTimedRewardStatus(id) == null)
                     {
-                        TimedRewardStatusData.TimedRewardStatus status = TimedRewardStatusData.TimedRewardStatus.NotSetted;
+                        TimedRewardStatusData.TimedRewardStatus status = TimedRewardStatusData.TimedRewardStatus.New;
                         long startTime = 0;
                         // When the trigger level is the one just finished, the status is stored as
-                        // NotSetted with start time 0. The timer only starts on a later update,
-                        // after some other level has been finished.
+                        // New with start time 0. The map then adds the gift and starts its timer.
                         if (rewardData.triggerLevel != lastFinishedLevel)
                         {
                             status = TimedRewardStatusData.TimedRewardStatus.Running;

@@ -340,18 +340,19 @@ public class ShopTests
 	}
 
 	// Job 16: the timed gift of level 15 (triggered by level 12, tests/Data/LevelData.xml: 10 hard coins
-	// and a DragonBreath) runs on the map from level 13 won and opens when level 15 is reached;
-	// "Collect" grants it once and marks it collected.
+	// and a DragonBreath) is added to the map, running, once level 12 is won and opens when level 15
+	// is reached; "Collect" grants it once and marks it collected.
 	[Fact]
 	public void TimedMapGiftIsCollectedOnceWhenItsLevelIsReached()
 	{
 		using (GameHarness game = new GameHarness()) {
-			OpenMap(game, 13);
+			OpenMap(game, 12);
 			game.RunUntil(() => false, 300);
 			DataManager data = DataManager.Instance;
 			Assert.Equal("TimedGift_Casual_15:Running", string.Join(",", data.userData.timedRewardsStatus.Select(t => t.id + ":" + t.status)));
 			Assert.Null(GameHarness.FindPopup("Collect Reward"));
 
+			data.LevelComplete(Level.mainLevelSetName, LevelMode.Casual, 13, 60000, 3, 0);
 			data.LevelComplete(Level.mainLevelSetName, LevelMode.Casual, 14, 60000, 3, 0);
 			SceneController.LoadMap(15, false, MapMenu.ShowReason.PlayerStartsGame);
 			Assert.True(game.RunUntil(() => GameHarness.FindPopup("Collect Reward") != null, 400), game.log.ToString());
