@@ -222,8 +222,8 @@ public static class UserDataIO
             string backupFileName = filename + backupSubFix;
             string tempFileName = backupFileName + backupTempFix;
 
-            // The current backup is moved to a temp name first, so it can be restored if writing
-            // the new one fails.
+            // The current backup is moved to a temp name first, so it can be restored if the
+            // text does not parse or writing the new one fails.
             FileUtils.RenameFile(backupFileName, tempFileName);
 
             try
@@ -237,6 +237,7 @@ public static class UserDataIO
             catch (Exception e)
             {
                 Debug.LogError(">>>BackupFile XML parse Error: " + e.Message);
+                FileUtils.RenameFile(tempFileName, backupFileName);
                 return;
             }
 
